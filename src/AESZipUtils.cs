@@ -8,7 +8,7 @@ using CI.QuickLZ;
 internal class AESZipUtils
 {
     //加密所使用的Key
-    private static string Key = "<BASE64_AES_KEY>";
+    private static string Key = "wRqXAwTTHEh1nQOe3udlpw==";
      
     /// <summary>
     /// 加密

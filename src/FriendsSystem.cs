@@ -140,6 +140,18 @@ public class FriendsSystem : MonoBehaviour, IPanelUIBase
     }
 
 
+    /// <summary>
+    /// Asked by a list scrolled to its end. The friend list comes whole from friend_edit type 1,
+    /// so there is no further page; only a reload fetches it again.
+    /// </summary>
+    public void HotOrRecom(string listName, bool reload)
+    {
+        if (reload && listName == "friendList")
+        {
+            GetFollowData();
+        }
+    }
+
     public void ClickSecondButton()
     {
         MusicManager.Instance.PlayPress();

@@ -414,6 +414,25 @@ public class FurnitureGrid : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Scales the tile from its original size so it fits the scroll view, the icon height with it.
+    /// Returns true only when the size changed.
+    /// </summary>
+    public bool FitScrollViewSize(float height, float width, out Vector2 newSize)
+    {
+        RectTransform rt = transform as RectTransform;
+        newSize = rt.sizeDelta;
+        if (m_originSize.x <= 0 || m_originSize.y <= 0 || height <= 0 || width <= 0)
+            return false;
+        float scale = Mathf.Min(height / m_originSize.y, width / m_originSize.x);
+        newSize = m_originSize * scale;
+        if (rt.sizeDelta == newSize)
+            return false;
+        rt.sizeDelta = newSize;
+        m_Icon.rectTransform.sizeDelta = new Vector2(m_Icon.rectTransform.sizeDelta.x, m_originIconHeight * scale);
+        return true;
+    }
+
     #region Private fields
 
     /// <summary>

@@ -42,6 +42,14 @@ public class MainUI : MonoBehaviour
     /// </summary>
     public static bool CanGotoOtherPage = true;
 
+    /// <summary>
+    /// m_MainPage indexes passed to GotoMainPage.
+    /// </summary>
+    public static class PanelType
+    {
+        public const int RankSystem = 3;
+    }
+
     // Use this for initialization
     void Start ()
     {

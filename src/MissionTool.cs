@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using XLua;
 
@@ -116,7 +117,7 @@ public class MissionTool {
     public static bool IsMissionFinish(int MissionId)
     {
         bool isComplete = false;
-        int[] MissItemArray = PlayerData.Instance.GetMissIdAll();
+        int[] MissItemArray = PlayerData.Instance.GetMissIdAll().ToArray();
         foreach (var item in MissItemArray)
         {
             if (MissionId == item)

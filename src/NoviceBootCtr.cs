@@ -178,6 +178,13 @@ public class NoviceBootMgr : MonoBehaviour
     public int doingStep;
     public GameObject hintObj;
     public static NoviceBootMgr Instance { get; private set; }
+    /// <summary>
+    /// 1-based guide numbers passed to ShowPopup.
+    /// </summary>
+    public static class GuideType
+    {
+        public const int CircleOfFriend = 7;
+    }
     [SerializeField] List<GameObject> stepObjPre;
     [SerializeField] RectTransform rootObj;
     [SerializeField] GameObject PopWindow;

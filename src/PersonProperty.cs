@@ -25,7 +25,7 @@ public class PersonProperty : MonoBehaviour
     /// Fills the card from one MarkBool row; listGroup 1 is the only group that can show the FB
     /// mark instead of the follow buttons.
     /// </summary>
-    public void ChangePlayer(MarkBool get,int listGroup)
+    public void ChangePlayer(MarkBool get,int listGroup = 1)
     {
         RectData = get;
         playerName.text = RectData.playDT.name;

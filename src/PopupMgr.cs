@@ -20,25 +20,27 @@ public class PopupMgr : MonoBehaviour
     /// <summary>
     /// 显示普通通知
     /// </summary>
-    public void ShowPopup(int TitleId, int InfoId, int EnterBtnId, UnityAction EnterBtnCollback)
+    public GameObject ShowPopup(int TitleId, int InfoId, int EnterBtnId, UnityAction EnterBtnCollback = null)
     {
         if (MyPopupCtrl == null)
         {
             Init();
         }
         MyPopupCtrl.ShowPopup(TitleId, InfoId, EnterBtnId, EnterBtnCollback);
+        return MyPopupCtrl.gameObject;
     }
 
     /// <summary>
     /// 通关成功或者失败
     /// </summary>
-    public void ShowPopup(int TitleId, int InfoId, int LeftBtnId, int RightBtnId, UnityAction LeftBtnCollback, UnityAction RightBtnCollback)
+    public GameObject ShowPopup(int TitleId, int InfoId, int LeftBtnId, int RightBtnId, UnityAction LeftBtnCollback = null, UnityAction ok = null)
     {
         if (MyPopupCtrl == null)
         {
             Init();
         }
-        MyPopupCtrl.ShowPopup(TitleId, InfoId, LeftBtnId, RightBtnId, LeftBtnCollback, RightBtnCollback);
+        MyPopupCtrl.ShowPopup(TitleId, InfoId, LeftBtnId, RightBtnId, LeftBtnCollback, ok);
+        return MyPopupCtrl.gameObject;
     }
 
     /// <summary>

@@ -296,7 +296,7 @@ public class RemoteTextureManager : MonoBehaviour
         }
     }
 
-    public void CancelTask(GameObject owner)
+    public void CancelTask(GameObject owner = null)
     {
         m_task.RemoveAll(x => x.m_owner == owner);
 

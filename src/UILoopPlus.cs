@@ -28,6 +28,11 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
     public float RollTime = 1;
     public float MinSpeed = 5000;
     float SpeedinessPos;
+    /// <summary>
+    /// Set by a subclass while a request for more data is pending; UpdateShowTime is its timer.
+    /// </summary>
+    public bool UpdateShow;
+    public float UpdateShowTime;
 
     [SerializeField]
     Direction MyDirection = Direction.Vertical;
@@ -138,7 +143,7 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
         }
         IsStartLoop = true;
     }
-    public void SpeedinessStart(float StopPos)
+    public void SpeedinessStart(float StopPos = 0)
     {
         SpeedinessPos = StopPos;
         // The speed covers the distance in RollTime but never drops below MinSpeed. For example, a
@@ -153,6 +158,13 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
             RollSpeed = (StopPos - ContentRtAnchoredPos) / RollTime < MinSpeed ? MinSpeed : (StopPos - ContentRtAnchoredPos) / RollTime;
             IsSpeedinessUp = true;
         }
+    }
+    /// <summary>
+    /// Auto-scrolls to StopPos, as SpeedinessStart does.
+    /// </summary>
+    public void SpeedinessExecute(float StopPos)
+    {
+        SpeedinessStart(StopPos);
     }
     public void SpeedinessStop()
     {

@@ -21,7 +21,7 @@ public class Update : MonoBehaviour
         m_text.text         = description;
         Debug.Log(description);
 
-        if (type == StreamingAssetsManager.UpdateEventType.NO_UPDATE || type == StreamingAssetsManager.UpdateEventType.UPDATE_FINISH)
+        if (type == StreamingAssetsManager.UpdateEventType.ALREADY_UP_TO_DATE || type == StreamingAssetsManager.UpdateEventType.UPDATE_FINISH)
         {
             DoHotFixScript();
             SceneManager.LoadScene("Login");

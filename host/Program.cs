@@ -1,0 +1,97 @@
+// The start: plays the Unity player's part. Sets the data folders, registers the scenes, builds "Update", runs frames
+// and takes typed commands (screen, click NAME, quit).
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        int data = Array.IndexOf(args, "--data");
+        Application.persistentDataPath = data >= 0 ? Path.GetFullPath(args[data + 1])
+            : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "design-home");
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Application.streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        Scenes.Register();
+        SceneManager.LoadScene("Update");
+
+        var input = new ConcurrentQueue<string>();
+        new Thread(() => { string line; while ((line = Console.ReadLine()) != null) input.Enqueue(line); input.Enqueue("quit"); }) { IsBackground = true }.Start();
+        while (!Engine.QuitRequested)
+        {
+            Engine.Step();
+            while (input.TryDequeue(out string line))
+            {
+                string[] words = line.Trim().Split(' ', 2);
+                if (words[0] == "quit") return 0;
+                else if (words[0] == "screen") Console.Write(Screen());
+                else if (words[0] == "click" && words.Length > 1) Console.WriteLine(Click(words[1].Trim()) ? "clicked " + words[1] : "nothing to click named " + words[1]);
+                else if (words[0] != "") Console.WriteLine("commands: screen | click NAME | quit");
+            }
+            Thread.Sleep(15);
+        }
+        return 0;
+    }
+
+    static bool Shown(GameObject g)
+    {
+        for (Transform t = g.transform; t != null; t = t.parent)
+        {
+            if (t.localScale.x == 0 || t.localScale.y == 0) return false;
+            CanvasGroup cg = t.GetComponent<CanvasGroup>();
+            if (cg != null && cg.alpha == 0) return false;
+        }
+        return g.activeInHierarchy;
+    }
+
+    /// <summary>The active objects with their texts, and which can be clicked.</summary>
+    public static string Screen()
+    {
+        var sb = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
+        foreach (GameObject g in Engine.AllObjects().Where(Shown))
+        {
+            Text text = g.GetComponent<Text>();
+            InputField field = g.GetComponent<InputField>();
+            bool clickable = Clickable(g) != null;
+            if ((text == null || string.IsNullOrEmpty(text.text)) && field == null && !clickable) continue;
+            int depth = 0;
+            for (Transform t = g.transform.parent; t != null; t = t.parent) depth++;
+            sb.Append(new string(' ', depth * 2)).Append(g.name);
+            if (text != null && !string.IsNullOrEmpty(text.text)) sb.Append(": \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            if (field != null) sb.Append(" [input: \"").Append(field.text).Append("\"]");
+            if (clickable) sb.Append(" [click]");
+            sb.Append('\n');
+        }
+        return sb.ToString();
+    }
+
+    static Component Clickable(GameObject g)
+    {
+        Selectable s = g.GetComponent<Selectable>();
+        if (s != null) return s.interactable && s.enabled ? s : null;
+        return g.GetComponents<MonoBehaviour>().FirstOrDefault(m => m.enabled && (m is IPointerClickHandler || m is IPointerDownHandler));
+    }
+
+    /// <summary>Clicks the active object of that name as a tap would.</summary>
+    public static bool Click(string name)
+    {
+        if (EventSystem.current != null && !EventSystem.current.enabled) return false;
+        GameObject g = Engine.AllObjects().FirstOrDefault(o => o.name == name && Shown(o) && Clickable(o) != null);
+        if (g == null) return false;
+        var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+        foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
+        foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
+        if (g.GetComponent<Button>() is Button b) b.onClick.Invoke();
+        else if (g.GetComponent<Toggle>() is Toggle t) t.isOn = !t.isOn;
+        foreach (var h in g.GetComponents<IPointerClickHandler>()) if (!(h is Button) && !(h is Toggle)) h.OnPointerClick(data);
+        return true;
+    }
+}

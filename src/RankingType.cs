@@ -1,0 +1,10 @@
+/// <summary>
+/// Which ranking board a list shows: level (exp), stars, friends, stars this month.
+/// </summary>
+public enum RankingType
+{
+    exp,
+    star,
+    friend,
+    mothstar
+}

@@ -1,0 +1,173 @@
+// Stand-in for UnityEngine.WWW and WWWForm: http(s) through HttpClient in the background, local files read at once.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWWForm
+    {
+        internal readonly List<(string field, byte[] data, string fileName, string mimeType)> parts = new List<(string, byte[], string, string)>();
+
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
+        {
+            parts.Add((fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
+        }
+
+        internal HttpContent Content()
+        {
+            var multipart = new MultipartFormDataContent("----UnityWWWForm" + Guid.NewGuid().ToString("N"));
+            foreach (var p in parts)
+            {
+                var part = new ByteArrayContent(p.data ?? new byte[0]);
+                part.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"" + p.field + "\"", FileName = "\"" + p.fileName + "\"" };
+                part.Headers.ContentType = new MediaTypeHeaderValue(p.mimeType);
+                multipart.Add(part);
+            }
+            return multipart;
+        }
+    }
+
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        static readonly HttpClient http = new HttpClient();
+        readonly CancellationTokenSource cancel = new CancellationTokenSource();
+        volatile bool done;
+        volatile byte[] data;
+        volatile string failure;
+        long received, expected = -1;
+        AssetBundle bundle;
+
+        public WWW(string url) : this(url, (HttpContent)null) { }
+        public WWW(string url, WWWForm form) : this(url, form.Content()) { }
+        public WWW(string url, byte[] postData) : this(url, Raw(postData)) { }
+
+        static HttpContent Raw(byte[] postData)
+        {
+            var c = new ByteArrayContent(postData ?? new byte[0]);
+            c.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
+            return c;
+        }
+
+        WWW(string url, HttpContent post)
+        {
+            if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+            {
+                Task.Run(() => Download(url, post));
+                return;
+            }
+            // file:// URLs and plain paths: read now, so the scripts' busy-waits on local loads end at once.
+            string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url;
+            if (!File.Exists(path) && path.Contains("\\")) path = path.Replace('\\', '/');
+            try { data = File.ReadAllBytes(path); received = data.Length; }
+            catch (Exception) { data = new byte[0]; failure = "Couldn't open file " + path; }
+            done = true;
+        }
+
+        async Task Download(string url, HttpContent post)
+        {
+            try
+            {
+                var request = new HttpRequestMessage(post == null ? HttpMethod.Get : HttpMethod.Post, url) { Content = post };
+                using (HttpResponseMessage response = await http.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancel.Token))
+                {
+                    expected = response.Content.Headers.ContentLength ?? -1;
+                    var buffer = new MemoryStream();
+                    using (Stream stream = await response.Content.ReadAsStreamAsync(cancel.Token))
+                    {
+                        byte[] chunk = new byte[65536];
+                        int n;
+                        while ((n = await stream.ReadAsync(chunk, 0, chunk.Length, cancel.Token)) > 0)
+                        {
+                            buffer.Write(chunk, 0, n);
+                            Interlocked.Add(ref received, n);
+                        }
+                    }
+                    data = buffer.ToArray();
+                    if ((int)response.StatusCode >= 400) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+                }
+            }
+            catch (OperationCanceledException) when (cancel.IsCancellationRequested) { failure = "aborted"; }
+            catch (Exception e) { failure = e is HttpRequestException ? "Cannot connect to destination host" : e.Message; }
+            if (data == null) data = new byte[0];
+            done = true;
+        }
+
+        public override bool keepWaiting { get { return !done; } }
+        public bool isDone { get { return done; } }
+        public string error { get { return done ? failure : null; } }
+        public float progress { get { return done ? 1f : expected > 0 ? Math.Min(0.99f, (float)Interlocked.Read(ref received) / expected) : 0f; } }
+        public int bytesDownloaded { get { return (int)Interlocked.Read(ref received); } }
+        public byte[] bytes { get { return done ? data : new byte[0]; } }
+
+        /// <summary>The body as UTF-8 text (a byte-order mark is dropped).</summary>
+        public string text
+        {
+            get
+            {
+                byte[] b = bytes;
+                int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(b, skip, b.Length - skip);
+            }
+        }
+
+        /// <summary>A new texture each call, sized from the PNG/JPEG header; Unity's 8x8 "?" texture for other data.</summary>
+        public Texture2D texture
+        {
+            get
+            {
+                if (!done) return null;
+                byte[] b = data;
+                bool image = ImageSize(b, out int w, out int h);
+                var t = new Texture2D(image ? w : 8, image ? h : 8);
+                if (image) t.LoadImage(b);
+                return t;
+            }
+        }
+        public Texture2D textureNonReadable { get { return texture; } }
+
+        public AssetBundle assetBundle
+        {
+            get
+            {
+                if (!done || failure != null) return null;
+                if (bundle == null) bundle = AssetBundle.LoadFromMemory(data);
+                return bundle;
+            }
+        }
+
+        public void Dispose() { if (!done) cancel.Cancel(); }
+
+        static bool ImageSize(byte[] b, out int w, out int h)
+        {
+            w = h = 0;
+            if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
+            {
+                w = b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19];
+                h = b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23];
+                return w > 0 && h > 0;
+            }
+            if (b.Length < 4 || b[0] != 0xFF || b[1] != 0xD8) return false;
+            for (int i = 2; i + 9 < b.Length;)
+            {
+                if (b[i] != 0xFF) return false;
+                byte m = b[i + 1];
+                if (m == 0xFF) { i++; continue; }
+                if (m == 0x01 || m >= 0xD0 && m <= 0xD9) { i += 2; continue; }
+                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+                {
+                    h = b[i + 5] << 8 | b[i + 6];
+                    w = b[i + 7] << 8 | b[i + 8];
+                    return w > 0 && h > 0;
+                }
+                i += 2 + (b[i + 2] << 8 | b[i + 3]);
+            }
+            return false;
+        }
+    }
+}
