@@ -83,7 +83,7 @@ public static class Program
     /// <summary>Clicks the active object of that name as a tap would.</summary>
     public static bool Click(string name)
     {
-        if (EventSystem.current != null && !EventSystem.current.enabled) return false;
+        if (EventSystem.current == null) return false;
         GameObject g = Engine.AllObjects().FirstOrDefault(o => o.name == name && Shown(o) && Clickable(o) != null);
         if (g == null) return false;
         var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };

@@ -1,6 +1,7 @@
 // The scene files' part: what building each of the game's three scenes creates, with the references the scripts read.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -29,6 +30,7 @@ public static class Scenes
 
     static void Update()
     {
+        Root("EventSystem").AddComponent<EventSystem>();
         Root("LuaGlobal").AddComponent<LuaGlobal>();
         GameObject canvas = Root("Canvas");
         canvas.AddComponent<Canvas>();
@@ -59,6 +61,7 @@ public static class Scenes
 
     static void Login()
     {
+        Root("EventSystem").AddComponent<EventSystem>();
         GameObject global = Root("GameGlobal");
         global.AddComponent<GameGlobal>();
         global.AddComponent<NetworkClient>();
@@ -84,6 +87,7 @@ public static class Scenes
 
     static void MainGameUI()
     {
+        Root("EventSystem").AddComponent<EventSystem>();
         // Each area's panels join this scene as they come in.
         Wake();
     }

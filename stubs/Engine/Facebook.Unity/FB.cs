@@ -40,11 +40,10 @@ namespace Facebook.Unity
         public string TokenString { get; }
         public string UserId { get; }
         public IEnumerable<string> Permissions { get; }
-        public DateTime ExpirationTime { get; }
 
         internal AccessToken(string tokenString, string userId, IEnumerable<string> permissions)
         {
-            TokenString = tokenString; UserId = userId; Permissions = permissions.ToList(); ExpirationTime = DateTime.UtcNow.AddDays(60);
+            TokenString = tokenString; UserId = userId; Permissions = permissions.ToList();
         }
     }
 
@@ -83,7 +82,7 @@ namespace Facebook.Unity
             {
                 loadedFrom = Application.persistentDataPath;
                 session = value;
-                if (value == null) File.Delete(SessionFile);
+                if (value == null) { if (File.Exists(SessionFile)) File.Delete(SessionFile); }
                 else { Directory.CreateDirectory(loadedFrom); File.WriteAllLines(SessionFile, value.Permissions); }
             }
         }
@@ -98,15 +97,15 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            LogIn("LogInWithReadPermissions", permissions, callback);
+            LogIn(permissions, callback);
         }
 
         public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            LogIn("LogInWithPublishPermissions", permissions, callback);
+            LogIn(permissions, callback);
         }
 
-        static void LogIn(string call, IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+        static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             Result r = Answer();
             if (r.Error == null && !r.Cancelled)

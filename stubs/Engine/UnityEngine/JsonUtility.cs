@@ -51,7 +51,7 @@ namespace UnityEngine
         {
             if (t == null || t == typeof(object) || t == typeof(ValueType)) return Enumerable.Empty<FieldInfo>();
             return DeclaredFields(t.BaseType).Concat(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized && Serializable(f.FieldType)));
+                .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && Serializable(f.FieldType)));
         }
 
         static Type Element(Type t)

@@ -69,7 +69,7 @@ namespace UnityEngine
                     if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     object value = f.GetValue(from);
                     if (value != null && !(value is Object) && !(value is string) && !(value is IList) && !value.GetType().IsValueType
-                        && (engine || !value.GetType().IsSerializable)) continue;
+                        && !value.GetType().IsSerializable) continue;
                     f.SetValue(to, Remap(value, map));
                 }
         }

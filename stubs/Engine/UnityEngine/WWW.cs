@@ -21,7 +21,9 @@ namespace UnityEngine
 
         internal HttpContent Content()
         {
-            var multipart = new MultipartFormDataContent("----UnityWWWForm" + Guid.NewGuid().ToString("N"));
+            string boundary = "----UnityWWWForm" + Guid.NewGuid().ToString("N");
+            var multipart = new MultipartFormDataContent(boundary);
+            multipart.Headers.ContentType = MediaTypeHeaderValue.Parse("multipart/form-data; boundary=" + boundary); // unquoted, as Unity sends it
             foreach (var p in parts)
             {
                 var part = new ByteArrayContent(p.data ?? new byte[0]);
@@ -116,16 +118,14 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>A new texture each call, sized from the PNG/JPEG header; Unity's 8x8 "?" texture for other data.</summary>
+        /// <summary>A new texture each call, sized from the PNG/JPEG header (LoadImage); Unity's 8x8 "?" texture for other data.</summary>
         public Texture2D texture
         {
             get
             {
                 if (!done) return null;
-                byte[] b = data;
-                bool image = ImageSize(b, out int w, out int h);
-                var t = new Texture2D(image ? w : 8, image ? h : 8);
-                if (image) t.LoadImage(b);
+                var t = new Texture2D(8, 8);
+                t.LoadImage(data);
                 return t;
             }
         }
@@ -142,32 +142,6 @@ namespace UnityEngine
         }
 
         public void Dispose() { if (!done) cancel.Cancel(); }
-
-        static bool ImageSize(byte[] b, out int w, out int h)
-        {
-            w = h = 0;
-            if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
-            {
-                w = b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19];
-                h = b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23];
-                return w > 0 && h > 0;
-            }
-            if (b.Length < 4 || b[0] != 0xFF || b[1] != 0xD8) return false;
-            for (int i = 2; i + 9 < b.Length;)
-            {
-                if (b[i] != 0xFF) return false;
-                byte m = b[i + 1];
-                if (m == 0xFF) { i++; continue; }
-                if (m == 0x01 || m >= 0xD0 && m <= 0xD9) { i += 2; continue; }
-                if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
-                {
-                    h = b[i + 5] << 8 | b[i + 6];
-                    w = b[i + 7] << 8 | b[i + 8];
-                    return w > 0 && h > 0;
-                }
-                i += 2 + (b[i + 2] << 8 | b[i + 3]);
-            }
-            return false;
-        }
     }
 }
+
