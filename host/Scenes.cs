@@ -113,13 +113,14 @@ public static class Scenes
             GameObject go = new GameObject("Popup").AsPrefab();
             go.AddComponent<RectTransform>();
             Transform t = go.transform;
+            var title = Ui.Label("TitleText", t);
             var info = Ui.Node("InfoBox", t);
             var buy = Ui.Node("BuyInfo", t, false);
             var enter = Ui.Btn("EnterBtn", t);
             var left = Ui.Btn("LeftBtn", t);
             var right = Ui.Btn("RightBtn", t);
             go.AddComponent<PopupCtrl>()
-                .Set("TitleText", Ui.Label("TitleText", t))
+                .Set("TitleText", title)
                 .Set("InfoText", Ui.Label("InfoText", info.transform))
                 .Set("BuyInfoGo", buy)
                 .Set("DiamondCountText", Ui.Label("DiamondCount", buy.transform))

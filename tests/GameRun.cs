@@ -26,8 +26,8 @@ public sealed class GameRun : IDisposable
         Assets = Copy(Path.Combine(AppContext.BaseDirectory, "StreamingAssets"), Path.Combine(root, "assets"));
         Www = Copy(Path.Combine(AppContext.BaseDirectory, "www"), Path.Combine(root, "www"));
         Server = new GameServer(port, Www, null);
-        foreach (string f in new[] { Path.Combine(Assets, "version.manifest"), Path.Combine(Www, "version.manifest") })
-            File.WriteAllText(f, File.ReadAllText(f).Replace("127.0.0.1:8090", "127.0.0.1:" + Server.Port));
+        string local = Path.Combine(Assets, "version.manifest");
+        File.WriteAllText(local, File.ReadAllText(local).Replace("127.0.0.1:8090", "127.0.0.1:" + Server.Port));
         Directory.CreateDirectory(Data);
         Application.persistentDataPath = Data;
         Application.streamingAssetsPath = Assets;
