@@ -75,7 +75,7 @@ public class UpdateTests
             Assert.Contains("The game needs to be updated", run.Screen());
             Assert.True(run.Click("EnterBtn"));
             string store = JsonUtility.FromJson<StreamingAssetsManager.VersionManifest>(File.ReadAllText(Path.Combine(run.Www, "version.manifest"))).BigUpdateAndroidUrl;
-            Assert.Equal(new[] { store }, Application.OpenedUrls);
+            Assert.Equal(new[] { store.Replace(":8090/", ":" + run.Server.Port + "/") }, Application.OpenedUrls);
             Assert.Equal("Update", run.Scene);
         }
     }
