@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
@@ -16,7 +16,7 @@ public static class Scenes
 
     // Scene objects get their references before they wake: roots are built inactive, then switched on in order.
     static readonly List<GameObject> roots = new List<GameObject>();
-    static GameObject Root(string name)
+    internal static GameObject Root(string name)
     {
         GameObject go = Ui.Node(name, null, false);
         roots.Add(go);
@@ -85,16 +85,9 @@ public static class Scenes
         Wake();
     }
 
-    static void MainGameUI()
-    {
-        Root("EventSystem").AddComponent<EventSystem>();
-        // Each area's panels join this scene as they come in.
-        Wake();
-    }
+    internal static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 
-    static AudioClip Clip(string name) { return new AudioClip { name = name }; }
-
-    static void Loading(Transform parent)
+    internal static void Loading(Transform parent)
     {
         var overlay = Ui.Node("LoadingOverlay", parent);
         overlay.AddComponent<Image>();

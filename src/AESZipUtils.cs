@@ -8,7 +8,7 @@ using CI.QuickLZ;
 internal class AESZipUtils
 {
     //加密所使用的Key
-    private static string Key = "wRqXAwTTHEh1nQOe3udlpw==";
+    private static string Key = "d2sgfzqQVWpCE4zVY6cPpmvgO4OAfrBUfAeKG2i4byw=";
      
     /// <summary>
     /// 加密

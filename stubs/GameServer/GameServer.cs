@@ -28,7 +28,7 @@ public sealed partial class GameServer : IDisposable
 {
     public const long SeedTime = 1796119200000; // 2026-12-01T10:00:00Z
     public const string DevBaseUrl = "http://127.0.0.1:8090";
-    public static readonly byte[] Key = Convert.FromBase64String("wRqXAwTTHEh1nQOe3udlpw==");
+    public static readonly byte[] Key = Convert.FromBase64String("d2sgfzqQVWpCE4zVY6cPpmvgO4OAfrBUfAeKG2i4byw=");
     public static readonly JsonSerializerOptions Json = new() { IncludeFields = true, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
     static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGP4DwQACfsD/fteaysAAAAASUVORK5CYII=");
 
