@@ -38,6 +38,8 @@ public static partial class Scenes
         m.UI = canvas.AddComponent<MainUI>();
         m.Pages = Ui.Node("Pages", c).transform;
         m.PanelRoot = Ui.Node("PanelRoot", c).transform;
+        Ui.Add<RawImage>("Cover", c).gameObject.AddComponent<CoverMainPage>();
+        m.UI.addTexture = Ui.Node("AddTexture", c);
 
         Transform top = Ui.Node("TopBar", c).transform;
         m.UI.m_Star = Ui.Label("Stars", top);
@@ -70,7 +72,7 @@ public static partial class Scenes
         Ui.Add<PopConfirmMgr>("PopConfirmMgr", c).Set("PopupPrefab", ConfirmPrefab);
         Ui.Add<LightHintMgr>("LightHintMgr", c).Set("PopupPrefab", HintPrefab);
 
-        JoinServices(m); JoinMail(m); JoinShop(m); JoinRoom(m); JoinMissions(m); JoinSocial(m);
+        JoinServices(m); JoinShop(m); JoinRoom(m); JoinMissions(m); JoinSocial(m); JoinMail(m);
         m.UI.m_MainPage = m.Page;
         m.UI.m_PageSelectMark = m.Mark;
         m.UI.m_PopupRoot = m.PopupRoot;

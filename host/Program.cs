@@ -31,13 +31,14 @@ public static class Program
             while (input.TryDequeue(out string line))
             {
                 string[] words = line.Trim().Split(' ', 2);
-                if (words[0] == "quit") return 0;
+                if (words[0] == "quit") { PlayerPrefs.Save(); return 0; }
                 else if (words[0] == "screen") Console.Write(Screen());
                 else if (words[0] == "click" && words.Length > 1) Console.WriteLine(Click(words[1].Trim()) ? "clicked " + words[1] : "nothing to click named " + words[1]);
                 else if (words[0] != "") Console.WriteLine("commands: screen | click NAME | quit");
             }
             Thread.Sleep(15);
         }
+        PlayerPrefs.Save(); // as the player does when it quits
         return 0;
     }
 
@@ -86,6 +87,10 @@ public static class Program
         if (EventSystem.current == null) return false;
         GameObject g = Engine.AllObjects().FirstOrDefault(o => o.name == name && Shown(o) && Clickable(o) != null);
         if (g == null) return false;
+        // A tap there: the scripts' Update sees its release in the next frame, then the UI takes the click.
+        Input.mousePosition = g.transform.position;
+        Input.SetMouseButton(0, false);
+        Engine.Step();
         var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
         foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);

@@ -137,9 +137,8 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 					PlayerData.Instance.AddLikeList (item);
 				}
 			}
-			// Every item here is already in haveLike, so this loop never adds anything.
 			foreach (var item in haveLike) {
-				if (!haveLike.Contains (item)) {
+				if (!PlayerData.Instance.GetLikeListAll ().Contains (item)) {
 					PlayerData.Instance.AddLikeList (item);
 				}
 			}
@@ -153,8 +152,7 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 
 	/// <summary>
 	/// Merges system posts (type 2) into the user posts. Slots 0 and 1 are taken first, then each
-	/// remaining system post goes before the first later post it is newer than. Each of those first
-	/// two steps reads systemTempContents[0] and throws if the list is empty.
+	/// remaining system post goes before the first later post it is newer than.
 	/// </summary>
 	private void InsertComent ()
 	{

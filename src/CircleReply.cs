@@ -98,9 +98,7 @@ public class CircleReply : UILoopPlus<ReplyBean>, IPanelUIBase {
         List<string> tempBean = new List<string> (getInfo.replys);
 
         getReplyBean.Clear ();
-        // The list was cleared just above, so its count is 0 and this flag always ends up false on
-        // a refresh.
-        if (getReplyBean.Count < 20)
+        if (tempBean.Count < 20)
         {
             haveMoreText=false;
         }

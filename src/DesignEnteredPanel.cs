@@ -341,9 +341,8 @@ public class DesignEnteredPanel : MonoBehaviour
 
         WWW www = new WWW(ResourceURL.Instance.DesignUploadUrl, form);
         int waitTime = 0;
-        // The loop keeps waiting while an error is set, so a failed request never leaves here
-        // until the 30-second timeout.
-        while (!www.isDone || !string.IsNullOrEmpty(www.error))
+        // Waits up to 30 seconds for the upload to finish.
+        while (!www.isDone)
         {
             yield return new WaitForSecondsRealtime(1);
             waitTime++;

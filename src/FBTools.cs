@@ -63,6 +63,7 @@ public class FBTools : MonoBehaviour {
             else
             {
                 RequestTimes = 0;
+                if (LoadingCtrl.Instance != null) LoadingCtrl.Instance.EndLoading();
                 PopupMgr.Instance.ShowPopup(6001, 3028, 5005);
             }
         }
@@ -87,6 +88,7 @@ public class FBTools : MonoBehaviour {
                 }));
             } else {
                 RequestTimes = 0;
+                if (LoadingCtrl.Instance != null) LoadingCtrl.Instance.EndLoading();
                 PopupMgr.Instance.ShowPopup(6001, 3028, 5005);
             }
         }
@@ -120,7 +122,8 @@ public class FBTools : MonoBehaviour {
             if (LoadingCtrl.Instance != null) {
                 LoadingCtrl.Instance.EndLoading();
             }
-            PopupMgr.Instance.ShowPopup(6001, 3029, 5005);
+            // Back to the Login scene's buttons: an automatic log-in has hidden them.
+            PopupMgr.Instance.ShowPopup(6001, 3029, 5005, () => { FacebookLogout(); SceneManager.LoadScene("Login"); });
         }
     }
 
@@ -243,6 +246,7 @@ public class FBTools : MonoBehaviour {
                 }));
             } else {
                 RequestTimes = 0;
+                if (LoadingCtrl.Instance != null) LoadingCtrl.Instance.EndLoading();
                 PopupMgr.Instance.ShowPopup(6001, 3028, 5005);
             }
         }

@@ -461,10 +461,11 @@ public class HouseView : MonoBehaviour, IPanelUIBase
             }
         }
 
-        // A house with no bubble canvas leaves m_slot null. Later calls that iterate m_slot would
-        // then fail.
+        // A house with no bubble canvas is dropped, so the load reports failure.
         if (tc == null)
         {
+            GameObject.Destroy(m_houseObject);
+            m_houseObject = null;
             return;
         }
 
@@ -503,7 +504,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         }
 
         // prepare bubble
-        foreach (var b in tc.GetComponentsInChildren<HouseViewBubble>())
+        foreach (var b in tc.GetComponentsInChildren<HouseViewBubble>(true))
         {
             Slot slot = null;
             if (m_slot.TryGetValue(b.m_index, out slot))
@@ -525,7 +526,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         }
 
         // prepare label
-        foreach (var l in tc.GetComponentsInChildren<HouseViewLabel>())
+        foreach (var l in tc.GetComponentsInChildren<HouseViewLabel>(true))
         {
             Slot slot = null;
             if (m_slot.TryGetValue(l.m_index, out slot))
@@ -1014,7 +1015,8 @@ public class HouseView : MonoBehaviour, IPanelUIBase
 
         m_houseCoroutine = null;
 
-        UpdateView();
+        if (m_houseObject != null)
+            UpdateView();
 
         if (finishCallback != null)
         {
@@ -1816,7 +1818,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
 
         foreach (var c in m_slot.Values)
         {
-            if (c.m_needPurchase)
+            if (c.m_needPurchase && c.m_furnitureMeta != null)
             {
                 if (TypeIconMeta.IsSlotOptional(c.m_slot.m_index))
                     optionalNeedPurchase = true;

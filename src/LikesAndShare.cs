@@ -205,7 +205,7 @@ public class LikesAndShare : UILoopPlus<ReplyBean>, IPanelUIBase
         };
         //收到的回复数据
         string sendStr1 = JsonUtility.ToJson(_send);
-        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr1, Init);
+        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr1, AddList);
     }
 
     //接收额外数据

@@ -29,7 +29,7 @@ public class LikesAndShareLabel : MonoBehaviour
 	{
 		rectData = getData;
 		headImage.texture = defultImg;
-        RemoteTextureManager.Instance.AddUserPhotoTask(getData.path, getData.fbid,null,(Texture2D img)=>
+        RemoteTextureManager.Instance.AddUserPhotoTask(getData.path, getData.fbid,headImage.gameObject,(Texture2D img)=>
         {
             headImage.texture = img;
         });
@@ -120,7 +120,7 @@ public class LikesAndShareLabel : MonoBehaviour
 		{
 			type = 1,
 			valueId = rectData.userId,
-			ids = new long[0]
+			ids = new long[] { rectData.userId }
 		};
 		string sendStr = JsonUtility.ToJson(_receiver);
 		NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", sendStr, ShowPanel);

@@ -159,8 +159,9 @@ public class MailCtr : MonoBehaviour {
     private void Read(bool isRead)
     {
         m_ReadIcon.gameObject.SetActive(isRead);   
+        m_UnreadIcon.gameObject.SetActive(!isRead);
         m_ReadBackground.SetActive(isRead);
-        m_WhiteBackground.SetActive(isRead);
+        m_WhiteBackground.SetActive(!isRead);
     }
     public void ShowMailInfo()
     {

@@ -54,6 +54,7 @@ public class MissionHistoryMgr : UILoopPlus<MissionMeta>, IPanelUIBase
 		// Voting entries must come before finished ones, because the header control assumes the
 		// past section follows the voting section.
 		CellList.AddRange(VoteEndList);
+		CleanCell();
 		InitUILoop(CellList);
 	}
 

@@ -70,8 +70,7 @@ public class MissionHistoryVotingSeriesCell : MissionHistoryCellBase
 	private List<RectTransform> IconRtList = new List<RectTransform>();
 
     /// <summary>
-    /// Icons are instantiated under IconParent without removing the old ones, so calling Init twice
-    /// on one cell adds a second row.
+    /// A recycled cell's old icons are removed before the new row is instantiated under IconParent.
     /// </summary>
     public void Init(MissionMeta Mission)
 	{
@@ -87,6 +86,7 @@ public class MissionHistoryVotingSeriesCell : MissionHistoryCellBase
 		this.AllNumber = 0;
 		this.CurrentNumber = 0;
 		this.IconRtList.Clear();
+		foreach (Transform Old in this.IconParent) UnityEngine.Object.Destroy(Old.gameObject);
 		foreach (MissionMeta Tmp in MissionList)
 		{
 			this.AllNumber++;

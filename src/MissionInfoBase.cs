@@ -67,6 +67,7 @@ public class MissionInfoBase : MonoBehaviour
 	{
         this.MyMission = Mission;
         this.BaseRefresh();
+        this.CleanCell(this.CellParent);
         // Resets the horizontal scroll of the reward list to the start.
         RectTransform cellParent = this.CellParent;
         Vector3 localPosition = this.CellParent.localPosition;

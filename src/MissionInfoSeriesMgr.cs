@@ -73,6 +73,7 @@ public class MissionInfoSeriesMgr : MissionInfoBase, IPanelUIBase
         // Resets the horizontal position of the prize row so a previously scrolled row starts at
         // its left edge.
         SeriesPrizeCellParent.localPosition = new Vector3(0, SeriesPrizeCellParent.localPosition.y, SeriesPrizeCellParent.localPosition.z);
+        CleanCell(SeriesPrizeCellParent);
         CellWidth = SeriesPrizePrefab.GetComponent<RectTransform>().sizeDelta.x;
 
         List<MissionMeta> SeriesList = new List<MissionMeta>();

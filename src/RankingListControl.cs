@@ -37,6 +37,7 @@ public class RankingListControl : MonoBehaviour
         }
         else
         {
+            friendRanking.SetActive(true);
             var friendRankingList = friends.OrderByDescending(item => { return (item.stars / 100f); }).ThenByDescending(item => { return item.exp; }).ThenByDescending(item => { return item.userId; }).ToList();
             friendRanking.GetComponent<RankingListChildControl>().Init(PackingData(friendRankingList, RankingType.friend), RankingType.friend);
         }

@@ -36,9 +36,9 @@ public class RankingWorksList : UILoopPlus<DesignBean>
         //刷新中间任务文字显示
         foreach (Transform unit in desParent)
         {
-            // Only cells between the two boards set the title; if several are between them, the
-            // last child in order wins.
-            if (unit.position.x > LeftBoard.position.x && unit.position.x < RightBoard.position.x)
+            // Only cells between the two boards set the title (the "NonePicObj" placeholder is no
+            // cell); if several are between them, the last child in order wins.
+            if (unit.GetComponent<RankingWorksListRect>() != null && unit.position.x > LeftBoard.position.x && unit.position.x < RightBoard.position.x)
             {
                 int MissionID = unit.GetComponent<RankingWorksListRect>().rectDesignData.missionId;
                 //0判定，-1或其他：没有任务希望物品

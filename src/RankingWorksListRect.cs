@@ -20,10 +20,10 @@ public class RankingWorksListRect : MonoBehaviour
 
     void OnDisable()
     {
-        // Disabling the cell calls CancelTask with null on the texture manager.
+        // Disabling the cell cancels its own picture tasks (those queued with this cell as owner).
         if (RemoteTextureManager.Instance != null)
         {
-            RemoteTextureManager.Instance.CancelTask(null);
+            RemoteTextureManager.Instance.CancelTask(gameObject);
         }
     }
 
@@ -34,7 +34,7 @@ public class RankingWorksListRect : MonoBehaviour
 
             getDesignData.path,
             false,
-            null,
+            gameObject,
             img => { workImg.texture = img; });
         //数据初始化
         //获取作品数据
@@ -52,7 +52,7 @@ public class RankingWorksListRect : MonoBehaviour
 
             rectUserData.path,
             rectUserData.fbid,
-            null,
+            gameObject,
             img => { headImg.texture = img; });
         // Type 1 shows only the right button, type 2 only the left, and any other value shows
         // neither.

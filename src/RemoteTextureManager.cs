@@ -293,6 +293,8 @@ public class RemoteTextureManager : MonoBehaviour
         if (m_coroutine == null)
         {
             m_coroutine = StartCoroutine(RunTask());
+            // A run served wholly from memory has already ended; nothing is left running.
+            if (curTask == null) m_coroutine = null;
         }
     }
 

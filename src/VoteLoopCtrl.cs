@@ -44,6 +44,7 @@ public class VoteLoopCtrl : UILoopPlus<VoteGroupData>
 
         RepetitionGetNum = 0;
 
+        CleanCell();
         RequestVoteList(RequestCount);
     }
 

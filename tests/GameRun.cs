@@ -11,7 +11,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public sealed class GameRun : IDisposable
+public sealed partial class GameRun : IDisposable
 {
     public readonly GameServer Server;
     public readonly string Data, Assets, Www;
@@ -26,8 +26,8 @@ public sealed class GameRun : IDisposable
         Assets = Copy(Path.Combine(AppContext.BaseDirectory, "StreamingAssets"), Path.Combine(root, "assets"));
         Www = Copy(Path.Combine(AppContext.BaseDirectory, "www"), Path.Combine(root, "www"));
         Server = new GameServer(port, Www, null);
-        string local = Path.Combine(Assets, "version.manifest");
-        File.WriteAllText(local, File.ReadAllText(local).Replace("127.0.0.1:8090", "127.0.0.1:" + Server.Port));
+        foreach (string local in new[] { Path.Combine(Assets, "version.manifest"), Path.Combine(Assets, "url.json") })
+            File.WriteAllText(local, File.ReadAllText(local).Replace("127.0.0.1:8090", "127.0.0.1:" + Server.Port));
         Directory.CreateDirectory(Data);
         Application.persistentDataPath = Data;
         Application.streamingAssetsPath = Assets;
@@ -43,8 +43,14 @@ public sealed class GameRun : IDisposable
         StreamingAssetsManager.luaList.Clear();
         StreamingAssetsManager.version = null;
         typeof(MetaManager).GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        typeof(ResourceURL).GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        MainUI.CanGotoOtherPage = true;
+        Facebook.Unity.FB.NextResult = null;
+        typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
+        typeof(Facebook.Unity.FB).GetField("loadedFrom", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         Debug.Lines.Clear();
         Application.OpenedUrls.Clear();
+        typeof(PlayerPrefs).GetField("values", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null); // read again from disk
     }
 
     static string Copy(string from, string to)
@@ -56,6 +62,17 @@ public sealed class GameRun : IDisposable
             File.Copy(f, target);
         }
         return to;
+    }
+
+    /// <summary>Logs in with a stored account (a seed player) as a returning player does, and waits for the main screen.</summary>
+    public void LoginAs(long userId, string pass)
+    {
+        Assert.True(Until(() => Scene == "Login" && Screen().Contains("Version:") && Click("AccountLoginBtn")));
+        PlayerPrefs.SetString("UserId", userId.ToString());
+        PlayerPrefs.SetString("Password", pass);
+        Assert.True(Click("RightBtn"));
+        Assert.True(Until(() => Scene == "MainGameUI" && Screen().Contains("MapTab")));
+        Engine.Step();
     }
 
     public string Scene { get { return SceneManager.GetActiveScene().name; } }
@@ -74,6 +91,7 @@ public sealed class GameRun : IDisposable
 
     public void Dispose()
     {
+        PlayerPrefs.Save(); // as the player does when it quits
         Engine.Reset();
         Server.Dispose();
     }

@@ -48,6 +48,8 @@ public sealed partial class GameServer : IDisposable
     public Dictionary<string, Func<Call, object>> Faces { get; } = new();
     /// <summary>Faces that need no session.</summary>
     public HashSet<string> OpenFaces { get; } = new() { "login_none", "login_account", "login_bind" };
+    /// <summary>Test hook: sees every call before its answer goes out and may change it (an error state, successful=false, needClose) or throw (no answer).</summary>
+    public Action<Call> Tamper;
 
     readonly HttpListener listener = new();
     readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
@@ -57,7 +59,7 @@ public sealed partial class GameServer : IDisposable
         WwwRoot = Path.GetFullPath(wwwRoot ?? Path.Combine(AppContext.BaseDirectory, "www"));
         seedFile ??= Path.Combine(AppContext.BaseDirectory, "seed.json");
         State = File.Exists(seedFile) ? JsonSerializer.Deserialize<ServerState>(File.ReadAllText(seedFile), Json) : new ServerState();
-        AddFaces();
+        AddFaces(); AddServiceFaces(); AddMailFaces(); AddShopFaces(); AddRoomFaces(); AddMissionFaces(); AddSocialFaces();
         if (port == 0) { var l = new TcpListener(IPAddress.Loopback, 0); l.Start(); port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop(); }
         Port = port;
         BaseUrl = $"http://127.0.0.1:{port}";
@@ -65,6 +67,14 @@ public sealed partial class GameServer : IDisposable
         listener.Start();
         Task.Run(Loop);
     }
+
+    // Each area's faces, in its own file (Faces.<Area>.cs).
+    partial void AddServiceFaces();
+    partial void AddMailFaces();
+    partial void AddShopFaces();
+    partial void AddRoomFaces();
+    partial void AddMissionFaces();
+    partial void AddSocialFaces();
 
     public void Dispose() { try { listener.Close(); } catch { } }
 
@@ -170,6 +180,7 @@ public sealed partial class GameServer : IDisposable
             var p = call.Player;
             if (p != null) (call.Back.redPoint, call.Back.mailCount) = (RedPoint(p), State.mails.Count(m => m.userId == p.userId && m.state == 0));
             call.Back.systemTime = Now;
+            Tamper?.Invoke(call);
         }
         var json = JsonSerializer.Serialize(call.Back, Json);
         return (Encoding.UTF8.GetBytes(plain ? json : Encode(json)), $"{call.Player?.userId} {(call.Back.successful ? call.Back.state : "failed")}");

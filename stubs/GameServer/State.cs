@@ -1,7 +1,7 @@
 // Stands in for the game server's database: the in-memory state, seeded from seed.json (field names as in the game's beans).
 namespace GameServerStub;
 
-public sealed class ServerState
+public sealed partial class ServerState
 {
     /// <summary>Template for a newly registered player (userId, name, pass, session are filled in).</summary>
     public Player newPlayer = new();
@@ -19,7 +19,7 @@ public sealed class ServerState
 
 public sealed class Stock { public int itemId, itemCount; public long time; }
 
-public sealed class Player
+public sealed partial class Player
 {
     public long userId;
     public string name, pass, fbid = "", deviceId, guide = "0000000000:0000000", path = "9527";

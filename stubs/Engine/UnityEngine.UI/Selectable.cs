@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.UI selectables (Selectable, ColorBlock, Button, Toggle, InputField): a click is onClick.Invoke() or OnPointerClick.
+// Stands in for UnityEngine.UI selectables (Selectable, ColorBlock, Button, Toggle, ToggleGroup, InputField): a click is onClick.Invoke() or OnPointerClick.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -46,9 +46,31 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
-        // onValueChanged fires only when the value changes.
-        public bool isOn { get => m_IsOn; set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
+        [SerializeField] ToggleGroup m_Group;
+        public ToggleGroup group { get => m_Group; set { m_Group?.toggles.Remove(this); m_Group = value; value?.toggles.Add(this); } }
+        // onValueChanged fires only when the value changes. In an active group, turning one on turns the others off
+        // (they hear it first), and the last one on stays on unless the group allows none.
+        public bool isOn
+        {
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value) return;
+                bool grouped = m_Group != null && m_Group.isActiveAndEnabled;
+                if (!value && grouped && !m_Group.allowSwitchOff && !m_Group.toggles.Exists(t => t != this && t.m_IsOn)) return;
+                m_IsOn = value;
+                if (value && grouped) foreach (Toggle t in m_Group.toggles.ToArray()) if (t != this) t.isOn = false;
+                onValueChanged.Invoke(value);
+            }
+        }
         public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        [SerializeField] bool m_AllowSwitchOff;
+        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
+        internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
     }
 
     public class InputField : Selectable

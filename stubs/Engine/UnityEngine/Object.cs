@@ -90,6 +90,13 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(Remap(item, map));
                 return copy;
             }
+            // A [Serializable] plain class is serialized by value: the clone gets its own copy.
+            if (!(value is Object) && !(value is string) && !value.GetType().IsValueType && value.GetType().IsSerializable)
+            {
+                object copy = Activator.CreateInstance(value.GetType(), true);
+                CopyFields(value, copy, map);
+                return copy;
+            }
             return value;
         }
 
@@ -237,11 +244,12 @@ namespace UnityEngine
             Collect(list, includeInactive);
             return list.ToArray();
         }
-        void Collect<T>(List<T> list, bool includeInactive)
+        // As in Unity, the object it is called on is searched even when inactive; its children only when active.
+        void Collect<T>(List<T> list, bool includeInactive, bool self = true)
         {
-            if (!includeInactive && !activeInHierarchy) return;
+            if (!includeInactive && !self && !activeInHierarchy) return;
             list.AddRange(GetComponents<T>());
-            foreach (Transform child in transform.children) child.gameObject.Collect(list, includeInactive);
+            foreach (Transform child in transform.children) child.gameObject.Collect(list, includeInactive, false);
         }
         public T GetComponentInParent<T>()
         {

@@ -66,14 +66,16 @@ namespace UnityEngine
         static readonly HashSet<int> held = new HashSet<int>(), down = new HashSet<int>(), up = new HashSet<int>();
         static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         static int frame = -1;
-        static void Expire() { if (frame != Time.frameCount) { down.Clear(); up.Clear(); keysUp.Clear(); frame = Time.frameCount; } }
-        /// <summary>Host: press or release a mouse button for this frame.</summary>
+        // What the host feeds between frames belongs to the next frame, and is gone in the one after.
+        static void Expire() { if (frame < Time.frameCount) { down.Clear(); up.Clear(); keysUp.Clear(); frame = Time.frameCount; } }
+        static void Feed() { Expire(); frame = Time.frameCount + 1; }
+        /// <summary>Host: press or release a mouse button for the next frame.</summary>
         public static void SetMouseButton(int button, bool pressed)
         {
-            Expire();
+            Feed();
             if (pressed) { held.Add(button); down.Add(button); } else { held.Remove(button); up.Add(button); }
         }
-        public static void ReleaseKey(KeyCode key) { Expire(); keysUp.Add(key); }
+        public static void ReleaseKey(KeyCode key) { Feed(); keysUp.Add(key); }
         public static bool GetMouseButton(int button) { return held.Contains(button); }
         public static bool GetMouseButtonDown(int button) { Expire(); return down.Contains(button); }
         public static bool GetMouseButtonUp(int button) { Expire(); return up.Contains(button); }

@@ -1,0 +1,22 @@
+// Harness helpers for the social screens: typing into a field, and tapping a button of the card that shows a text.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public sealed partial class GameRun
+{
+    /// <summary>Types text into the shown input field of that name.</summary>
+    public void Type(string field, string text) { Engine.AllObjects().First(o => o.name == field && o.activeInHierarchy).GetComponent<InputField>().text = text; }
+
+    /// <summary>Taps the button of that name nearest to the shown text (the one of its card or row).</summary>
+    public bool ClickIn(string text, string name)
+    {
+        if (EventSystem.current == null) return false;
+        Text label = Engine.AllObjects().Select(o => o.GetComponent<Text>()).FirstOrDefault(t => t != null && t.text == text && t.gameObject.activeInHierarchy);
+        for (Transform t = label?.transform; t != null; t = t.parent)
+            foreach (Button b in t.GetComponentsInChildren<Button>())
+                if (b.name == name) { b.onClick.Invoke(); return true; }
+        return false;
+    }
+}

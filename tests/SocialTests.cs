@@ -1,0 +1,144 @@
+using System.Linq;
+using GameServerStub;
+using Xunit;
+
+public class SocialTests
+{
+    static GameRun Start(System.Action<ServerState> seed = null)
+    {
+        var run = new GameRun();
+        seed?.Invoke(run.Server.State);
+        run.LoginAs(100001, "alice-pass");
+        return run;
+    }
+    static Player Alice(GameRun run) => run.Server.State.Player(100001);
+    // taps as a person does, once the screen takes taps again (input is off while a request is out)
+    static void Press(GameRun run, params string[] names) { foreach (string n in names) Assert.True(run.Until(() => run.Click(n)), n); }
+    static void PressIn(GameRun run, string text, string name) { Assert.True(run.Until(() => run.ClickIn(text, name)), name); }
+
+    [Fact]
+    public void FriendsPageFollowsAndUnfollows()
+    {
+        using var run = Start();
+        Press(run, "FriendsTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Bruno\"")));
+        Press(run, "PlayersTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Chiara\"")));
+        PressIn(run, "Chiara", "FollowButton");
+        Assert.True(run.Until(() => Alice(run).friends.Contains(100003)));
+        Assert.Contains("FollowedMark", run.Screen());
+        Press(run, "FollowingTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Chiara\"")));
+        // unfollow asks twice
+        PressIn(run, "Bruno", "UnfollowButton");
+        Press(run, "ConfirmButton", "RightBtn");
+        Assert.True(run.Until(() => !run.Screen().Contains("PlayerName: \"Bruno\"")));
+        Assert.DoesNotContain(100002L, Alice(run).friends);
+        Press(run, "PlayersTab");
+        Assert.True(run.Until(() => run.Screen().Contains("HistoryTitle") && run.Screen().Contains("PlayerName: \"Bruno\"")));
+    }
+
+    [Fact]
+    public void FollowIsRefusedAtTheFriendLimit()
+    {
+        using var run = Start(s =>
+        {
+            for (int i = 0; i < 49; i++) { s.players.Add(new Player { userId = 200000 + i, name = "P" + i }); s.Player(100001).friends.Add(200000 + i); }
+        });
+        Press(run, "FriendsTab", "PlayersTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Chiara\"")));
+        PressIn(run, "Chiara", "FollowButton");
+        Assert.True(run.Until(() => run.Screen().Contains("You follow as many players as you can.")));
+        run.Until(() => false, 0.5f);
+        Assert.Equal(50, Alice(run).friends.Count);
+        Assert.DoesNotContain("FollowedMark", run.Screen());
+    }
+
+    [Fact]
+    public void CircleShowsFriendsPostsTakesLikesAndComments()
+    {
+        using var run = Start();
+        Press(run, "CircleTab");
+        Assert.True(run.Until(() => run.Screen().Contains("Reading corner")));
+        string s = run.Screen();
+        Assert.Contains("My first room", s);
+        Assert.DoesNotContain("Chiara's study", s); // only friends' and own posts
+        Assert.Contains("UnlikeButton", s); // the system post Alice liked
+        Content post = run.Server.State.contents.First(x => x.contentId == 4);
+        PressIn(run, "Reading corner", "LikeButton");
+        Assert.True(run.Until(() => post.likes == 1));
+        PressIn(run, "Reading corner", "UnlikeButton");
+        Assert.True(run.Until(() => post.likes == 0));
+
+        PressIn(run, "Winter Lodge", "LikesList");
+        Assert.True(run.Until(() => run.Screen().Contains("LikesPanelTitle: \"Likes\"") && run.Screen().Contains("PlayerName: \"Bruno\"")));
+        Press(run, "BackButton");
+
+        PressIn(run, "Reading corner", "CommentButton");
+        Assert.True(run.Until(() => run.Screen().Contains("CommentInput")));
+        run.Type("CommentInput", new string('a', 201));
+        Assert.True(run.Until(() => run.Screen().Contains("Comments can have at most 200 characters.")));
+        Assert.Contains("[input: \"" + new string('a', 200) + "\"]", run.Screen());
+        run.Type("CommentInput", "Nice shelves");
+        Press(run, "SendButton");
+        Assert.True(run.Until(() => run.Screen().Contains("CommentText: \"Nice shelves\"")));
+        Assert.Equal(1, post.replys);
+        // an own comment is deleted after two confirms
+        PressIn(run, "Nice shelves", "DeleteCommentButton");
+        Press(run, "ConfirmButton", "RightBtn");
+        Assert.True(run.Until(() => !run.Screen().Contains("Nice shelves")));
+        Assert.Equal(0, post.replys);
+    }
+
+    [Fact]
+    public void FeedMergesASingleSystemPostAboveThePlayersPosts()
+    {
+        using var run = Start(s => s.contents.RemoveAll(x => x.contentId == 2));
+        Press(run, "CircleTab");
+        Assert.True(run.Until(() => run.Screen().Contains("My first room")));
+        string s = run.Screen();
+        Assert.True(s.IndexOf("Winter Lodge") < s.IndexOf("Reading corner") && s.IndexOf("Reading corner") < s.IndexOf("My first room"));
+        Assert.DoesNotContain("Chiara's study", s);
+    }
+
+    [Fact]
+    public void OwnProfileRenamesShowsWorksAndInventoryAndTakesAPhoto()
+    {
+        using var run = Start();
+        Press(run, "ProfileTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Alice\"") && run.Screen().Contains("My first room")));
+        Press(run, "RenameButton");
+        run.Type("NameInput", "Alicia");
+        Press(run, "RenameOkButton");
+        Assert.True(run.Until(() => Alice(run).name == "Alicia" && run.Screen().Contains("PlayerName: \"Alicia\"")));
+        Press(run, "ListViewToggle");
+        Assert.True(run.Until(() => run.Screen().Contains("WorkButton")));
+        Press(run, "InventoryToggle");
+        Assert.True(run.Until(() => run.Screen().Split("FurnitureButton").Length == 3));
+        Press(run, "PhotoButton");
+        Assert.True(run.Until(() => Alice(run).path == "100001"));
+        Assert.True(run.Server.Uploads.ContainsKey("photo/100001.jpg"));
+    }
+
+    [Fact]
+    public void OtherProfileFollowsUnfollowsAndOpensADesign()
+    {
+        using var run = Start();
+        Press(run, "FriendsTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Bruno\"")));
+        PressIn(run, "Bruno", "ProfileButton");
+        Assert.True(run.Until(() => run.Screen().Contains("ReportButton") && run.Screen().Contains("Reading corner")));
+        // cancel on the second confirm keeps the follow
+        Press(run, "UnfollowButton", "ConfirmButton", "LeftBtn");
+        run.Until(() => false, 0.5f);
+        Assert.Contains(100002L, Alice(run).friends);
+        Press(run, "UnfollowButton", "ConfirmButton", "RightBtn");
+        Assert.True(run.Until(() => !Alice(run).friends.Contains(100002) && run.Screen().Contains("FollowButton")));
+        Press(run, "FollowButton");
+        Assert.True(run.Until(() => Alice(run).friends.Contains(100002) && run.Screen().Contains("UnfollowButton")));
+        PressIn(run, "Reading corner", "PostPicture");
+        Assert.True(run.Until(() => run.Screen().Contains("CreatorName: \"Bruno\"") && run.Screen().Contains("FurnitureButton")));
+        Press(run, "BackButton", "InventoryToggle");
+        Assert.True(run.Until(() => run.Screen().Contains("FurnitureButton")));
+    }
+}
