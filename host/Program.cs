@@ -84,13 +84,14 @@ public static class Program
     /// <summary>Clicks the active object of that name as a tap would.</summary>
     public static bool Click(string name)
     {
-        if (EventSystem.current == null) return false;
-        GameObject g = Engine.AllObjects().FirstOrDefault(o => o.name == name && Shown(o) && Clickable(o) != null);
+        Func<GameObject> find = () => Engine.AllObjects().FirstOrDefault(o => o.name == name && Shown(o) && Clickable(o) != null);
+        GameObject g = EventSystem.current == null ? null : find();
         if (g == null) return false;
-        // A tap there: the scripts' Update sees its release in the next frame, then the UI takes the click.
+        // A tap there: the scripts' Update sees its release in the next frame, then the UI takes the click on what is there.
         Input.mousePosition = g.transform.position;
         Input.SetMouseButton(0, false);
         Engine.Step();
+        if ((g = find()) == null) return true;
         var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
         foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
         foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);

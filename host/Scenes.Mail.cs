@@ -25,7 +25,7 @@ public static partial class Scenes
 
         ResultsMailMgr result = m.Panel<ResultsMailMgr>("ResultMail");
         Transform r = result.transform;
-        StarsCtr stars = Ui.Add<StarsCtr>("Stars", r);
+        StarsCtr stars = Ui.Add<StarsCtr>("ResultStars", r);
         var fills = new List<FilledImage>();
         var shines = new List<FilledImage>();
         for (int i = 0; i < 5; i++)
@@ -45,7 +45,7 @@ public static partial class Scenes
         TopDesignsMgr tops = Ui.Add<TopDesignsMgr>("TopDesigns", r);
         Transform top = Ui.Btn("TopDesign", tops.transform).transform;
         tops.Set("m_grid0", top.gameObject.AddComponent<TopDesignCtr>().Set("m_Icon", Ui.Add<RawImage>("TopDesignPicture", top)).Set("m_Loading", Ui.Node("Loading", top)));
-        result.Set("m_DesignBeanName", Ui.Label("MissionName", r)).Set("m_Icon", Ui.Add<RawImage>("DesignPicture", r)).Set("m_Loading", Ui.Node("Loading", r))
+        result.Set("m_DesignBeanName", Ui.Label("ResultMission", r)).Set("m_Icon", Ui.Add<RawImage>("DesignPicture", r)).Set("m_Loading", Ui.Node("Loading", r))
             .Set("m_StarsCtr", stars).Set("m_PrizesMgr", prizes).Set("m_PlayerStars", Ui.Label("PlayerStars", r)).Set("m_TopDesingsMgr", tops)
             .Set("m_ShareBtn", Ui.Btn("ShareResult", r, "Share"));
 
@@ -69,11 +69,11 @@ public static partial class Scenes
         RectTransform days = Ui.Node("Days", checkIn.transform).GetComponent<RectTransform>();
         checkIn.Set("ContentRt", days).desParent = days;
         checkIn.personPerfabe = CheckInDay;
-        Wired(Ui.Btn("CloseCheckIn", checkIn.transform, "Close"), checkIn, "ClosePopup");
+        Ui.Btn("CloseCheckIn", checkIn.transform, "Close").onClick.AddListener(checkIn.ClosePopup);
 
         GiftPopupMgr giftPopup = m.Popup<GiftPopupMgr>("GiftPopup");
-        Wired(Ui.Btn("GiftBuyButton", giftPopup.transform, "Buy"), giftPopup, "ShowPayPopup");
-        Wired(Ui.Btn("CloseGift", giftPopup.transform, "Close"), giftPopup, "HidePopup");
+        Ui.Btn("GiftBuyButton", giftPopup.transform, "Buy").onClick.AddListener(giftPopup.ShowPayPopup);
+        Ui.Btn("CloseGift", giftPopup.transform, "Close").onClick.AddListener(giftPopup.HidePopup);
 
         // the map's sign-in button carries the check-in red dot (the map page is joined before this part)
         Transform signIn = m.Page[2].transform.Find("SignInButton");

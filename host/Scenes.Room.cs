@@ -268,7 +268,7 @@ public static partial class Scenes
         u.m_BuyDiamondTotal = Ui.Label("AllDiamondsTotal", p).gameObject;
         u.m_BuyAll = Ui.Btn("BuyAllButton", p, "Buy all");
         u.m_BuyAll.onClick.AddListener(u.BuyAll);
-        u.m_BackBtn = Ui.Btn("ContinueButton", p, "Back");
+        u.m_BackBtn = Ui.Btn("UnboughtBackButton", p, "Back");
         u.m_BackBtn.onClick.AddListener(u.Continue);
         Ui.Btn("CloseUnbought", p, "Close").onClick.AddListener(u.Close);
     }
@@ -298,9 +298,9 @@ public static partial class Scenes
         e.m_Time = Ui.Label("VoteTime", p);
         e.m_HouseImage = Ui.Add<RawImage>("DesignImage", p);
         e.m_Score = Ui.Label("Worth", p).gameObject;
-        e.m_Money = Ui.Label("RewardCash", p).gameObject;
-        e.m_Diamond = Ui.Label("RewardDiamonds", p).gameObject;
-        e.m_Stamina = Ui.Label("RewardKeys", p).gameObject;
+        e.m_Money = Ui.Label("DesignCash", p).gameObject;
+        e.m_Diamond = Ui.Label("DesignDiamonds", p).gameObject;
+        e.m_Stamina = Ui.Label("DesignKeys", p).gameObject;
         e.m_SeriesMission = Ui.Node("Series", p);
         e.m_Series0 = Ui.Add<Image>("SeriesStep", Ui.Node("SeriesSteps", e.m_SeriesMission.transform).transform).gameObject;
         Ui.Add<Image>("SeriesIcon", e.m_Series0.transform);

@@ -50,8 +50,7 @@ public static partial class Scenes
         GameObject guides = Ui.Node("Guides", c);
         GameObject hint = Ui.Btn("GuideHint", guides.transform).gameObject;
         hint.SetActive(false);
-        hint.AddComponent<GuidesLigntingHint>();
-        var h = hint.GetComponent<GuidesLigntingHint>();
+        var h = hint.AddComponent<GuidesLigntingHint>();
         h.title = Ui.Label("GuideHintTitle", hint.transform); h.hintText = Ui.Label("GuideHintText", hint.transform); h.clickText = Ui.Label("GuideHintTap", hint.transform);
         var steps = new List<GameObject>
         {

@@ -23,6 +23,7 @@ public class CheckinsSystem : UILoop<int>
         // not.
         if (openTime.Month == NetworkClient.Instance.SystemTime.Month && openTime.Day != NetworkClient.Instance.SystemTime.Day)
         {
+            openTime = NetworkClient.Instance.SystemTime;
             SetDayList();
         }
     }

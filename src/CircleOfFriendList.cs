@@ -103,7 +103,8 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 
 	private void GetContentsData (BackBean ReceivetData)
 	{
-		if (!NetworkClient.Instance.IsRequestSucceed (ReceivetData)) {
+		// The page may have been left while the posts were on their way; the next visit loads them again.
+		if (!NetworkClient.Instance.IsRequestSucceed (ReceivetData) || GetComponentInParent<CircleOfFriend> () == null) {
 			return;
 		}
 		ContentInfoBack getContent = JsonUtility.FromJson<ContentInfoBack> (ReceivetData.backStr);
@@ -137,7 +138,7 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 					PlayerData.Instance.AddLikeList (item);
 				}
 			}
-			foreach (var item in haveLike) {
+			foreach (var item in systemHaveLike) {
 				if (!PlayerData.Instance.GetLikeListAll ().Contains (item)) {
 					PlayerData.Instance.AddLikeList (item);
 				}
@@ -159,11 +160,11 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 		// Computed before the merge. If the user-post count is not a multiple of 10 (for example
 		// 23), the last page has been reached and leftover system posts are appended at the end.
 		bool isOver = CountBean (combineContents) % 10 != 0 || combineContents.Count == 0;
-		if (combineContents.Count > 0 && combineContents [0].type != 2) {
+		if (combineContents.Count > 0 && combineContents [0].type != 2 && systemTempContents.Count > 0) {
 			combineContents.Insert (0, systemTempContents [0]);
 			systemTempContents.RemoveAt (0);
 		}
-		if (combineContents.Count > 1 && combineContents [1].type != 2) {
+		if (combineContents.Count > 1 && combineContents [1].type != 2 && systemTempContents.Count > 0) {
 			combineContents.Insert (1, systemTempContents [0]);
 			systemTempContents.RemoveAt (0);
 		}

@@ -89,9 +89,15 @@ public class FBTools : MonoBehaviour {
             } else {
                 RequestTimes = 0;
                 if (LoadingCtrl.Instance != null) LoadingCtrl.Instance.EndLoading();
-                PopupMgr.Instance.ShowPopup(6001, 3028, 5005);
+                PopupMgr.Instance.ShowPopup(6001, 3028, 5005, BackToLogin);
             }
         }
+    }
+
+    // Back to the Login scene's buttons, which the automatic log-in has hidden.
+    void BackToLogin() {
+        FacebookLogout();
+        SceneManager.LoadScene("Login");
     }
 
     void SignInCallback(ILoginResult result) {
@@ -122,8 +128,7 @@ public class FBTools : MonoBehaviour {
             if (LoadingCtrl.Instance != null) {
                 LoadingCtrl.Instance.EndLoading();
             }
-            // Back to the Login scene's buttons: an automatic log-in has hidden them.
-            PopupMgr.Instance.ShowPopup(6001, 3029, 5005, () => { FacebookLogout(); SceneManager.LoadScene("Login"); });
+            PopupMgr.Instance.ShowPopup(6001, 3029, 5005, BackToLogin);
         }
     }
 

@@ -127,7 +127,7 @@ public class OtherDesignBlogMgr : DesignBlogBase, IPanelUIBase
         // other.
         PopConfirmMgr.Instance.ShowPopup(5024, 5006, () =>
         {
-            PopupMgr.Instance.ShowPopup(6001, 3025, 5006, 5005, () =>
+            PopupMgr.Instance.ShowPopup(6001, 3025, 5006, 5005, ok: () =>
             {
                 SendFriendData(3);
             });

@@ -14,7 +14,8 @@ public sealed partial class GameRun
     /// <summary>Taps the shown object of that name whose T matches, as a person taps one of several alike.</summary>
     public bool Tap<T>(string name, Func<T, bool> which) where T : Component
     {
-        Engine.Step();
+        Engine.Step(); // no tap lands in the frame that showed its target
+        Until(() => EventSystem.current != null, 5); // input is off while a request is out
         GameObject g = Engine.AllObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy && o.GetComponent<T>() is T c && which(c));
         if (g == null || EventSystem.current == null) return false;
         g.GetComponent<Button>().onClick.Invoke();
@@ -36,8 +37,6 @@ public sealed partial class GameRun
     {
         if (House.CurrentSlot != slot) Assert.True(TapBubble(slot));
         Assert.True(TapTile(list, id));
-        bool ok = Until(() => !Bubble(slot).activeSelf);
-        if (!ok) System.IO.File.WriteAllText("/tmp/rt/d.txt", Screen() + string.Join("\n", Debug.Lines));
-        Assert.True(ok);
+        Assert.True(Until(() => !Bubble(slot).activeSelf, 40));
     }
 }

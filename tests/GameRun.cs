@@ -75,6 +75,8 @@ public sealed partial class GameRun : IDisposable
         Engine.Step();
     }
 
+    /// <summary>A copy of the server's request log, safe while requests still come in.</summary>
+    public List<string> Requests { get { lock (Server.Requests) return Server.Requests.ToList(); } }
     public string Scene { get { return SceneManager.GetActiveScene().name; } }
     public bool Until(Func<bool> done, float seconds = 20) { return Engine.RunUntil(done, seconds); }
     public bool Logged(string text) { lock (Debug.Lines) return Debug.Lines.Any(l => l.Contains(text)); }

@@ -43,7 +43,7 @@ public class LoginTests
             Assert.Equal(p.pass, PlayerPrefs.GetString("Password"));
             Assert.Contains("Money: \"1,000\"", run.Screen());
             Assert.True(run.Until(() => Find("HouseView").activeSelf && Find("HouseView").transform.localScale.x == 1)); // the tutorial room
-            Assert.Contains(run.Server.Requests, r => r.StartsWith("POST /designserver/login_none 200 " + p.userId));
+            Assert.Contains(run.Requests, r => r.StartsWith("POST /designserver/login_none 200 " + p.userId));
             (data, players) = (run.Data, run.Server.State.players);
         }
         using (var run = Restart(data, players))
@@ -54,8 +54,8 @@ public class LoginTests
             Guest(run);
             AtMain(run);
             Assert.Equal(players.Last().userId, PlayerData.Instance.UserId);
-            Assert.Contains(run.Server.Requests, r => r.StartsWith("POST /designserver/login_account 200 " + players.Last().userId));
-            Assert.DoesNotContain(run.Server.Requests, r => r.Contains("login_none"));
+            Assert.Contains(run.Requests, r => r.StartsWith("POST /designserver/login_account 200 " + players.Last().userId));
+            Assert.DoesNotContain(run.Requests, r => r.Contains("login_none"));
         }
     }
 
@@ -94,9 +94,9 @@ public class LoginTests
         {
             AtMain(run);
             Assert.Equal(guest, PlayerData.Instance.UserId);
-            Assert.Contains(run.Server.Requests, r => r.StartsWith("POST /designserver/login_account 200 " + guest));
+            Assert.Contains(run.Requests, r => r.StartsWith("POST /designserver/login_account 200 " + guest));
             Assert.True(run.Until(() => run.Screen().Contains("Welcome!") && run.Screen().Contains("Guest" + guest)));
-            Assert.True(run.Until(() => run.Server.Requests.Any(r => r.Contains("/res/fbphoto/" + FBTools.Instance.LoginFbId + ".png"))));
+            Assert.True(run.Until(() => run.Requests.Any(r => r.Contains("/res/fbphoto/" + FBTools.Instance.LoginFbId + ".png"))));
         }
     }
 
@@ -135,7 +135,7 @@ public class LoginTests
             run.LoginAs(100001, "alice-pass");
             Assert.Equal(1, fetch(run, "d1", null).width);
             Assert.NotNull(fetch(run, "d1", null));
-            Assert.Single(run.Server.Requests, r => r.Contains("/res/works/d1.jpg"));
+            Assert.Single(run.Requests, r => r.Contains("/res/works/d1.jpg"));
             Assert.True(File.Exists(Path.Combine(run.Data, "WorksPictureCache/d1.jpg")));
             bool cancelled = false;
             GameObject a = new GameObject("a"), b = new GameObject("b");
@@ -149,7 +149,7 @@ public class LoginTests
         {
             run.LoginAs(100001, "alice-pass");
             Assert.NotNull(fetch(run, "d1", null));
-            Assert.DoesNotContain(run.Server.Requests, r => r.Contains("/res/works/d1.jpg"));
+            Assert.DoesNotContain(run.Requests, r => r.Contains("/res/works/d1.jpg"));
         }
     }
 
@@ -198,7 +198,7 @@ public class LoginTests
             Assert.True(run.Until(() => run.Screen().Contains("Network error")));
             Assert.True(run.Click("EnterBtn"));
             AtMain(run);
-            Assert.Equal(2, run.Server.Requests.Count(r => r.Contains("login_none")));
+            Assert.Equal(2, run.Requests.Count(r => r.Contains("login_none")));
         }
     }
 
@@ -259,7 +259,7 @@ public class LoginTests
         using (var run = new GameRun(r => Answer(r, "login_none", b => b.backStr = "{\"state\":" + state + "}")))
         {
             Guest(run);
-            Assert.True(run.Until(() => run.Server.Requests.Any(r => r.Contains("login_none")) && !Find("LoadingOverlay").activeSelf));
+            Assert.True(run.Until(() => run.Requests.Any(r => r.Contains("login_none")) && !Find("LoadingOverlay").activeSelf));
             run.Until(() => false, 0.2f);
             if (popup != null) Assert.Contains(popup, run.Screen());
             else Assert.DoesNotContain("RightBtn", run.Screen());
@@ -268,20 +268,10 @@ public class LoginTests
         }
     }
 
-    [Fact]
-    public void FacebookThatFailsToStartEndsTheLoadingWithItsPopup()
-    {
-        using (var run = new GameRun(r => FB.NextResult = new FakeOutcome()))
-        {
-            AtLogin(run);
-            Assert.True(run.Click("FacebookLoginBtn"));
-            Assert.True(run.Until(() => run.Screen().Contains("Facebook is not available"), 10));
-            Assert.False(Find("LoadingOverlay").activeSelf);
-        }
-    }
-
-    [Fact]
-    public void AutomaticFacebookLogInThatFailsFallsBackToTheLoginButtons()
+    [Theory]
+    [InlineData(false, "Facebook login failed.")]
+    [InlineData(true, "Facebook is not available")]
+    public void AutomaticFacebookLogInThatFailsFallsBackToTheLoginButtons(bool facebookDown, string popup)
     {
         string data;
         using (var run = new GameRun())
@@ -291,9 +281,11 @@ public class LoginTests
             AtMain(run);
             data = run.Data;
         }
-        using (var run = new GameRun(r => File.Delete(Path.Combine(r.Data, "facebook_session.txt")), data))
+        // the device's Facebook session was lost, or Facebook does not start
+        using (var run = new GameRun(r => { if (facebookDown) FB.NextResult = new FakeOutcome(); else File.Delete(Path.Combine(r.Data, "facebook_session.txt")); }, data))
         {
-            Assert.True(run.Until(() => run.Screen().Contains("Facebook login failed.")));
+            Assert.True(run.Until(() => run.Screen().Contains(popup), 10));
+            Assert.False(Find("LoadingOverlay").activeSelf);
             Assert.True(run.Click("EnterBtn"));
             Assert.True(run.Until(() => run.Screen().Contains("FacebookLoginBtn")));
             Assert.False(PlayerPrefs.HasKey("FbId"));

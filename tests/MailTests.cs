@@ -97,6 +97,21 @@ public class MailTests
     }
 
     [Fact]
+    public void AClaimAfterMidnightCountsForTheNewDayAndTheListIsRebuiltOnce()
+    {
+        using var run = Start(100001, "alice-pass", 1);
+        Assert.True(run.Until(() => run.Screen().Contains("ClaimCheckIn")));
+        run.Server.ClockOffsetMs = 2 * Day; // the check-in stays open past midnight: day 2's claim gets day 3's 10 diamonds
+        Assert.True(Tap(run, "ClaimCheckIn") && run.Until(() => run.Screen().Contains("Diamonds: \"160\"")));
+        Engine.Step();
+        var cells = Object.FindObjectsOfType<CheckinsRect>();
+        Engine.Step();
+        Assert.Equal(cells, Object.FindObjectsOfType<CheckinsRect>());
+        CheckinsRect day2 = cells.First(c => c.dateText.text == "Day 2"), day3 = cells.First(c => c.dateText.text == "Day 3");
+        Assert.Equal((true, true, 1), (day2.missed.activeSelf, day3.received.activeSelf, run.Server.State.Player(100001).signs[2]));
+    }
+
+    [Fact]
     public void ADayAlreadyClaimedShowsClaimedAndNoPopupAtStart()
     {
         using var run = Start(100001, "alice-pass");

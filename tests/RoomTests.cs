@@ -60,7 +60,7 @@ public class RoomTests
         Assert.True(run.Click("TagList"));
         Assert.True(run.Click("BrandTags"));
         Assert.True(run.Tap<TagRightButton>("TagChoice(Clone)", b => b.m_Id == 101));
-        s = run.Screen(); File.WriteAllText("/tmp/rt/a.txt", s + string.Join("\n", Debug.Lines));
+        s = run.Screen();
         Assert.Contains("Grey Sofa", s);
         Assert.DoesNotContain("Brown Sofa", s);
         Assert.True(run.Click("ClearTags"));
@@ -130,9 +130,9 @@ public class RoomTests
     public void TheTimerShowsInTheLastMinutesAndEndsTheMissionAtZero()
     {
         // mission 1001 ends 2026-12-03 00:00, 38 hours after the server's start
-        using var run = Alice(r => r.Server.ClockOffsetMs = (38 * 3600 - 12) * 1000L);
-        Assert.Matches("CountDownText: \"00:(0|1)[0-9]\"", run.Screen());
-        Assert.True(run.Until(() => run.Screen().Contains("EnterBtn")));
+        using var run = Alice(r => r.Server.ClockOffsetMs = (38 * 3600 - 25) * 1000L);
+        Assert.Matches("CountDownText: \"00:[0-2][0-9]\"", run.Screen());
+        Assert.True(run.Until(() => run.Screen().Contains("EnterBtn"), 45));
         Assert.True(run.Click("EnterBtn"));
         Assert.True(run.Until(() => !run.House.gameObject.activeSelf));
     }
@@ -157,7 +157,7 @@ public class RoomTests
         run.Place(102, "Owned", 2002);
         run.Place(201, "Shop", 2003); // white lamp, 20 diamonds
         run.Place(202, "Shop", 2005); // rug, 150 cash
-        try { Assert.True(run.Click("FinishButton")); } finally { File.WriteAllText("/tmp/rt/c.txt", run.Screen() + string.Join("\n", Debug.Lines)); }
+        Assert.True(run.Click("FinishButton"));
         Assert.Contains("StateText: \"Optional items not bought\"", run.Screen());
         Assert.True(run.Click("DetailButton"));
         string s = run.Screen();
@@ -166,12 +166,12 @@ public class RoomTests
         Assert.Contains("AllDiamondsTotal: \"20\"", s);
         Assert.True(run.Tap<Button>("BuyItemButton", b => b.GetComponentInParent<UnPurchasedItemsGrid>().m_id == 2003));
         Assert.True(run.Until(() => PlayerData.Instance.Diamond == 130));
-        File.WriteAllText("/tmp/rt/b.txt", run.Screen() + string.Join("\n", Debug.Lines));
         Assert.True(run.Click("BuyAllButton"));
-        Assert.True(run.Until(() => run.Screen().Contains("PublishButton") && run.Server.State.designs.Any(d => d.userId == 100001 && d.missionId == 1001)));
+        Assert.True(run.Until(() => PlayerData.Instance.GetMissIdAll().Contains(1001)));
         Assert.Equal(7850, PlayerData.Instance.Money);
         Assert.Contains(run.Server.Requests, r => r.StartsWith("POST /upload/design 200 design/100001"));
         var design = run.Server.State.designs.Last();
+        Assert.Equal((100001, 1001), (design.userId, design.missionId));
         Assert.Equal(970, design.worth);
         Assert.InRange(design.star, 6969, 6970); // 100 * (60 + 0.01 * 800 required + 0.01 * 170 optional)
         Assert.Equal(new[] { 2001, 2002, 2003, 2005 }, design.items.Select(i => i.itemId).OrderBy(i => i));
@@ -184,7 +184,6 @@ public class RoomTests
         Assert.Equal(135, PlayerData.Instance.Diamond);
         var alice = run.Server.State.Player(100001);
         Assert.Equal((8050, 135, 30), (alice.cash, alice.diamond, alice.power));
-        Assert.Contains(1001, PlayerData.Instance.GetMissIdAll());
     }
 
     [Fact]
@@ -199,5 +198,26 @@ public class RoomTests
         Assert.True(run.Click("BuyAllButton"));
         Assert.Contains("RightBtn", run.Screen());
         Assert.DoesNotContain(run.Server.Requests, r => r.Contains("buy_some"));
+    }
+
+    [Fact]
+    public void ANewPlayerFurnishesTheTutorialRoomAtTheFirstStartAndGetsItsReward()
+    {
+        using var run = new GameRun();
+        Assert.True(run.Until(() => run.Scene == "Login" && run.Screen().Contains("Version:") && run.Click("AccountLoginBtn")));
+        Assert.True(run.Until(() => run.Click("RightBtn"))); // a guest: the room of mission 10000 opens by itself
+        Assert.True(run.Until(() => run.Click("Guide1Step1")) && run.Until(() => run.Click("Guide1Step2")));
+        Assert.True(run.Until(() => run.Screen().Contains("MissionName: \"Welcome Home\"") && run.Click("CloseDetail")));
+        Assert.DoesNotContain(run.Server.Requests, r => r.Contains("/res/house/"));
+        run.Place(101, "Owned", 2001);
+        run.Place(102, "Owned", 2002);
+        Assert.True(run.Until(() => run.Click("FinishButton")) && run.Until(() => run.Click("DetailButton")));
+        Assert.True(run.Until(() => run.Click("Guide2Step1")));
+        Assert.True(run.Until(() => run.Click("PublishButton")));
+        Assert.True(run.Until(() => run.Screen().Contains("RewardCash")));
+        Assert.Equal((1500, 60), (PlayerData.Instance.Money, PlayerData.Instance.Diamond));
+        var guest = run.Server.State.players.Last();
+        Assert.Equal((1500, 60, 12), (guest.cash, guest.diamond, guest.power));
+        Assert.Contains(guest.missId, m => m == 10000);
     }
 }

@@ -37,7 +37,7 @@ public class ServicesTests
         Assert.False(MainUI.CanGotoOtherPage);
         Assert.True(Tap(run, "StoreTab")); // refused, and the tap goes on to the next step
         Assert.True(run.Until(() => run.Screen().Contains("Please finish the tutorial first.") && run.Screen().Contains("Guide3Step2")));
-        Assert.DoesNotContain("NewArrivals", run.Screen());
+        Assert.Contains("HistoryButton", run.Screen()); // still on the map
         Assert.True(Tap(run, "Guide3Step2"));
         run.Until(() => false, 0.3f);
         Assert.Contains("Guide3Step2", run.Screen());

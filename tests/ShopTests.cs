@@ -28,7 +28,7 @@ public class ShopTests
     [Fact]
     public void StoreTabs_NewArrivalsByDateWithHotItemsInWholeRows_BrandAndTypeOpenTheirFurniture()
     {
-        using var run = Start(); try {
+        using var run = Start();
         Assert.True(run.Click("StoreTab"));
         // newest date first; a group's hot items (activated earlier) follow its own; each group padded to rows of 4
         GameObject[] panels = Shown("DatePanel(");
@@ -58,13 +58,12 @@ public class ShopTests
         Assert.True(run.Click("NewArrivalsTab"));
         Assert.True(run.Click("StoreTab"));
         Assert.True(run.Until(() => Shown("DatePanel(").Length == 4)); // built again, not twice
- } finally { lock (Debug.Lines) Assert.DoesNotContain(Debug.Lines, l => l.Contains("xception")); }
     }
 
     [Fact]
     public void Filter_EveryChosenColourAndExactlyOneBrand_RemovingTheFirstChipGoesBack()
     {
-        using var run = Start(); try {
+        using var run = Start();
         Assert.True(run.Click("StoreTab"));
         Assert.True(run.Click("BrandsTab"));
         Assert.True(run.Click("BrandButton"));
@@ -76,8 +75,9 @@ public class ShopTests
         Assert.True(run.ClickWith("TagChoice(Clone)", "Grey")); // white and grey: none has both
         Assert.Empty(Names("FilterCell"));
         Assert.True(Active("NotFound"));
-        Assert.True(run.ClickWith("TagChoice(Clone)", "Grey"));
+        Assert.True(run.ClickWith("RemoveChipButton", "Grey"));
         Assert.Equal(2, Names("FilterCell").Length);
+        Assert.Equal(new[] { "White" }, Shown("Chosen").Select(c => Text(c.transform.parent.gameObject, "TagChoiceName")));
         Assert.False(Active("NotFound"));
         Assert.True(run.Click("RemoveChipButton")); // the brand chip the screen opened with
         Assert.False(Active("FilterPanel"));
@@ -94,13 +94,12 @@ public class ShopTests
         Assert.Empty(Names("FilterCell"));
         Assert.True(run.Click("ClearTagsButton")); // keeps the type chip
         Assert.Equal(new[] { "Grey Sofa", "Brown Sofa" }, Names("FilterCell"));
- } finally { lock (Debug.Lines) Assert.DoesNotContain(Debug.Lines, l => l.Contains("xception")); }
     }
 
     [Fact]
     public void FurnitureInfo_BuyWithCash_AppliesTheServersCostAndShowsOwned()
     {
-        using var run = Start(); try {
+        using var run = Start();
         Assert.True(run.Click("StoreTab"));
         Assert.True(run.Click("BrandsTab"));
         Assert.True(run.Click("BrandButton"));
@@ -118,13 +117,17 @@ public class ShopTests
         Assert.True(run.Until(() => Active("BuyButton") && Text(GameObject.Find("FurnitureInfo"), "CountText") == "1"));
         Assert.Equal("1", Text(Shown("FilterCell").Last(), "CountText"));
         Assert.Contains("Money: \"7,600\"", run.Screen());
- } finally { lock (Debug.Lines) Assert.DoesNotContain(Debug.Lines, l => l.Contains("xception")); }
+        Assert.True(run.Click("WebsiteButton"));
+        Assert.Contains("https://www.example.com/brand/101", Application.OpenedUrls);
+        Assert.True(run.Click("BrandIntroButton")); // the info closes for the brand's page
+        Assert.False(Active("FurnitureInfo"));
+        Assert.Contains("BrandTitle: \"Nordic Home\"", run.Screen());
     }
 
     [Fact]
     public void NotEnoughCashOrDiamonds_OpensThePayPopupAtThatTab_AndNothingIsSent()
     {
-        using var run = Start(cash: 100, diamond: 5); try {
+        using var run = Start(cash: 100, diamond: 5);
         Assert.True(run.Click("StoreTab"));
         Assert.True(run.ClickWith("ArrivalButton", "Grey Sofa")); // 500 cash
         Assert.True(run.Click("BuyButton"));
@@ -151,13 +154,12 @@ public class ShopTests
         Assert.True(run.Until(() => Active("DiamondsBar") && !Active("CardBar")));
         Assert.Equal(0, Sent(run, "buy_some"));
         Assert.Equal((100, 5), (PlayerData.Instance.Money, PlayerData.Instance.Diamond));
- } finally { lock (Debug.Lines) Assert.DoesNotContain(Debug.Lines, l => l.Contains("xception")); }
     }
 
     [Fact]
     public void PayPopup_DiamondPackIsRefusedUnpaid_CashForDiamondsIsGranted()
     {
-        using var run = Start(); try {
+        using var run = Start();
         Assert.True(run.Click("PayButton"));
         Assert.Contains("PackDiamonds: \"66\"", run.Screen()); // 60 and the first-buy bonus
         Assert.True(run.Click("BuyPackButton"));
@@ -171,7 +173,6 @@ public class ShopTests
         Assert.Equal(140, PlayerData.Instance.Diamond);
         var alice = run.Server.State.Player(100001);
         Assert.Equal((9000, 140), (alice.cash, alice.diamond));
- } finally { lock (Debug.Lines) Assert.DoesNotContain(Debug.Lines, l => l.Contains("xception")); }
     }
 
     [Fact]

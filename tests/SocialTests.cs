@@ -102,7 +102,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void OwnProfileRenamesShowsWorksAndInventoryAndTakesAPhoto()
+    public void OwnProfileRenamesShowsWorksInventoryPhotoMailAndSettings()
     {
         using var run = Start();
         Press(run, "ProfileTab");
@@ -118,6 +118,10 @@ public class SocialTests
         Press(run, "PhotoButton");
         Assert.True(run.Until(() => Alice(run).path == "100001"));
         Assert.True(run.Server.Uploads.ContainsKey("photo/100001.jpg"));
+        Press(run, "SettingButton");
+        Assert.True(run.Until(() => run.Screen().Contains("ClearCacheButton")));
+        Press(run, "SettingsCloseButton", "MailButton");
+        Assert.True(run.Until(() => run.Screen().Contains("MailBoxTitle")));
     }
 
     [Fact]

@@ -9,6 +9,7 @@ public sealed class OrderReq { public string payInfo; public float realCost; pub
 
 public sealed partial class GameServer
 {
+    /// <summary>buy_some refused: goods not in the tables, or not enough cash or diamonds.</summary>
     public const int NoFunds = 2004;
     /// <summary>buy_some shopType 4 (a list of furniture; the room faces set it).</summary>
     public Func<Call, DealReq, object> BuyList;
