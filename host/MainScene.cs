@@ -109,7 +109,7 @@ public static partial class Scenes
             if (hintPrefab != null) return hintPrefab;
             GameObject go = new GameObject("Hint").AsPrefab();
             go.AddComponent<RectTransform>();
-            go.AddComponent<LightHintCtr>().Set("contentText", Ui.Label("HintText", go.transform)).Set("backGroundImg", Ui.Node("HintBack", go.transform));
+            go.AddComponent<LightHintCtr>().Set("contentText", Ui.Label("HintText", go.transform)).Set("backGroundImg", Ui.Add<Image>("HintBack", go.transform).gameObject);
             return hintPrefab = go;
         }
     }

@@ -250,6 +250,7 @@ static class MissionScene
         RankingListControl r = Ui.Add<RankingListControl>("Ranking", parent);
         Transform t = r.transform;
         ScrollRect outside = r.gameObject.AddComponent<ScrollRect>();
+        outside.content = r.GetComponent<RectTransform>();
         RankingWorksList works = Ui.Add<RankingWorksList>("FeaturedWorks", t);
         Transform w = works.transform;
         RectTransform cells = Loop(works, 10, "FeaturedWorkCells");
@@ -275,7 +276,7 @@ static class MissionScene
         ScrollRect lists = Ui.Add<ScrollRect>("RankingLists", t);
         lists.content = Rt("RankingListsContent", lists.transform);
         lists.gameObject.AddComponent<TitleStickCtrl>().Set("OutsideSr", outside).Set("InsideSr", lists)
-            .Set("OutsideContentRt", w.GetComponent<RectTransform>()).Set("InsideContentRt", lists.content);
+            .Set("OutsideContentRt", outside.content).Set("InsideContentRt", lists.content);
         r.worksList = works.gameObject;
         r.friendRanking = RankList("FriendsRanking", lists.content);
         r.designRanking = RankList("ExpRanking", lists.content);

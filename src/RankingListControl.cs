@@ -30,7 +30,7 @@ public class RankingListControl : MonoBehaviour
         var startRankingList = stars.OrderByDescending(item => { return (item.stars / 100f); }).ThenByDescending(item => { return item.exp; }).ThenByDescending(item => { return item.userId; }).ToList();
 
         var friends = reciveData.friends == null ? new List<PlayerBean>() : new List<PlayerBean>(reciveData.friends);
-        // The friends panel is hidden when there are no friends and is only filled otherwise.
+        // The friends panel is hidden when there are no friends, and shown and filled otherwise.
         if (friends.Count == 0)
         {
             friendRanking.SetActive(false);

@@ -37,6 +37,6 @@ public sealed partial class GameRun
     {
         if (House.CurrentSlot != slot) Assert.True(TapBubble(slot));
         Assert.True(TapTile(list, id));
-        Assert.True(Until(() => !Bubble(slot).activeSelf, 40));
+        Assert.True(Until(() => !Bubble(slot).activeSelf));
     }
 }

@@ -148,7 +148,8 @@ public class MissionsTests
         using var run = Alice(s => s.Player(100001).guide = "9900000000:0000000");
         Assert.False(MainUI.CanGotoOtherPage);
         Assert.True(Tap(run, "VoteButton") && Tap(run, "Works1Author"));
-        Assert.DoesNotContain("CreatorName", run.Screen()); // no profile before the first vote
+        See(run, "HintText: \"Please finish the tutorial first.\""); // no profile before the first vote
+        Assert.DoesNotContain("CreatorName", run.Screen());
         Assert.True(Tap(run, "Vote1Button"));
         Assert.True(run.Until(() => MainUI.CanGotoOtherPage));
         Assert.Equal(3f, PlayerPrefs.GetFloat("step3"));

@@ -44,6 +44,7 @@ namespace UnityEngine
         volatile string failure;
         long received, expected = -1;
         AssetBundle bundle;
+        int frame = int.MinValue; // as in Unity, a download is never done in the frame that started it
 
         public WWW(string url) : this(url, (HttpContent)null) { }
         public WWW(string url, WWWForm form) : this(url, form.Content()) { }
@@ -60,6 +61,7 @@ namespace UnityEngine
         {
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
+                frame = Time.frameCount;
                 Task.Run(() => Download(url, post));
                 return;
             }
@@ -100,8 +102,8 @@ namespace UnityEngine
             done = true;
         }
 
-        public override bool keepWaiting { get { return !done; } }
-        public bool isDone { get { return done; } }
+        public override bool keepWaiting { get { return !isDone; } }
+        public bool isDone { get { return done && Time.frameCount > frame; } }
         public string error { get { return done ? failure : null; } }
         public float progress { get { return done ? 1f : expected > 0 ? Math.Min(0.99f, (float)Interlocked.Read(ref received) / expected) : 0f; } }
         public int bytesDownloaded { get { return (int)Interlocked.Read(ref received); } }
