@@ -34,7 +34,12 @@ public static class Program
                 if (words[0] == "quit") { PlayerPrefs.Save(); return 0; }
                 else if (words[0] == "screen") Console.Write(Screen());
                 else if (words[0] == "click" && words.Length > 1) Console.WriteLine(Click(words[1].Trim()) ? "clicked " + words[1] : "nothing to click named " + words[1]);
-                else if (words[0] != "") Console.WriteLine("commands: screen | click NAME | quit");
+                else if (words[0] == "type" && words.Length > 1)
+                {
+                    string[] field = words[1].Split(' ', 2);
+                    Console.WriteLine(Type(field[0], field.Length > 1 ? field[1] : "") ? "typed into " + field[0] : "no input field named " + field[0]);
+                }
+                else if (words[0] != "") Console.WriteLine("commands: screen | click NAME | type NAME TEXT | quit");
             }
             Thread.Sleep(15);
         }
@@ -79,6 +84,16 @@ public static class Program
         Selectable s = g.GetComponent<Selectable>();
         if (s != null) return s.interactable && s.enabled ? s : null;
         return g.GetComponents<MonoBehaviour>().FirstOrDefault(m => m.enabled && (m is IPointerClickHandler || m is IPointerDownHandler));
+    }
+
+    /// <summary>Types the text into the shown input field of that name, then leaves the field (its edit ends).</summary>
+    public static bool Type(string name, string text)
+    {
+        InputField field = Engine.AllObjects().Where(Shown).Select(o => o.GetComponent<InputField>()).FirstOrDefault(f => f != null && f.name == name);
+        if (field == null || EventSystem.current == null) return false;
+        field.text = text;
+        field.onEndEdit.Invoke(text);
+        return true;
     }
 
     /// <summary>Clicks the active object of that name as a tap would.</summary>

@@ -12,13 +12,13 @@ public static partial class Scenes
         MailsMgr box = m.Panel<MailsMgr>("MailBox");
         RectTransform list = Ui.Node("MailList", box.transform).GetComponent<RectTransform>();
         MailCtr row = Ui.Add<MailCtr>("Mail", list);
-        Button open = Wired(Ui.Btn("MailItem", row.transform), row, "ShowMailInfo");
+        Button open = Ui.Wire(Ui.Btn("MailItem", row.transform), row, "ShowMailInfo");
         Transform o = open.transform;
         Placeholders(row).Set("m_TitleText", Ui.Label("MailTitle", o)).Set("m_InfoText", Ui.Label("MailText", o))
             .Set("m_UnreadIcon", Ui.Add<Image>("UnreadIcon", o)).Set("m_ReadIcon", Ui.Add<Image>("ReadIcon", o))
             .Set("m_ReadBackground", Ui.Node("ReadBackground", o)).Set("m_WhiteBackground", Ui.Node("WhiteBackground", o))
             .Set("m_MailBtn", open).Set("m_Star", Ui.Node("VoteStar", o)).Set("m_Vote", Ui.Label("Vote", o))
-            .Set("m_RemoveBtn", Wired(Ui.Btn("DeleteMail", row.transform, "Delete"), row, "RemoveMail"));
+            .Set("m_RemoveBtn", Ui.Wire(Ui.Btn("DeleteMail", row.transform, "Delete"), row, "RemoveMail"));
         row.gameObject.AddComponent<RemoveCtr>().Set("BtnRT", open.GetComponent<RectTransform>());
         box.Set("m_grid0", row).Set("m_MailsParent", list).Set("m_NotMailsFound", Ui.Label("NoMail", box.transform, "No mail").gameObject)
             .Set("m_ContentTransform", list.transform).Set("m_TitleBtn", Ui.Btn("MailBoxTitle", box.transform, "Mail"));
@@ -118,7 +118,7 @@ public static partial class Scenes
         return MailPrefab(typeof(T).Name, t =>
         {
             Button b = Ui.Btn("RewardFurniture", t);
-            Wired(b, Placeholders(t.gameObject.AddComponent<T>()).Set(first, Ui.Label(first == "m_Number" ? "RewardCount" : "PrizeStars", t))
+            Ui.Wire(b, Placeholders(t.gameObject.AddComponent<T>()).Set(first, Ui.Label(first == "m_Number" ? "RewardCount" : "PrizeStars", t))
                 .Set("m_Icon", Ui.Add<RawImage>("FurniturePicture", t)).Set("m_Loading", Ui.Node("Loading", t)).Set("m_Brand", Ui.Label("Brand", t))
                 .Set("m_NameText", Ui.Label("FurnitureName", t)).Set("m_MoneyIcon", Ui.Add<Image>("PriceIcon", t)).Set("m_Money", Ui.Label("Price", t)), "BtnOnClick");
         }).GetComponent<T>();
@@ -141,7 +141,7 @@ public static partial class Scenes
                 d.itempicture = Ui.Add<RawImage>("FurniturePicture", item);
                 d.received = Ui.Label("Claimed", t, "Claimed").gameObject;
                 d.missed = Ui.Label("Missed", t, "Missed").gameObject;
-                d.signIn = Wired(Ui.Btn("ClaimCheckIn", t, "Claim"), d, "SignInButton").gameObject;
+                d.signIn = Ui.Wire(Ui.Btn("ClaimCheckIn", t, "Claim"), d, "SignInButton").gameObject;
                 d.notYetSignIn = Ui.Label("NotYet", t, "Not yet").gameObject;
                 d.dateText = Ui.Label("Date", t);
                 d.countDownGroup = Ui.Node("Countdown", t);

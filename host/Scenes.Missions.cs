@@ -19,14 +19,6 @@ public static partial class Scenes
     public static RankingListControl BuildRanking(Transform parent) { return MissionScene.Ranking(parent); }
 }
 
-/// <summary>A prefab button's inspector-wired handler: the clone's button calls the named method of the clone's script.</summary>
-public sealed class MissionPrefabClick : MonoBehaviour
-{
-    public MonoBehaviour target;
-    public string method;
-    void Awake() { GetComponent<Button>().onClick.AddListener(() => target.GetType().GetMethod(method).Invoke(target, null)); }
-}
-
 static class MissionScene
 {
     static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
@@ -43,9 +35,7 @@ static class MissionScene
     static RectTransform Rt(string name, Transform parent, bool active = true) { return Ui.Node(name, parent, active).GetComponent<RectTransform>(); }
     static Button Click(string name, Transform parent, MonoBehaviour target, string method, string label = null)
     {
-        Button b = Ui.Btn(name, parent, label);
-        b.gameObject.AddComponent<MissionPrefabClick>().Set("target", target).Set("method", method);
-        return b;
+        return Ui.Wire(Ui.Btn(name, parent, label), target, method);
     }
     // A UILoopPlus list: its content holds the spacers and the cell panel (returned).
     static RectTransform Loop<T>(UILoopPlus<T> loop, int rows, string cells)

@@ -4,14 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>An inspector-wired button handler: like Unity's persistent listener it is copied with a template, so a clone calls its own target.</summary>
-public sealed class Handler : MonoBehaviour
-{
-    public MonoBehaviour target;
-    public string method;
-    void Awake() { GetComponent<Button>().onClick.AddListener(() => target.GetType().GetMethod(method).Invoke(target, null)); }
-}
-
 public static partial class Scenes
 {
     static GameObject roomPrefab, furniturePrefab;
@@ -107,11 +99,6 @@ public static partial class Scenes
         return roomPrefab = room;
     }
 
-    static Button Wired(Button b, MonoBehaviour target, string method)
-    {
-        b.gameObject.AddComponent<Handler>().Set("target", target).Set("method", method);
-        return b;
-    }
 
     static ConditionDesc Condition(GameObject go)
     {
@@ -138,7 +125,7 @@ public static partial class Scenes
         chip.m_TagName = Ui.Label("TagName", chip.transform);
         chip.m_TextImageNull = Ui.Node("TagEmpty", chip.transform, false);
         chip.m_CloseImageNull = Ui.Node("RemoveEmpty", chip.transform, false);
-        Wired(Ui.Btn("RemoveTag", chip.transform), chip, "OnClickRemove");
+        Ui.Wire(Ui.Btn("RemoveTag", chip.transform), chip, "OnClickRemove");
         Ui.Add<TagMask>("TagMask", t).Set("m_Scroll", chips).Set("m_Background", tags.GetComponent<Image>()).gameObject.AddComponent<Image>();
         tags.m_TagTouchTip = Ui.Label("TagTip", t, "Tap to filter").gameObject;
         tags.m_TagClearButton = Ui.Btn("ClearTags", t, "Clear").gameObject;
@@ -177,7 +164,7 @@ public static partial class Scenes
         Button tile = Ui.Btn(shop ? "ShopTile" : "OwnedTile", list.transform);
         Transform t = tile.transform;
         FurnitureGrid g = list.m_grid0 = tile.gameObject.AddComponent<FurnitureGrid>();
-        Wired(tile, g, "OnSelect");
+        Ui.Wire(tile, g, "OnSelect");
         g.m_IsShopGrid = shop;
         g.m_Icon = Ui.Add<RawImage>("Icon", t);
         g.m_Loading = Ui.Node("Loading", t);
@@ -194,14 +181,14 @@ public static partial class Scenes
         g.m_Select = Ui.Label("Selected", t, "selected").gameObject;
         g.m_Owned = Ui.Label("Owned", t, "owned").gameObject;
         g.m_Large = Ui.Node("Effect", t, false);
-        Button buy = Wired(Ui.Btn("BuyTileButton", t), g, "OnClickPurchase");
+        Button buy = Ui.Wire(Ui.Btn("BuyTileButton", t), g, "OnClickPurchase");
         g.m_Purchase = buy.gameObject;
         g.m_PurchasePrice = Ui.Label("BuyPrice", buy.transform);
         g.m_PurchaseMoney = Ui.Node("BuyCash", buy.transform);
         g.m_PurchaseDiamond = Ui.Node("BuyDiamonds", buy.transform);
         Ui.Label("Short", g.m_PurchaseMoney.transform, "not enough cash");
         Ui.Label("Short", g.m_PurchaseDiamond.transform, "not enough diamonds");
-        g.m_InfoBtn = Wired(Ui.Btn("TileInfoButton", t, "Info"), g, "ShowFurnitureInfo");
+        g.m_InfoBtn = Ui.Wire(Ui.Btn("TileInfoButton", t, "Info"), g, "ShowFurnitureInfo");
         g.m_GrayMaterial = new Material((Shader)null);
         g.m_ShadowArray = new GameObject[0];
         return list;
@@ -286,7 +273,7 @@ public static partial class Scenes
         g.m_PriceMoneyRed = Ui.Label("CashShort", t, "not enough cash").gameObject;
         g.m_PriceDiamond = Ui.Label("Diamonds", t, "diamonds").gameObject;
         g.m_PriceDiamondRed = Ui.Label("DiamondsShort", t, "not enough diamonds").gameObject;
-        Wired(Ui.Btn("BuyItemButton", t, "Buy"), g, "Buy");
+        Ui.Wire(Ui.Btn("BuyItemButton", t, "Buy"), g, "Buy");
         return g;
     }
 

@@ -3,20 +3,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>A click handler wired in the inspector (Unity's persistent listener): a clone keeps it, aimed at its own copy.</summary>
-public sealed class InspectorClick : MonoBehaviour
-{
-    public MonoBehaviour target;
-    public string method;
-    void Awake() { GetComponent<Button>().onClick.AddListener(() => target.GetType().GetMethod(method).Invoke(target, null)); }
-    public static Button Wire(Button b, MonoBehaviour target, string method)
-    {
-        var w = b.gameObject.AddComponent<InspectorClick>();
-        w.target = target; w.method = method;
-        return b;
-    }
-}
-
 public static partial class Scenes
 {
     static partial void JoinShop(MainScene m)
@@ -122,7 +108,7 @@ public static partial class Scenes
         rt.anchorMin = rt.anchorMax = rt.pivot = new Vector2(0.5f, 1);
         date.gameObject.AddComponent<LayoutElement>().ignoreLayout = true;
         date.m_DateText = Ui.Label("DateText", date.transform);
-        InspectorClick.Wire(date.gameObject.AddComponent<Button>(), date, "SetDateTop");
+        Ui.Wire(date.gameObject.AddComponent<Button>(), date, "SetDateTop");
         NewArrivalsGridPanelCtr panelCtr = panel.AddComponent<NewArrivalsGridPanelCtr>().Set("m_dateCtr", date);
 
         NewArrivalsGridCtr cell = Card<NewArrivalsGridCtr>("ArrivalCell", "ArrivalButton", null);
@@ -168,7 +154,7 @@ public static partial class Scenes
         chip.m_TagName = Ui.Label("ChipName", chip.transform);
         chip.m_TextImageNull = Ui.Node("ChipNameGrey", chip.transform, false);
         chip.m_CloseImageNull = Ui.Node("ChipRemoveGrey", chip.transform, false);
-        InspectorClick.Wire(Ui.Btn("RemoveChipButton", chip.transform, "x"), chip, "OnClickRemove");
+        Ui.Wire(Ui.Btn("RemoveChipButton", chip.transform, "x"), chip, "OnClickRemove");
         tags.m_Grid0 = chip;
         tags.m_TagScroll = chipScroll;
         tags.m_TagTouchTip = Ui.Label("TagTip", tags.transform, "Tap to add tags").gameObject;

@@ -17,9 +17,7 @@ static class SocialScene
     // An inspector-wired handler, on scene objects and prefabs alike (kept by Instantiate).
     static Button Tap(string name, Transform parent, MonoBehaviour target, string method, string label = null)
     {
-        Button b = Ui.Btn(name, parent, label);
-        b.gameObject.AddComponent<MissionPrefabClick>().Set("target", target).Set("method", method);
-        return b;
+        return Ui.Wire(Ui.Btn(name, parent, label), target, method);
     }
 
     /// <summary>A UILoopPlus list's base references: its content with the top and bottom spacers around the cells' panel.</summary>

@@ -3,11 +3,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Xunit;
 
 public sealed partial class GameRun
 {
     /// <summary>Types text into the shown input field of that name.</summary>
-    public void Type(string field, string text) { Engine.AllObjects().First(o => o.name == field && o.activeInHierarchy).GetComponent<InputField>().text = text; }
+    public void Type(string field, string text) { Assert.True(Until(() => Program.Type(field, text))); }
 
     /// <summary>Taps the button of that name nearest to the shown text (the one of its card or row).</summary>
     public bool ClickIn(string text, string name)
