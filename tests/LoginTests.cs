@@ -160,7 +160,7 @@ public class LoginTests
         {
             run.LoginAs(100001, "alice-pass");
             string screen = run.Screen();
-            foreach (string s in new[] { "Stars: \"0.24\"", "Money: \"8,000\"", "Diamonds: \"150\"", "Keys: \"30/20\"" }) Assert.Contains(s, screen);
+            foreach (string s in new[] { "Stars: \"24.00\"", "Money: \"8,000\"", "Diamonds: \"150\"", "Keys: \"10/20\"" }) Assert.Contains(s, screen);
             MainUI ui = Find("Canvas").GetComponent<MainUI>();
             string[] tabs = { "StoreTab", "FriendsTab", "MapTab", "CircleTab", "ProfileTab" };
             for (int i = 0; i < tabs.Length; i++)

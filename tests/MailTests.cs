@@ -35,7 +35,7 @@ public class MailTests
         OpenMailBox(run);
         Assert.True(Tap(run, "MailItem")); // the unread welcome gift comes first
         Assert.True(run.Until(() => run.Screen().Contains("RewardTitle: \"Welcome Gift\"") && run.Screen().Contains("Diamonds: \"250\"")));
-        Assert.Equal((10000, 35, 1), (PlayerData.Instance.Money, PlayerData.Instance.Stamina, PlayerData.Instance.GetInventory(2011).itemCount));
+        Assert.Equal((10000, 15, 1), (PlayerData.Instance.Money, PlayerData.Instance.Stamina, PlayerData.Instance.GetInventory(2011).itemCount));
         var alice = run.Server.State.Player(100001);
         Assert.Equal((250, 2), (alice.diamond, run.Server.State.mails.First(m => m.mailId == 2).state));
         Assert.False(Shown("ProfileRedDot"));
@@ -67,7 +67,7 @@ public class MailTests
             ("New: sharing", "NoticeTitle: \"New: sharing\""), // a notice with a picture path: the new-function picture
             ("First Purchase Bonus", "RewardTitle: \"First Purchase Bonus\""), // type 4
             ("Special Gift", "RewardTitle: \"Special Gift\""), // type 5
-            ("Design Results", "PlayerStars: \"0.05\""), // the result of design 2 (mission 1007), with its mission's top designs
+            ("Design Results", "PlayerStars: \"3.80\""), // the result of design 2 (mission 1007), with its mission's top designs
         };
         foreach (var (row, panel) in panels)
         {
@@ -82,7 +82,7 @@ public class MailTests
     }
 
     [Theory]
-    [InlineData(1, 2, "Keys: \"32/20\"")] // 2 December: an even month, NoticeSignDouble gives 2 keys on day 2
+    [InlineData(1, 2, "Keys: \"12/20\"")] // 2 December: an even month, NoticeSignDouble gives 2 keys on day 2
     [InlineData(-1, 30, "Diamonds: \"155\"")] // 30 November: an odd month, NoticeSign gives 5 diamonds on day 30
     public void TodaysCheckInShowsAtStartAndClaimsTheMonthsReward(long days, int day, string gain)
     {

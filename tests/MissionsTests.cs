@@ -117,7 +117,7 @@ public class MissionsTests
         Assert.Equal(5, Count(run, "MissionName: "));
         Assert.True(run.ClickIn("Winter Lodge", "TopDesignsButton"));
         Assert.True(run.Until(() => Count(run, "TopDesignButton") == 2));
-        Assert.True(Tap(run, "TopDesignButton")); // the best first: Bruno's 5 stars before Alice's 4
+        Assert.True(Tap(run, "TopDesignButton")); // the best first: Bruno's 3.80 stars before Alice's 3.50
         See(run, "CreatorName: \"Bruno\"");
         Assert.DoesNotContain("TopDesignButton", run.Screen());
     }

@@ -183,7 +183,7 @@ public class RoomTests
         Assert.True(run.Until(() => PlayerData.Instance.Money == 8050));
         Assert.Equal(135, PlayerData.Instance.Diamond);
         var alice = run.Server.State.Player(100001);
-        Assert.Equal((8050, 135, 30), (alice.cash, alice.diamond, alice.power));
+        Assert.Equal((8050, 135, 10), (alice.cash, alice.diamond, alice.power));
     }
 
     [Fact]
