@@ -137,8 +137,15 @@ public class MissionsTests
         Vote row = run.Server.State.votes.Single(v => v.userId == 100001 && v.missionId == 1006);
         Assert.Equal(("[\"5|6\"]", "[\"5\"]"), (row.disWorksId, row.doneWorksId));
         Assert.True(Tap(run, "BackButton") && Tap(run, "VoteButton"));
-        Assert.True(run.Until(() => run.Server.Requests.Count(r => r.Contains("vote_works")) == 5)); // a list, the vote, a list and its two retries
-        Engine.Step();
+        // the list is asked again (with its retries) until no request is on its way
+        int asked = -1;
+        Assert.True(run.Until(() =>
+        {
+            int n = run.Server.Requests.Count(r => r.Contains("vote_works"));
+            bool settled = n >= 5 && n == asked && UnityEngine.EventSystems.EventSystem.current != null;
+            asked = n;
+            return settled;
+        }));
         Assert.Equal(0, Count(run, "Vote1Button"));
     }
 

@@ -101,6 +101,20 @@ public class ServicesTests
     }
 
     [Fact]
+    public void SettingsBindFacebookThenSignOutBackToLogin()
+    {
+        using var run = new GameRun();
+        run.LoginAs(100001, "alice-pass");
+        Assert.True(Tap(run, "ProfileTab") && Tap(run, "SettingButton") && Tap(run, "LinkFacebookButton") && Tap(run, "RightBtn"));
+        Assert.True(run.Until(() => run.Server.State.Player(100001).fbid != "" && !PlayerPrefs.HasKey("Password")));
+        Assert.True(Tap(run, "SettingButton"));
+        Assert.True(run.Until(() => run.Screen().Contains("SignOutButton")));
+        Assert.True(Tap(run, "SignOutButton") && Tap(run, "RightBtn"));
+        Assert.True(run.Until(() => run.Scene == "Login" && run.Screen().Contains("FacebookLoginBtn")));
+        Assert.False(PlayerPrefs.HasKey("FbId"));
+    }
+
+    [Fact]
     public void MusicSwitchedOffStaysOffAfterARestart()
     {
         string data;
