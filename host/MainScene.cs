@@ -88,29 +88,26 @@ public static partial class Scenes
     static partial void JoinMissions(MainScene m);
     static partial void JoinSocial(MainScene m);
 
-    static GameObject confirmPrefab, hintPrefab;
     static GameObject ConfirmPrefab
     {
         get
         {
-            if (confirmPrefab != null) return confirmPrefab;
-            GameObject go = new GameObject("Confirm").AsPrefab();
-            go.AddComponent<RectTransform>();
-            Button ok = Ui.Btn("ConfirmButton", go.transform), close = Ui.Btn("CloseButton", go.transform);
-            go.AddComponent<PupConfirmCtr>().Set("confirmText", Ui.Label("ConfirmText", ok.transform))
-                .Set("closeButtonText", Ui.Label("CloseText", close.transform)).Set("confirmButton", ok).Set("closeButton", close);
-            return confirmPrefab = go;
+            return Ui.Prefab("Confirm", go =>
+            {
+                Button ok = Ui.Btn("ConfirmButton", go.transform), close = Ui.Btn("CloseButton", go.transform);
+                go.AddComponent<PupConfirmCtr>().Set("confirmText", Ui.Label("ConfirmText", ok.transform))
+                    .Set("closeButtonText", Ui.Label("CloseText", close.transform)).Set("confirmButton", ok).Set("closeButton", close);
+            });
         }
     }
     static GameObject HintPrefab
     {
         get
         {
-            if (hintPrefab != null) return hintPrefab;
-            GameObject go = new GameObject("Hint").AsPrefab();
-            go.AddComponent<RectTransform>();
-            go.AddComponent<LightHintCtr>().Set("contentText", Ui.Label("HintText", go.transform)).Set("backGroundImg", Ui.Add<Image>("HintBack", go.transform).gameObject);
-            return hintPrefab = go;
+            return Ui.Prefab("Hint", go =>
+            {
+                go.AddComponent<LightHintCtr>().Set("contentText", Ui.Label("HintText", go.transform)).Set("backGroundImg", Ui.Add<Image>("HintBack", go.transform).gameObject);
+            });
         }
     }
 }

@@ -80,17 +80,6 @@ public static partial class Scenes
         signIn.gameObject.AddComponent<CheckinsButtonForMap>().redPoint = Ui.Node("SignInRedDot", signIn, false);
     }
 
-    static readonly Dictionary<string, GameObject> mailPrefabs = new Dictionary<string, GameObject>();
-    // A prefab asset, built once: build adds its parts under the root.
-    static GameObject MailPrefab(string name, System.Action<Transform> build)
-    {
-        if (mailPrefabs.TryGetValue(name, out GameObject go) && go != null) return go;
-        go = mailPrefabs[name] = new GameObject(name).AsPrefab();
-        go.AddComponent<RectTransform>();
-        build(go.transform);
-        return go;
-    }
-
     /// <summary>Missing art: every sprite and texture field of a script gets a blank placeholder named after the field.</summary>
     static T Placeholders<T>(T c) where T : Component
     {
@@ -104,8 +93,9 @@ public static partial class Scenes
     // A reward of diamonds, cash or keys (MailOtherPrizeCtr, OtherRewardGridCtr): name is the field of its name text.
     static T Other<T>(string name) where T : MonoBehaviour
     {
-        return MailPrefab(typeof(T).Name, t =>
+        return Ui.Prefab(typeof(T).Name, go =>
         {
+            Transform t = go.transform;
             T c = Placeholders(t.gameObject.AddComponent<T>()).Set(name, Ui.Label("RewardName", t)).Set("m_Number", Ui.Label("RewardCount", t))
                 .Set("m_Picture", Ui.Add<Image>("RewardPicture", t)).Set("m_Icon", Ui.Add<Image>("RewardIcon", t));
             if (c is MailOtherPrizeCtr) c.Set("m_PrizeLv", Ui.Label("PrizeStars", t));
@@ -115,8 +105,9 @@ public static partial class Scenes
     // A furniture reward (MailFurniturePrizeCtr, FurnitureRewardGridCtr): first is the field of its stars or count text.
     static T Furniture<T>(string first) where T : MonoBehaviour
     {
-        return MailPrefab(typeof(T).Name, t =>
+        return Ui.Prefab(typeof(T).Name, go =>
         {
+            Transform t = go.transform;
             Button b = Ui.Btn("RewardFurniture", t);
             Ui.Wire(b, Placeholders(t.gameObject.AddComponent<T>()).Set(first, Ui.Label(first == "m_Number" ? "RewardCount" : "PrizeStars", t))
                 .Set("m_Icon", Ui.Add<RawImage>("FurniturePicture", t)).Set("m_Loading", Ui.Node("Loading", t)).Set("m_Brand", Ui.Label("Brand", t))
@@ -129,8 +120,9 @@ public static partial class Scenes
     {
         get
         {
-            return MailPrefab("CheckInDay", t =>
+            return Ui.Prefab("CheckInDay", go =>
             {
+                Transform t = go.transform;
                 CheckinsRect d = Placeholders(t.gameObject.AddComponent<CheckinsRect>());
                 Transform dia = Ui.Node("DiamondReward", t).transform, cash = Ui.Node("CashReward", t).transform, keys = Ui.Node("KeyReward", t).transform;
                 Transform item = Ui.Node("FurnitureReward", t).transform;

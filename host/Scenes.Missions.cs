@@ -21,17 +21,6 @@ public static partial class Scenes
 
 static class MissionScene
 {
-    static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-
-    // A prefab asset, built once: build adds its parts under the root.
-    static GameObject Prefab(string name, Action<GameObject> build)
-    {
-        if (prefabs.TryGetValue(name, out GameObject go) && go != null) return go;
-        go = new GameObject(name).AsPrefab();
-        go.AddComponent<RectTransform>();
-        build(go);
-        return prefabs[name] = go;
-    }
     static RectTransform Rt(string name, Transform parent, bool active = true) { return Ui.Node(name, parent, active).GetComponent<RectTransform>(); }
     static Button Click(string name, Transform parent, MonoBehaviour target, string method, string label = null)
     {
@@ -59,7 +48,7 @@ static class MissionScene
             .Set("MissionFinishPrefab", MapLabel("MissionFinishedLabel")).Set("MapRt", sites)
             .Set("HistoryBtn", Ui.Btn("HistoryButton", t, "History")).Set("finger", Ui.Node("Finger", t, false));
         MissionMapVoteCtrl vote = Ui.Add<MissionMapVoteCtrl>("VoteStrip", t);
-        vote.Set("VoteCellPrefab", Prefab("VoteMission", go =>
+        vote.Set("VoteCellPrefab", Ui.Prefab("VoteMission", go =>
         {
             Transform c = go.transform;
             go.AddComponent<MissionMapVoteCell>().Set("LoadingGo", Ui.Node("Loading", c)).Set("SiteImage", Ui.Add<RawImage>("Picture", c))
@@ -72,7 +61,7 @@ static class MissionScene
 
     static GameObject MapLabel(string name)
     {
-        return Prefab(name, go =>
+        return Ui.Prefab(name, go =>
         {
             Transform t = go.transform;
             Button text = Ui.Btn("MissionName", t);
@@ -92,7 +81,7 @@ static class MissionScene
         MissionInfoSeriesMgr series = InfoBase(m.Panel<MissionInfoSeriesMgr>("MissionInfoSeries"));
         t = series.transform;
         series.Set("TypeText", Ui.Label("MissionType", t)).Set("NumberText", Ui.Label("SeriesProgress", t)).Set("TimeText", Ui.Label("TimeLeft", t))
-            .Set("IconPrefab", Prefab("SeriesIcon", go => go.AddComponent<Image>())).Set("IconParent", Rt("SeriesIcons", t))
+            .Set("IconPrefab", Ui.Prefab("SeriesIcon", go => go.AddComponent<Image>())).Set("IconParent", Rt("SeriesIcons", t))
             .Set("LineUnfinish", Rt("LineUnfinished", t)).Set("LineFinish", Rt("LineFinished", t))
             .Set("SeriesPrizeText", Ui.Label("SeriesPrizeValue", t)).Set("SeriesPrizeInfo", Ui.Label("SeriesPrizeInfo", t))
             .Set("SeriesPrizeCellParent", Rt("SeriesPrizes", t)).Set("SeriesPrizePrefab", PrizeCell()).Set("SeriesFurniturePrizePrefab", FurniturePrizeCell());
@@ -113,7 +102,7 @@ static class MissionScene
 
     static GameObject PrizeCell()
     {
-        return Prefab("PrizeCell", go =>
+        return Ui.Prefab("PrizeCell", go =>
         {
             Transform t = go.transform;
             go.AddComponent<MissionInfoPrizeCell>().Set("PrizeImage", Ui.Add<Image>("PrizePicture", t)).Set("LevelText", Ui.Label("PrizeLevel", t))
@@ -123,7 +112,7 @@ static class MissionScene
 
     static GameObject FurniturePrizeCell()
     {
-        return Prefab("FurniturePrizeCell", go =>
+        return Ui.Prefab("FurniturePrizeCell", go =>
         {
             Transform t = go.transform;
             go.AddComponent<MissionInfoFurniturePrizeCell>().Set("LoadingGo", Ui.Node("Loading", t)).Set("PrizeImage", Ui.Add<RawImage>("PrizePicture", t))
@@ -149,7 +138,7 @@ static class MissionScene
                 .Set("SkipBtn", Ui.Btn("GoVoteButton", x))))
             .Set("VotingSeriesPrefab", HistoryCell<MissionHistoryVotingSeriesCell>("VotingSeriesCell", (c, x) => c.Set("LoadingGo", Ui.Node("Loading", x))
                 .Set("SiteImage", Ui.Add<RawImage>("Picture", x)).Set("StateImage", Ui.Add<Image>("StateIcon", x)).Set("StateText", Ui.Label("State", x))
-                .Set("IconPrefab", Prefab("SeriesIcon", go => go.AddComponent<Image>())).Set("IconParent", Rt("SeriesIcons", x))
+                .Set("IconPrefab", Ui.Prefab("SeriesIcon", go => go.AddComponent<Image>())).Set("IconParent", Rt("SeriesIcons", x))
                 .Set("LineUnfinish", Rt("LineUnfinished", x)).Set("LineFinish", Rt("LineFinished", x)).Set("MissionType", Ui.Label("MissionType", x))
                 .Set("MissionNumber", Ui.Label("SeriesProgress", x)).Set("SkipBtn", Ui.Btn("GoVoteSeriesButton", x))))
             .Set("PastPrefab", HistoryCell<MissionHistoryPastCell>("PastCell", (c, x) => c.Set("StateImage", Ui.Add<Image>("StateIcon", x))
@@ -167,7 +156,7 @@ static class MissionScene
 
     static GameObject HistoryCell<T>(string name, Action<T, Transform> parts) where T : MissionHistoryCellBase
     {
-        return Prefab(name, go =>
+        return Ui.Prefab(name, go =>
         {
             Transform t = go.transform;
             T cell = go.AddComponent<T>();
@@ -184,7 +173,7 @@ static class MissionScene
             .Set("RoomType", Ui.Label("RoomType", t)).Set("Site", Ui.Label("Site", t)).Set("Info", Ui.Label("Brief", t)).Set("Line", Ui.Add<Image>("Line", t))
             .Set("TopText", Ui.Label("TopTitle", t, "Top designs")).Set("WorksRt", Rt("TopDesignCells", t))
             .Set("CloseBtn", Ui.Btn("CloseTopDesigns", t)).Set("BackBtn", Ui.Btn("TopDesignsBack", t))
-            .Set("WorksPrefab", Prefab("TopDesign", go =>
+            .Set("WorksPrefab", Ui.Prefab("TopDesign", go =>
             {
                 Transform c = go.transform;
                 go.AddComponent<PopupTopDesignWorksCell>().Set("WorksImage", Ui.Add<RawImage>("DesignPicture", c))
@@ -198,7 +187,7 @@ static class MissionScene
         Transform t = vote.transform;
         VoteLoopCtrl loop = Ui.Add<VoteLoopCtrl>("VoteList", t);
         Ui.Label("VoteTitle", t).gameObject.AddComponent<VoteLabelCtrl>().Set("MyUILoop", loop);
-        loop.Set("VoteNumber", Ui.Label("VoteCount", t)).Set("CellsPanel", Loop(loop, 6, "VotePairs")).Set("CellPrefab", Prefab("VotePair", go =>
+        loop.Set("VoteNumber", Ui.Label("VoteCount", t)).Set("CellsPanel", Loop(loop, 6, "VotePairs")).Set("CellPrefab", Ui.Prefab("VotePair", go =>
         {
             Transform c = go.transform;
             VoteCell cell = go.AddComponent<VoteCell>();
@@ -254,7 +243,7 @@ static class MissionScene
         w.gameObject.AddComponent<RankingContentCtr>().Set("OutsideSr", outside).Set("InsideSr", inside);
         works.Set("desParent", cells).Set("content", cells.parent).Set("missionText", Ui.Label("FeaturedMission", Ui.Node("FeaturedTitle", w).transform))
             .Set("nonePicObj", Ui.Node("NonePicObj", cells, false)).Set("LeftBoard", left).Set("RightBoard", right)
-            .Set("personPerfabe", Prefab("FeaturedWork", go =>
+            .Set("personPerfabe", Ui.Prefab("FeaturedWork", go =>
             {
                 Transform c = go.transform;
                 RankingWorksListRect cell = go.AddComponent<RankingWorksListRect>();
@@ -279,7 +268,7 @@ static class MissionScene
     {
         RankingListChildControl list = Ui.Add<RankingListChildControl>(name, parent);
         list.desParent = Loop(list, 20, name + "Rows");
-        list.personPerfabe = Prefab("RankingRow", go =>
+        list.personPerfabe = Ui.Prefab("RankingRow", go =>
         {
             Transform c = go.transform;
             RankingData row = go.AddComponent<RankingData>();

@@ -109,38 +109,34 @@ public static partial class Scenes
         return go;
     }
 
-    static GameObject lvUpCurrency, lvUpFurniture, levelRewardsCell;
     static GameObject LvUpCurrencyPrefab()
     {
-        if (lvUpCurrency != null) return lvUpCurrency;
-        GameObject go = new GameObject("LvUpCurrency").AsPrefab();
-        go.AddComponent<RectTransform>();
-        go.AddComponent<LvUpCurrencyCell>().Set("Icon", Ui.Add<Image>("Icon", go.transform)).Set("MiniIcon", Ui.Add<Image>("MiniIcon", go.transform))
-            .Set("NameText", Ui.Label("RewardName", go.transform)).Set("CountText", Ui.Label("RewardCount", go.transform));
-        return lvUpCurrency = go;
+        return Ui.Prefab("LvUpCurrency", go =>
+        {
+            go.AddComponent<LvUpCurrencyCell>().Set("Icon", Ui.Add<Image>("Icon", go.transform)).Set("MiniIcon", Ui.Add<Image>("MiniIcon", go.transform))
+                .Set("NameText", Ui.Label("RewardName", go.transform)).Set("CountText", Ui.Label("RewardCount", go.transform));
+        });
     }
     static GameObject LvUpFurniturePrefab()
     {
-        if (lvUpFurniture != null) return lvUpFurniture;
-        GameObject go = new GameObject("LvUpFurniture").AsPrefab();
-        go.AddComponent<RectTransform>();
-        Transform t = go.transform;
-        var cell = go.AddComponent<LvUpFurnitureCell>().Set("LoadingGo", Ui.Node("Loading", t)).Set("FurnitureImage", Ui.Add<RawImage>("FurnitureImage", t))
-            .Set("FurnitureName", Ui.Label("FurnitureName", t)).Set("FurnitureType", Ui.Label("FurnitureType", t))
-            .Set("PriceIco", Ui.Add<Image>("PriceIcon", t)).Set("PriceText", Ui.Label("FurniturePrice", t));
-        Ui.Btn("FurnitureInfoButton", t).onClick.AddListener(cell.SkipToFurnitureInfo);
-        return lvUpFurniture = go;
+        return Ui.Prefab("LvUpFurniture", go =>
+        {
+            Transform t = go.transform;
+            var cell = go.AddComponent<LvUpFurnitureCell>().Set("LoadingGo", Ui.Node("Loading", t)).Set("FurnitureImage", Ui.Add<RawImage>("FurnitureImage", t))
+                .Set("FurnitureName", Ui.Label("FurnitureName", t)).Set("FurnitureType", Ui.Label("FurnitureType", t))
+                .Set("PriceIco", Ui.Add<Image>("PriceIcon", t)).Set("PriceText", Ui.Label("FurniturePrice", t));
+            Ui.Btn("FurnitureInfoButton", t).onClick.AddListener(cell.SkipToFurnitureInfo);
+        });
     }
     static GameObject LevelRewardsCellPrefab()
     {
-        if (levelRewardsCell != null) return levelRewardsCell;
-        GameObject go = new GameObject("LevelRewardsRow").AsPrefab();
-        go.AddComponent<RectTransform>();
-        Transform t = go.transform;
-        go.AddComponent<LevelRewardsCell>().Set("BarImage", Ui.Add<Image>("Bar", t)).Set("LvInfo", Ui.Label("RowLevel", t)).Set("LockGo", Ui.Node("Lock", t))
-            .Set("ExpCount", Ui.Label("RowExp", t)).Set("ParentRt", Ui.Node("RowRewards", t).GetComponent<RectTransform>())
-            .Set("FurnitureCellPrefab", LvUpFurniturePrefab()).Set("CurrencyCellPrefab", LvUpCurrencyPrefab());
-        return levelRewardsCell = go;
+        return Ui.Prefab("LevelRewardsRow", go =>
+        {
+            Transform t = go.transform;
+            go.AddComponent<LevelRewardsCell>().Set("BarImage", Ui.Add<Image>("Bar", t)).Set("LvInfo", Ui.Label("RowLevel", t)).Set("LockGo", Ui.Node("Lock", t))
+                .Set("ExpCount", Ui.Label("RowExp", t)).Set("ParentRt", Ui.Node("RowRewards", t).GetComponent<RectTransform>())
+                .Set("FurnitureCellPrefab", LvUpFurniturePrefab()).Set("CurrencyCellPrefab", LvUpCurrencyPrefab());
+        });
     }
 
     static void Settings(Transform p)

@@ -153,29 +153,27 @@ static class SocialScene
             .Set("InventoryToTopCtrl", items.gameObject.AddComponent<ClickToTop>().Set("Content", main));
     }
 
-    static GameObject personCell, postCell, commentCell, likerCell, worksCell, stockCell;
 
     /// <summary>A player's row on the friends page (PersonProperty, ControlButton).</summary>
     static GameObject PersonCell
     {
         get
         {
-            if (personCell != null) return personCell;
-            GameObject go = new GameObject("PersonCell").AsPrefab();
-            go.AddComponent<RectTransform>();
-            Transform t = go.transform;
-            PersonProperty p = go.AddComponent<PersonProperty>();
-            ControlButton cb = go.AddComponent<ControlButton>();
-            GameObject group = Ui.Node("FollowButtons", t);
-            GameObject follow = Tap("FollowButton", group.transform, cb, "ClickFollowButton", "Follow").gameObject;
-            GameObject unfollow = Tap("UnfollowButton", group.transform, cb, "ClickUnfoButton", "Unfollow").gameObject;
-            GameObject followed = Ui.Label("FollowedMark", group.transform, "Followed").gameObject;
-            p.Set("headImg", Ui.Add<RawImage>("Photo", Tap("ProfileButton", t, cb, "SkipToUserInfo").transform))
-                .Set("playerName", Ui.Label("PlayerName", t)).Set("exp", Ui.Label("Exp", t)).Set("star", Ui.Label("Stars", t))
-                .Set("level", Ui.Label("Level", t)).Set("FBimg", Ui.Node("FacebookMark", t)).Set("followButtonGruop", group)
-                .Set("followButton", follow).Set("unfollowButton", unfollow).Set("haveFollowButton", followed).Set("defultHeadImg", Blank);
-            cb.Set("unfoBackground", unfollow).Set("followBackGround", follow).Set("haveFollowButton", followed);
-            return personCell = go;
+            return Ui.Prefab("PersonCell", go =>
+            {
+                Transform t = go.transform;
+                PersonProperty p = go.AddComponent<PersonProperty>();
+                ControlButton cb = go.AddComponent<ControlButton>();
+                GameObject group = Ui.Node("FollowButtons", t);
+                GameObject follow = Tap("FollowButton", group.transform, cb, "ClickFollowButton", "Follow").gameObject;
+                GameObject unfollow = Tap("UnfollowButton", group.transform, cb, "ClickUnfoButton", "Unfollow").gameObject;
+                GameObject followed = Ui.Label("FollowedMark", group.transform, "Followed").gameObject;
+                p.Set("headImg", Ui.Add<RawImage>("Photo", Tap("ProfileButton", t, cb, "SkipToUserInfo").transform))
+                    .Set("playerName", Ui.Label("PlayerName", t)).Set("exp", Ui.Label("Exp", t)).Set("star", Ui.Label("Stars", t))
+                    .Set("level", Ui.Label("Level", t)).Set("FBimg", Ui.Node("FacebookMark", t)).Set("followButtonGruop", group)
+                    .Set("followButton", follow).Set("unfollowButton", unfollow).Set("haveFollowButton", followed).Set("defultHeadImg", Blank);
+                cb.Set("unfoBackground", unfollow).Set("followBackGround", follow).Set("haveFollowButton", followed);
+            });
         }
     }
 
@@ -184,11 +182,10 @@ static class SocialScene
     {
         get
         {
-            if (postCell != null) return postCell;
-            GameObject go = new GameObject("PostCell").AsPrefab();
-            go.AddComponent<RectTransform>();
-            go.AddComponent<CircleOfFriendGroupCtr>().Set("systemLabel", PostCard("SystemPost", go.transform)).Set("personLabel", PostCard("PlayerPost", go.transform));
-            return postCell = go;
+            return Ui.Prefab("PostCell", go =>
+            {
+                go.AddComponent<CircleOfFriendGroupCtr>().Set("systemLabel", PostCard("SystemPost", go.transform)).Set("personLabel", PostCard("PlayerPost", go.transform));
+            });
         }
     }
 
@@ -218,15 +215,14 @@ static class SocialScene
     {
         get
         {
-            if (commentCell != null) return commentCell;
-            GameObject go = new GameObject("CommentCell").AsPrefab();
-            go.AddComponent<RectTransform>();
-            Transform t = go.transform;
-            CircleReplyRect r = go.AddComponent<CircleReplyRect>();
-            r.Set("headImg", Ui.Add<RawImage>("Photo", Tap("CommenterButton", t, r, "ToPersonCenter").transform)).Set("nameText", Ui.Label("CommenterName", t))
-                .Set("commentText", Ui.Label("CommentText", t)).Set("timeText", Ui.Label("CommentTime", t)).Set("defultImg", Blank);
-            Tap("DeleteCommentButton", t, r, "DeleteSelfCommentButton", "Delete");
-            return commentCell = go;
+            return Ui.Prefab("CommentCell", go =>
+            {
+                Transform t = go.transform;
+                CircleReplyRect r = go.AddComponent<CircleReplyRect>();
+                r.Set("headImg", Ui.Add<RawImage>("Photo", Tap("CommenterButton", t, r, "ToPersonCenter").transform)).Set("nameText", Ui.Label("CommenterName", t))
+                    .Set("commentText", Ui.Label("CommentText", t)).Set("timeText", Ui.Label("CommentTime", t)).Set("defultImg", Blank);
+                Tap("DeleteCommentButton", t, r, "DeleteSelfCommentButton", "Delete");
+            });
         }
     }
 
@@ -235,15 +231,14 @@ static class SocialScene
     {
         get
         {
-            if (likerCell != null) return likerCell;
-            GameObject go = new GameObject("LikerCell").AsPrefab();
-            go.AddComponent<RectTransform>();
-            Transform t = go.transform;
-            LikesAndShareLabel l = go.AddComponent<LikesAndShareLabel>();
-            l.Set("headImage", Ui.Add<RawImage>("Photo", Tap("ProfileButton", t, l, "ToPersonalCenter").transform)).Set("userName", Ui.Label("PlayerName", t))
-                .Set("likesPicture", Ui.Node("LikeMark", t)).Set("followButton", Tap("FollowButton", t, l, "ClickFollowButton", "Follow").gameObject)
-                .Set("haveFollowButton", Ui.Label("FollowedMark", t, "Followed").gameObject).Set("defultImg", Blank);
-            return likerCell = go;
+            return Ui.Prefab("LikerCell", go =>
+            {
+                Transform t = go.transform;
+                LikesAndShareLabel l = go.AddComponent<LikesAndShareLabel>();
+                l.Set("headImage", Ui.Add<RawImage>("Photo", Tap("ProfileButton", t, l, "ToPersonalCenter").transform)).Set("userName", Ui.Label("PlayerName", t))
+                    .Set("likesPicture", Ui.Node("LikeMark", t)).Set("followButton", Tap("FollowButton", t, l, "ClickFollowButton", "Follow").gameObject)
+                    .Set("haveFollowButton", Ui.Label("FollowedMark", t, "Followed").gameObject).Set("defultImg", Blank);
+            });
         }
     }
 
@@ -252,15 +247,14 @@ static class SocialScene
     {
         get
         {
-            if (worksCell != null) return worksCell;
-            GameObject go = new GameObject("WorksCell").AsPrefab();
-            go.AddComponent<RectTransform>();
-            Transform t = go.transform;
-            Button open = Ui.Btn("WorkButton", t);
-            go.AddComponent<WorksGridCell>().Set("LoadingGo", Ui.Node("WorkLoading", t)).Set("WorksImage", Ui.Add<RawImage>("WorkPicture", open.transform))
-                .Set("IconType", Ui.Add<Image>("StarsOrTimeIcon", t)).Set("TextType", Ui.Label("StarsOrTime", t)).Set("SkipBtn", open)
-                .Set("AwaiteSprite", new Sprite { name = "Awaite" }).Set("StarSprite", new Sprite { name = "Star" });
-            return worksCell = go;
+            return Ui.Prefab("WorksCell", go =>
+            {
+                Transform t = go.transform;
+                Button open = Ui.Btn("WorkButton", t);
+                go.AddComponent<WorksGridCell>().Set("LoadingGo", Ui.Node("WorkLoading", t)).Set("WorksImage", Ui.Add<RawImage>("WorkPicture", open.transform))
+                    .Set("IconType", Ui.Add<Image>("StarsOrTimeIcon", t)).Set("TextType", Ui.Label("StarsOrTime", t)).Set("SkipBtn", open)
+                    .Set("AwaiteSprite", new Sprite { name = "Awaite" }).Set("StarSprite", new Sprite { name = "Star" });
+            });
         }
     }
 
@@ -269,18 +263,17 @@ static class SocialScene
     {
         get
         {
-            if (stockCell != null) return stockCell;
-            GameObject go = new GameObject("StockCell").AsPrefab();
-            go.AddComponent<RectTransform>();
-            Transform t = go.transform;
-            InventoryGridCell cell = go.AddComponent<InventoryGridCell>();
-            cell.Set("FurnitureImage", Ui.Add<RawImage>("FurniturePicture", Tap("FurnitureButton", t, cell, "SkipToFurnitureInfo").transform))
-                .Set("LoadingGo", Ui.Node("FurnitureLoading", t)).Set("HotIcon", Ui.Node("HotIcon", t)).Set("NewIcon", Ui.Node("NewIcon", t))
-                .Set("PrizeIcon", Ui.Node("PrizeIcon", t)).Set("NumOne", Ui.Label("Count", Ui.Node("CountBadge", t).transform))
-                .Set("NumMore", Ui.Label("Count", Ui.Node("CountBadgeMore", t).transform)).Set("FurnitureName", Ui.Label("FurnitureName", t))
-                .Set("FurnitureType", Ui.Label("FurnitureBrand", t)).Set("PriceIco", Ui.Add<Image>("PriceIcon", t)).Set("PriceText", Ui.Label("Price", t))
-                .Set("MoneyIcon", new Sprite { name = "Money" }).Set("JewelIcon", new Sprite { name = "Diamond" });
-            return stockCell = go;
+            return Ui.Prefab("StockCell", go =>
+            {
+                Transform t = go.transform;
+                InventoryGridCell cell = go.AddComponent<InventoryGridCell>();
+                cell.Set("FurnitureImage", Ui.Add<RawImage>("FurniturePicture", Tap("FurnitureButton", t, cell, "SkipToFurnitureInfo").transform))
+                    .Set("LoadingGo", Ui.Node("FurnitureLoading", t)).Set("HotIcon", Ui.Node("HotIcon", t)).Set("NewIcon", Ui.Node("NewIcon", t))
+                    .Set("PrizeIcon", Ui.Node("PrizeIcon", t)).Set("NumOne", Ui.Label("Count", Ui.Node("CountBadge", t).transform))
+                    .Set("NumMore", Ui.Label("Count", Ui.Node("CountBadgeMore", t).transform)).Set("FurnitureName", Ui.Label("FurnitureName", t))
+                    .Set("FurnitureType", Ui.Label("FurnitureBrand", t)).Set("PriceIco", Ui.Add<Image>("PriceIcon", t)).Set("PriceText", Ui.Label("Price", t))
+                    .Set("MoneyIcon", new Sprite { name = "Money" }).Set("JewelIcon", new Sprite { name = "Diamond" });
+            });
         }
     }
 }

@@ -96,34 +96,32 @@ public static partial class Scenes
         Ui.Add<LoadingCtrl>("Loading", parent).Set("LoadRt", overlay.GetComponent<RectTransform>());
     }
 
-    static GameObject popupPrefab;
     // A prefab asset: built once, never in a scene; PopupMgr instantiates it.
     static GameObject PopupPrefab
     {
         get
         {
-            if (popupPrefab != null) return popupPrefab;
-            GameObject go = new GameObject("Popup").AsPrefab();
-            go.AddComponent<RectTransform>();
-            Transform t = go.transform;
-            var title = Ui.Label("TitleText", t);
-            var info = Ui.Node("InfoBox", t);
-            var buy = Ui.Node("BuyInfo", t, false);
-            var enter = Ui.Btn("EnterBtn", t);
-            var left = Ui.Btn("LeftBtn", t);
-            var right = Ui.Btn("RightBtn", t);
-            go.AddComponent<PopupCtrl>()
-                .Set("TitleText", title)
-                .Set("InfoText", Ui.Label("InfoText", info.transform))
-                .Set("BuyInfoGo", buy)
-                .Set("DiamondCountText", Ui.Label("DiamondCount", buy.transform))
-                .Set("GoodsCountText", Ui.Label("GoodsCount", buy.transform))
-                .Set("MoneyIcon", Ui.Add<Image>("MoneyIcon", buy.transform))
-                .Set("KeyIcon", Ui.Add<Image>("KeyIcon", buy.transform))
-                .Set("EnterBtn", enter).Set("EnterBtnText", Ui.Label("EnterBtnText", enter.transform))
-                .Set("LeftBtn", left).Set("LeftBtnText", Ui.Label("LeftBtnText", left.transform))
-                .Set("RightBtn", right).Set("RightBtnText", Ui.Label("RightBtnText", right.transform));
-            return popupPrefab = go;
+            return Ui.Prefab("Popup", go =>
+            {
+                Transform t = go.transform;
+                var title = Ui.Label("TitleText", t);
+                var info = Ui.Node("InfoBox", t);
+                var buy = Ui.Node("BuyInfo", t, false);
+                var enter = Ui.Btn("EnterBtn", t);
+                var left = Ui.Btn("LeftBtn", t);
+                var right = Ui.Btn("RightBtn", t);
+                go.AddComponent<PopupCtrl>()
+                    .Set("TitleText", title)
+                    .Set("InfoText", Ui.Label("InfoText", info.transform))
+                    .Set("BuyInfoGo", buy)
+                    .Set("DiamondCountText", Ui.Label("DiamondCount", buy.transform))
+                    .Set("GoodsCountText", Ui.Label("GoodsCount", buy.transform))
+                    .Set("MoneyIcon", Ui.Add<Image>("MoneyIcon", buy.transform))
+                    .Set("KeyIcon", Ui.Add<Image>("KeyIcon", buy.transform))
+                    .Set("EnterBtn", enter).Set("EnterBtnText", Ui.Label("EnterBtnText", enter.transform))
+                    .Set("LeftBtn", left).Set("LeftBtnText", Ui.Label("LeftBtnText", left.transform))
+                    .Set("RightBtn", right).Set("RightBtnText", Ui.Label("RightBtnText", right.transform));
+            });
         }
     }
 }

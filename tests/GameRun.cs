@@ -82,6 +82,8 @@ public sealed partial class GameRun : IDisposable
     public bool Logged(string text) { lock (Debug.Lines) return Debug.Lines.Any(l => l.Contains(text)); }
     public string Screen() { return Program.Screen(); }
     public bool Click(string name) { return Program.Click(name); }
+    /// <summary>Clicks as soon as the object can be clicked (input is off while a request is on its way).</summary>
+    public bool Tap(string name) { return Until(() => Click(name)); }
 
     /// <summary>Edits a JSON manifest of the server's www as text.</summary>
     public void EditWww(string file, Func<string, string> edit)

@@ -17,12 +17,11 @@ public class MailTests
 
     static void OpenMailBox(GameRun run)
     {
-        Assert.True(Tap(run, "ProfileTab") && Tap(run, "MailButton"));
+        Assert.True(run.Tap("ProfileTab") && run.Tap("MailButton"));
         Assert.True(run.Until(() => run.Screen().Contains("MailItem")));
     }
 
     // a tap waits, as a person does, until input is on again (it is off while a request is out)
-    static bool Tap(GameRun run, string name) { return run.Until(() => run.Click(name)); }
 
     static bool Shown(string name) { return GameObject.Find(name) is GameObject g && g.activeInHierarchy; }
 
@@ -30,17 +29,17 @@ public class MailTests
     public void ReadingARewardMailAddsItsRewardAndAReadMailCanBeDeleted()
     {
         using var run = Start(100001, "alice-pass");
-        Assert.True(Tap(run, "CloseGift"));
+        Assert.True(run.Tap("CloseGift"));
         Assert.True(Shown("ProfileRedDot"));
         OpenMailBox(run);
-        Assert.True(Tap(run, "MailItem")); // the unread welcome gift comes first
+        Assert.True(run.Tap("MailItem")); // the unread welcome gift comes first
         Assert.True(run.Until(() => run.Screen().Contains("RewardTitle: \"Welcome Gift\"") && run.Screen().Contains("Diamonds: \"250\"")));
         Assert.Equal((10000, 15, 1), (PlayerData.Instance.Money, PlayerData.Instance.Stamina, PlayerData.Instance.GetInventory(2011).itemCount));
         var alice = run.Server.State.Player(100001);
         Assert.Equal((250, 2), (alice.diamond, run.Server.State.mails.First(m => m.mailId == 2).state));
         Assert.False(Shown("ProfileRedDot"));
 
-        Assert.True(Tap(run, "BackButton") && run.Until(() => run.Screen().Contains("MailItem")));
+        Assert.True(run.Tap("BackButton") && run.Until(() => run.Screen().Contains("MailItem")));
         var read = Object.FindObjectsOfType<MailCtr>().First(c => c.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == "Welcome Gift"));
         Assert.False(read.transform.Find("MailItem/UnreadIcon").gameObject.activeSelf);
         Assert.True(run.ClickIn("Welcome Gift", "DeleteMail"));
@@ -48,7 +47,7 @@ public class MailTests
         Assert.Equal(new long[] { 1 }, run.Server.State.mails.Where(m => m.userId == 100001).Select(m => m.mailId));
 
         // a read compensation mail opens its notice with the rewards it gave, and grants nothing again
-        Assert.True(Tap(run, "MailItem") && run.Until(() => run.Screen().Contains("NoticeTitle: \"Compensation\"")));
+        Assert.True(run.Tap("MailItem") && run.Until(() => run.Screen().Contains("NoticeTitle: \"Compensation\"")));
         string notice = run.Screen();
         Assert.Contains("RewardCount: \"500\"", notice);
         Assert.DoesNotContain("NewFunction", notice);
@@ -72,12 +71,12 @@ public class MailTests
         foreach (var (row, panel) in panels)
         {
             Assert.True(run.ClickIn(row, "MailItem") && run.Until(() => run.Screen().Contains(panel)), panel);
-            Assert.True(Tap(run, "BackButton") && run.Until(() => run.Screen().Contains("MailItem")));
+            Assert.True(run.Tap("BackButton") && run.Until(() => run.Screen().Contains("MailItem")));
         }
         Assert.True(run.Server.State.mails.Where(m => m.userId == 100002).All(m => m.state == (m.mailId == 4 ? 0 : 2)));
 
         run.Server.ClockOffsetMs = 3 * Day;
-        Assert.True(Tap(run, "BackButton") && Tap(run, "MailButton"));
+        Assert.True(run.Tap("BackButton") && run.Tap("MailButton"));
         Assert.True(run.Until(() => Object.FindObjectsOfType<MailCtr>().Length == 5));
     }
 
@@ -89,7 +88,7 @@ public class MailTests
         using var run = Start(100001, "alice-pass", days);
         Assert.True(run.Until(() => run.Screen().Contains("ClaimCheckIn")));
         Assert.True(Shown("SignInRedDot"));
-        Assert.True(Tap(run, "ClaimCheckIn"));
+        Assert.True(run.Tap("ClaimCheckIn"));
         Assert.True(run.Until(() => run.Screen().Contains(gain)));
         Assert.DoesNotContain("ClaimCheckIn", run.Screen());
         Assert.False(Shown("SignInRedDot"));
@@ -102,7 +101,7 @@ public class MailTests
         using var run = Start(100001, "alice-pass", 1);
         Assert.True(run.Until(() => run.Screen().Contains("ClaimCheckIn")));
         run.Server.ClockOffsetMs = 2 * Day; // the check-in stays open past midnight: day 2's claim gets day 3's 10 diamonds
-        Assert.True(Tap(run, "ClaimCheckIn") && run.Until(() => run.Screen().Contains("Diamonds: \"160\"")));
+        Assert.True(run.Tap("ClaimCheckIn") && run.Until(() => run.Screen().Contains("Diamonds: \"160\"")));
         Engine.Step();
         var cells = Object.FindObjectsOfType<CheckinsRect>();
         Engine.Step();
@@ -118,7 +117,7 @@ public class MailTests
         Assert.Contains("CloseGift", run.Screen());
         Assert.False(Shown("CheckIn"));
         Assert.False(Shown("SignInRedDot"));
-        Assert.True(Tap(run, "CloseGift") && Tap(run, "SignInButton"));
+        Assert.True(run.Tap("CloseGift") && run.Tap("SignInButton"));
         string list = run.Screen();
         Assert.Contains("Claimed: \"Claimed\"", list);
         Assert.DoesNotContain("ClaimCheckIn", list);
@@ -129,13 +128,13 @@ public class MailTests
     {
         using var run = Start(100002, "bruno-pass");
         Assert.DoesNotContain("GiftBuyButton", run.Screen()); // Bruno has bought before: no gift red dot
-        Assert.True(Tap(run, "PayButton") && run.Until(() => run.Screen().Contains("CardDaysLeft: \"20 days left\"")));
-        Assert.True(Tap(run, "BuyCardButton"));
+        Assert.True(run.Tap("PayButton") && run.Until(() => run.Screen().Contains("CardDaysLeft: \"20 days left\"")));
+        Assert.True(run.Tap("BuyCardButton"));
         Assert.True(run.Until(() => run.Screen().Contains("CardDaysLeft: \"19 days left\"") && run.Screen().Contains("Diamonds: \"310\"")));
         var bruno = run.Server.State.Player(100002);
         Assert.Equal((310, 20788), (bruno.diamond, bruno.cardGet));
 
-        Assert.True(Tap(run, "BuyCardButton")); // from the claimed card: buying more through the store, which answers unpaid
+        Assert.True(run.Tap("BuyCardButton")); // from the claimed card: buying more through the store, which answers unpaid
         Assert.True(run.Until(() => run.Logged("PaymentDeclined")));
         Assert.Equal((30, 310), (PlayerData.Instance.CardHold, PlayerData.Instance.Diamond));
         Assert.Contains("CardDaysLeft: \"19 days left\"", run.Screen());
@@ -145,7 +144,7 @@ public class MailTests
     public void TheGiftPopupShowsAtStartAndOpensThePayPopup()
     {
         using var run = Start(100001, "alice-pass");
-        Assert.True(Tap(run, "GiftBuyButton"));
+        Assert.True(run.Tap("GiftBuyButton"));
         Assert.True(run.Until(() => run.Screen().Contains("BuyCardButton")));
         Assert.False(Shown("GiftPopup"));
     }

@@ -17,7 +17,6 @@ public class MissionsTests
         run.LoginAs(100001, "alice-pass");
         return run;
     }
-    static bool Tap(GameRun run, string name) { return run.Until(() => run.Click(name)); }
     static void See(GameRun run, string text) { Assert.True(run.Until(() => run.Screen().Contains(text)), text + " not in\n" + run.Screen()); }
     static int Count(GameRun run, string part) { return Regex.Matches(run.Screen(), Regex.Escape(part)).Count; }
     static RankingListChildControl RankList(GameRun run, string name) { return run.Main.GetComponentsInChildren<RankingListChildControl>(true).First(l => l.name == name); }
@@ -31,9 +30,9 @@ public class MissionsTests
     static void ServerTime(GameRun run, DateTime at)
     {
         run.Server.ClockOffsetMs += new DateTimeOffset(at).ToUnixTimeMilliseconds() - run.Server.Now;
-        Assert.True(Tap(run, "VoteButton"));
+        Assert.True(run.Tap("VoteButton"));
         See(run, "VoteCount");
-        Assert.True(Tap(run, "BackButton"));
+        Assert.True(run.Tap("BackButton"));
         See(run, "MissionSite");
         Engine.Step(); // the old labels go at the end of the frame
     }
@@ -55,9 +54,9 @@ public class MissionsTests
         Assert.Contains("TimeLeft: \"1 Day\"", info);
         Assert.Contains("PrizeName: \"Velvet Armchair\"", info);
         Assert.Equal(8, Count(run, "PrizeLevel"));
-        Assert.True(Tap(run, "DesignButton"));
+        Assert.True(run.Tap("DesignButton"));
         Assert.True(run.Until(() => run.House.transform.localScale == Vector3.one && run.Screen().Contains("Bubble(Clone)")));
-        Assert.True(Tap(run, "BackButton"));
+        Assert.True(run.Tap("BackButton"));
         See(run, "DesignButtonText: \"Start Design\"");
         Assert.Equal(8, Count(run, "PrizeLevel"));
     }
@@ -71,7 +70,7 @@ public class MissionsTests
         Assert.Contains("MissionSite: \"Finished\"", run.Screen());
         Assert.True(run.ClickIn("Finished", "MissionName"));
         See(run, "DesignButtonText: \"Back\"");
-        Assert.True(Tap(run, "DesignButton"));
+        Assert.True(run.Tap("DesignButton"));
         See(run, "HistoryButton");
     }
 
@@ -84,7 +83,7 @@ public class MissionsTests
         Assert.True(run.Until(() => MissionTool.IsMissionEnd(MissionMeta.Get(1001))));
         Assert.True(run.ClickIn("Paris", "MissionName"));
         See(run, "This mission has ended.");
-        Assert.True(Tap(run, "EnterBtn"));
+        Assert.True(run.Tap("EnterBtn"));
         Assert.True(run.Main.m_MainPage[3].activeSelf);
     }
 
@@ -106,18 +105,18 @@ public class MissionsTests
     public void TheHistoryListsVotingThenPastMissionsAndAPastOneOpensItsTopDesigns()
     {
         using var run = Alice();
-        Assert.True(Tap(run, "HistoryButton"));
+        Assert.True(run.Tap("HistoryButton"));
         See(run, "GoVoteButton");
         string[] order = { "Family Room II", "Sunny Studio", "Family Room I", "Winter Lodge", "City Loft" };
         Assert.Equal(order, Regex.Matches(run.Screen(), "MissionName: \"([^\"]+)\"").Select(m => m.Groups[1].Value));
         Assert.Contains("SeriesProgress: \"2/3\"", run.Screen());
         // a covered history left through a tab is built once when opened again
-        Assert.True(Tap(run, "GoVoteButton") && Tap(run, "MapTab") && Tap(run, "HistoryButton"));
+        Assert.True(run.Tap("GoVoteButton") && run.Tap("MapTab") && run.Tap("HistoryButton"));
         Engine.Step();
         Assert.Equal(5, Count(run, "MissionName: "));
         Assert.True(run.ClickIn("Winter Lodge", "TopDesignsButton"));
         Assert.True(run.Until(() => Count(run, "TopDesignButton") == 2));
-        Assert.True(Tap(run, "TopDesignButton")); // the best first: Bruno's 3.80 stars before Alice's 3.50
+        Assert.True(run.Tap("TopDesignButton")); // the best first: Bruno's 3.80 stars before Alice's 3.50
         See(run, "CreatorName: \"Bruno\"");
         Assert.DoesNotContain("TopDesignButton", run.Screen());
     }
@@ -126,17 +125,17 @@ public class MissionsTests
     public void AVoteSendsTheChoiceShowsTheAuthorsAndThePairIsNotOfferedAgain()
     {
         using var run = Alice();
-        Assert.True(Tap(run, "VoteButton"));
+        Assert.True(run.Tap("VoteButton"));
         See(run, "VoteTarget: \"Place something grey.\"");
         Assert.Contains("VoteCount: \"1/5\"", run.Screen());
         Assert.Equal(1, Count(run, "Vote1Button"));
-        Assert.True(Tap(run, "Vote1Button"));
+        Assert.True(run.Tap("Vote1Button"));
         See(run, "Works1AuthorName: \"Bruno\"");
         Assert.Contains("Works2AuthorName: \"Chiara\"", run.Screen());
         Assert.Contains("VoteCount: \"2/5\"", run.Screen());
         Vote row = run.Server.State.votes.Single(v => v.userId == 100001 && v.missionId == 1006);
         Assert.Equal(("[\"5|6\"]", "[\"5\"]"), (row.disWorksId, row.doneWorksId));
-        Assert.True(Tap(run, "BackButton") && Tap(run, "VoteButton"));
+        Assert.True(run.Tap("BackButton") && run.Tap("VoteButton"));
         // the list is asked again (with its retries) until no request is on its way
         int asked = -1;
         Assert.True(run.Until(() =>
@@ -154,10 +153,10 @@ public class MissionsTests
     {
         using var run = Alice(s => s.Player(100001).guide = "9900000000:0000000");
         Assert.False(MainUI.CanGotoOtherPage);
-        Assert.True(Tap(run, "VoteButton") && Tap(run, "Works1Author"));
+        Assert.True(run.Tap("VoteButton") && run.Tap("Works1Author"));
         See(run, "HintText: \"Please finish the tutorial first.\""); // no profile before the first vote
         Assert.DoesNotContain("CreatorName", run.Screen());
-        Assert.True(Tap(run, "Vote1Button"));
+        Assert.True(run.Tap("Vote1Button"));
         Assert.True(run.Until(() => MainUI.CanGotoOtherPage));
         Assert.Equal(3f, PlayerPrefs.GetFloat("step3"));
     }
@@ -172,9 +171,9 @@ public class MissionsTests
                 s.votes.Add(new Vote { userId = 100001, missionId = 1003, disWorksId = "[]", doneWorksId = "[\"7\",\"8\",\"9\"]" }); // 4 votes so far
             }))
             {
-                Assert.True(Tap(run, "VoteButton"));
+                Assert.True(run.Tap("VoteButton"));
                 See(run, "VoteCount: \"4/5\"");
-                Assert.True(Tap(run, "Vote1Button"));
+                Assert.True(run.Tap("Vote1Button"));
                 See(run, "VoteCount: \"0/5\"");
                 Assert.Equal(20, PlayerData.Instance.Stamina);
                 Assert.Equal(20, run.Server.State.Player(100001).power);
@@ -190,7 +189,7 @@ public class MissionsTests
             s.Player(100003).exp = 1200;
             s.players.Add(new Player { userId = 100004, name = "Dora", pass = "dora-pass", exp = 100 });
         });
-        Assert.True(Tap(run, "CircleTab") && Tap(run, "RankingTab"));
+        Assert.True(run.Tap("CircleTab") && run.Tap("RankingTab"));
         Assert.True(run.Until(() => Places(run, "ExpRanking") == "Bruno 1, Chiara 2, Alice 2, Dora 4"), Places(run, "ExpRanking"));
         Assert.Equal("Bruno 1, Alice 2, Chiara 3, Dora 4", Places(run, "StarsRanking"));
         Assert.Equal("Bruno 1, Chiara 2, Alice 3", Places(run, "MonthRanking")); // November's design stars
@@ -198,7 +197,7 @@ public class MissionsTests
         See(run, "FeaturedMission: \"Family Room II\""); // the title of the design between the boards (all are here; the last wins)
         Assert.True(run.ClickIn("Dora", "PlayerButton"));
         See(run, "PlayerName: \"Dora\"");
-        Assert.True(Tap(run, "BackButton") && Tap(run, "FeaturedDesignButton")); // the best design: Bruno's 4.10 stars in Sunny Studio
+        Assert.True(run.Tap("BackButton") && run.Tap("FeaturedDesignButton")); // the best design: Bruno's 4.10 stars in Sunny Studio
         See(run, "CreatorName: \"Bruno\"");
         Assert.Contains("MissionName: \"Sunny Studio\"", run.Screen());
     }
@@ -207,11 +206,11 @@ public class MissionsTests
     public void TheFriendsRankingHiddenWithoutFriendsShowsAgainWithThem()
     {
         using var run = Alice(s => s.Player(100001).friends.Clear());
-        Assert.True(Tap(run, "CircleTab") && Tap(run, "RankingTab"));
+        Assert.True(run.Tap("CircleTab") && run.Tap("RankingTab"));
         GameObject friends = RankList(run, "FriendsRanking").gameObject;
         Assert.True(run.Until(() => !friends.activeSelf && Places(run, "ExpRanking") != ""));
         run.Server.State.Player(100001).friends.Add(100002);
-        Assert.True(Tap(run, "MapTab") && Tap(run, "CircleTab") && Tap(run, "RankingTab"));
+        Assert.True(run.Tap("MapTab") && run.Tap("CircleTab") && run.Tap("RankingTab"));
         Assert.True(run.Until(() => friends.activeSelf && Places(run, "FriendsRanking") == "Bruno 1"));
     }
 }

@@ -7,7 +7,6 @@ using Xunit;
 public class ServicesTests
 {
     // A tap once input is on (it is off while a request is out).
-    static bool Tap(GameRun run, string name) => run.Until(() => run.Click(name));
     static string Guide(GameRun run) => run.Server.State.Player(100001).guide;
 
     [Fact]
@@ -15,12 +14,12 @@ public class ServicesTests
     {
         using var run = new GameRun();
         Assert.True(run.Until(() => run.Scene == "Login" && run.Screen().Contains("Version:") && run.Click("AccountLoginBtn")));
-        Assert.True(Tap(run, "RightBtn")); // play as a guest: nothing stored, so a new player is registered
+        Assert.True(run.Tap("RightBtn")); // play as a guest: nothing stored, so a new player is registered
         Assert.True(run.Until(() => run.Screen().Contains("GuideText: \"Welcome! Let's design your first room.\"")));
         var guest = run.Server.State.players.Last();
-        Assert.True(Tap(run, "Guide1Step1"));
+        Assert.True(run.Tap("Guide1Step1"));
         Assert.True(run.Until(() => run.Screen().Contains($"Follow the finger, {guest.name}.")));
-        Assert.True(Tap(run, "Guide1Step2"));
+        Assert.True(run.Tap("Guide1Step2"));
         Assert.True(run.Until(() => guest.guide == "9000000000:1100000")); // done, and both steps reported
         Assert.Equal(2.5f, PlayerPrefs.GetFloat("step1"));
         Assert.DoesNotContain("Guide1Step", run.Screen());
@@ -35,13 +34,13 @@ public class ServicesTests
         run.LoginAs(100001, "alice-pass");
         Assert.True(run.Until(() => run.Screen().Contains("Guide3Step1")));
         Assert.False(MainUI.CanGotoOtherPage);
-        Assert.True(Tap(run, "StoreTab")); // refused, and the tap goes on to the next step
+        Assert.True(run.Tap("StoreTab")); // refused, and the tap goes on to the next step
         Assert.True(run.Until(() => run.Screen().Contains("Please finish the tutorial first.") && run.Screen().Contains("Guide3Step2")));
         Assert.Contains("HistoryButton", run.Screen()); // still on the map
-        Assert.True(Tap(run, "Guide3Step2"));
+        Assert.True(run.Tap("Guide3Step2"));
         run.Until(() => false, 0.3f);
         Assert.Contains("Guide3Step2", run.Screen());
-        Assert.True(Tap(run, "GuideTarget"));
+        Assert.True(run.Tap("GuideTarget"));
         Assert.True(run.Until(() => Guide(run) == "1190000000:0001000"));
         Assert.Equal(2.5f, PlayerPrefs.GetFloat("step3"));
         Assert.True(run.Until(() => Engine.AllObjects().Any(g => g.name == "Vote" && g.activeInHierarchy)));
@@ -90,13 +89,13 @@ public class ServicesTests
         Assert.DoesNotContain("LevelUpTitle", run.Screen());
         Assert.True(run.Until(() => run.Screen().Contains("LevelUpTitle: \"Level 7!\"")));
         Assert.True(run.Until(() => PlayerData.Instance.Money == 9200)); // level 7's prize, granted on the client
-        Assert.True(Tap(run, "LevelUpOkButton"));
+        Assert.True(run.Tap("LevelUpOkButton"));
         Assert.True(run.Until(() => run.Screen().Contains("LevelUpTitle: \"Level 8!\"")));
         Assert.True(run.Until(() => PlayerData.Instance.Money == 10000 && PlayerData.Instance.GetInventory(2008).itemCount == 5));
-        Assert.True(Tap(run, "LevelRewardsButton")); // closing the last level also starts guide 8 (link Facebook)
+        Assert.True(run.Tap("LevelRewardsButton")); // closing the last level also starts guide 8 (link Facebook)
         Assert.True(run.Until(() => run.Screen().Contains("RowLevel: \"Level 10\"") && run.Screen().Contains("Guide8Step1")));
         Assert.DoesNotContain("LevelUpTitle", run.Screen());
-        Assert.True(Tap(run, "LevelRewardsCloseButton") && Tap(run, "Guide8Step2")); // each tap goes on a step; the last opens the settings
+        Assert.True(run.Tap("LevelRewardsCloseButton") && run.Tap("Guide8Step2")); // each tap goes on a step; the last opens the settings
         Assert.True(run.Until(() => run.Screen().Contains("LinkFacebookButton")));
     }
 
@@ -105,11 +104,11 @@ public class ServicesTests
     {
         using var run = new GameRun();
         run.LoginAs(100001, "alice-pass");
-        Assert.True(Tap(run, "ProfileTab") && Tap(run, "SettingButton") && Tap(run, "LinkFacebookButton") && Tap(run, "RightBtn"));
+        Assert.True(run.Tap("ProfileTab") && run.Tap("SettingButton") && run.Tap("LinkFacebookButton") && run.Tap("RightBtn"));
         Assert.True(run.Until(() => run.Server.State.Player(100001).fbid != "" && !PlayerPrefs.HasKey("Password")));
-        Assert.True(Tap(run, "SettingButton"));
+        Assert.True(run.Tap("SettingButton"));
         Assert.True(run.Until(() => run.Screen().Contains("SignOutButton")));
-        Assert.True(Tap(run, "SignOutButton") && Tap(run, "RightBtn"));
+        Assert.True(run.Tap("SignOutButton") && run.Tap("RightBtn"));
         Assert.True(run.Until(() => run.Scene == "Login" && run.Screen().Contains("FacebookLoginBtn")));
         Assert.False(PlayerPrefs.HasKey("FbId"));
     }
@@ -121,10 +120,10 @@ public class ServicesTests
         using (var run = new GameRun())
         {
             run.LoginAs(100001, "alice-pass");
-            Assert.True(Tap(run, "ProfileTab") && Tap(run, "SettingButton"));
+            Assert.True(run.Tap("ProfileTab") && run.Tap("SettingButton"));
             Assert.True(run.Until(() => run.Screen().Contains("UserIdText: \"100001\"") && run.Screen().Contains("MusicState: \"Music On\"")));
             Assert.True(MusicManager.Instance.GetComponents<AudioSource>()[0].isPlaying);
-            Assert.True(Tap(run, "MusicButton"));
+            Assert.True(run.Tap("MusicButton"));
             Assert.Contains("MusicState: \"Music Off\"", run.Screen());
             Assert.False(MusicManager.Instance.GetComponents<AudioSource>()[0].isPlaying);
             data = run.Data;
@@ -133,7 +132,7 @@ public class ServicesTests
         {
             run.LoginAs(100001, "alice-pass");
             Assert.False(MusicManager.Instance.GetComponents<AudioSource>()[0].isPlaying);
-            Assert.True(Tap(run, "ProfileTab") && Tap(run, "SettingButton"));
+            Assert.True(run.Tap("ProfileTab") && run.Tap("SettingButton"));
             Assert.True(run.Until(() => run.Screen().Contains("MusicState: \"Music Off\"")));
         }
     }
@@ -149,16 +148,16 @@ public class ServicesTests
             File.WriteAllBytes(Path.Combine(run.Data, dir, "a.png"), new byte[1 << 20]);
         }
         File.WriteAllText(Path.Combine(run.Data, "keep.txt"), "x");
-        Assert.True(Tap(run, "ProfileTab") && Tap(run, "SettingButton"));
+        Assert.True(run.Tap("ProfileTab") && run.Tap("SettingButton"));
         Assert.True(run.Until(() => run.Screen().Contains("CacheSize: \"2.00\"")));
-        Assert.True(Tap(run, "ClearCacheButton") && Tap(run, "RightBtn"));
+        Assert.True(run.Tap("ClearCacheButton") && run.Tap("RightBtn"));
         Assert.Contains("CacheSize: \"0.00\"", run.Screen());
         Assert.False(Directory.Exists(Path.Combine(run.Data, "FurnitureCache")) || Directory.Exists(Path.Combine(run.Data, "FurniturePictureCache")));
         Assert.True(File.Exists(Path.Combine(run.Data, "keep.txt")));
 
-        foreach (string b in new[] { "MusicButton", "MusicButton", "SoundButton", "SoundButton", "MusicButton" }) Assert.True(Tap(run, b));
+        foreach (string b in new[] { "MusicButton", "MusicButton", "SoundButton", "SoundButton", "MusicButton" }) Assert.True(run.Tap(b));
         Assert.Equal(0, PlayerPrefs.GetInt("DesignHomeDebug"));
-        Assert.True(Tap(run, "MusicButton"));
+        Assert.True(run.Tap("MusicButton"));
         Assert.Equal(1, PlayerPrefs.GetInt("DesignHomeDebug"));
         Assert.Contains("Debug mode is on", run.Screen());
     }
@@ -168,21 +167,21 @@ public class ServicesTests
     {
         using var run = new GameRun();
         run.LoginAs(100001, "alice-pass");
-        Assert.True(Tap(run, "HelpButton"));
+        Assert.True(run.Tap("HelpButton"));
         Assert.True(run.Until(() => run.Screen().Contains("FaqTypeName: \"Design\"")));
-        Assert.True(Tap(run, "FaqTypeButton") && Tap(run, "QuestionButton"));
+        Assert.True(run.Tap("FaqTypeButton") && run.Tap("QuestionButton"));
         Assert.Contains("QuestionText: \"How do I keep my progress?\"", run.Screen());
         Assert.Contains("AnswerText: \"Link your account to Facebook in Settings.", run.Screen());
-        Assert.True(Tap(run, "QuestionBackButton") && Tap(run, "HelpContactUsButton") && Tap(run, "WebsiteButton"));
+        Assert.True(run.Tap("QuestionBackButton") && run.Tap("HelpContactUsButton") && run.Tap("WebsiteButton"));
         Assert.Contains("https://www.example.com/support", Application.OpenedUrls);
 
-        Assert.True(Tap(run, "ContactUsCloseButton") && Tap(run, "HelpBackButton") && Tap(run, "FriendsTab"));
+        Assert.True(run.Tap("ContactUsCloseButton") && run.Tap("HelpBackButton") && run.Tap("FriendsTab"));
         Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Bruno\"") && run.ClickIn("Bruno", "ProfileButton")));
-        Assert.True(Tap(run, "ReportButton"));
-        Assert.True(Tap(run, "ReportOption1"));
+        Assert.True(run.Tap("ReportButton"));
+        Assert.True(run.Tap("ReportOption1"));
         run.Until(() => false, 1);
         int sent = Debug.Lines.Count;
-        Assert.True(Tap(run, "ReportSubmitButton"));
+        Assert.True(run.Tap("ReportSubmitButton"));
         Assert.Contains("Thank you. Your report has been sent.", run.Screen());
         Assert.DoesNotContain("ReportSubmitButton", run.Screen());
         Assert.DoesNotContain(Debug.Lines.Skip(sent), l => l.Contains("designserver"));

@@ -13,7 +13,7 @@ public class SocialTests
     }
     static Player Alice(GameRun run) => run.Server.State.Player(100001);
     // taps as a person does, once the screen takes taps again (input is off while a request is out)
-    static void Press(GameRun run, params string[] names) { foreach (string n in names) Assert.True(run.Until(() => run.Click(n)), n); }
+    static void Press(GameRun run, params string[] names) { foreach (string n in names) Assert.True(run.Tap(n), n); }
     static void PressIn(GameRun run, string text, string name) { Assert.True(run.Until(() => run.ClickIn(text, name)), name); }
 
     [Fact]
