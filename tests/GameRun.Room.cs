@@ -11,19 +11,22 @@ public sealed partial class GameRun
     public MainUI Main => UnityEngine.Object.FindObjectOfType<MainUI>();
     public HouseView House => Main.m_HouseView;
 
-    /// <summary>Taps the shown object of that name whose T matches, as a person taps one of several alike.</summary>
+    /// <summary>Taps the shown object of that name (or a clone of it) whose T matches, as a person taps one of several alike.</summary>
     public bool Tap<T>(string name, Func<T, bool> which) where T : Component
     {
         Engine.Step(); // no tap lands in the frame that showed its target
-        Until(() => EventSystem.current != null, 5); // input is off while a request is out
-        GameObject g = Engine.AllObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy && o.GetComponent<T>() is T c && which(c));
-        if (g == null || EventSystem.current == null) return false;
+        return Until(() => EventSystem.current != null && TapFirst(name, which)); // input is off while a request is out
+    }
+    static bool TapFirst<T>(string name, Func<T, bool> which) where T : Component
+    {
+        GameObject g = Engine.AllObjects().FirstOrDefault(o => (o.name == name || o.name == name + "(Clone)") && o.activeInHierarchy && o.GetComponent<T>() is T c && which(c));
+        if (g == null) return false;
         g.GetComponent<Button>().onClick.Invoke();
         return true;
     }
     public GameObject Bubble(int slot) => Engine.AllObjects().First(o => o.name == "Bubble(Clone)" && o.GetComponent<HouseViewBubble>().m_index == slot);
     public bool TapBubble(int slot) => Tap<HouseViewBubble>("Bubble(Clone)", b => b.m_index == slot);
-    public bool TapTile(string list, int id) => Tap<FurnitureGrid>(list + "Tile", g => g.m_id == id) || Tap<FurnitureGrid>(list + "Tile(Clone)", g => g.m_id == id);
+    public bool TapTile(string list, int id) => Tap<FurnitureGrid>(list + "Tile", g => g.m_id == id);
 
     /// <summary>Enters a mission's room as the mission info's button does, and waits until it shows.</summary>
     public void EnterRoom(int missionId)

@@ -1,6 +1,7 @@
-// Harness help for the shop tests: tapping one of several same-named objects (list cells) by the text it shows.
+// Harness help for the shop tests: tapping one of several same-named objects (list cells) by the text it shows, once input is on.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public sealed partial class GameRun
@@ -8,7 +9,11 @@ public sealed partial class GameRun
     /// <summary>Taps the shown button or toggle named name whose own or parent's texts include text.</summary>
     public bool ClickWith(string name, string text)
     {
-        Engine.Step();
+        Engine.Step(); // no tap lands in the frame that showed its target
+        return Until(() => EventSystem.current != null && TapWith(name, text)); // input is off while a request is out
+    }
+    bool TapWith(string name, string text)
+    {
         GameObject[] named = Engine.AllObjects().Where(o => o.name == name && o.activeInHierarchy).ToArray();
         GameObject g = named.FirstOrDefault(o => Shows(o.transform, text)) ?? named.FirstOrDefault(o => Shows(o.transform.parent, text));
         if (g == null) return false;

@@ -10,10 +10,14 @@ public sealed partial class GameRun
     /// <summary>Types text into the shown input field of that name.</summary>
     public void Type(string field, string text) { Assert.True(Until(() => Program.Type(field, text))); }
 
-    /// <summary>Taps the button of that name nearest to the shown text (the one of its card or row).</summary>
+    /// <summary>Taps the button of that name nearest to the shown text (the one of its card or row), as soon as it can be tapped.</summary>
     public bool ClickIn(string text, string name)
     {
-        if (EventSystem.current == null) return false;
+        Engine.Step(); // no tap lands in the frame that showed its target
+        return Until(() => EventSystem.current != null && TapNear(text, name)); // input is off while a request is out
+    }
+    bool TapNear(string text, string name)
+    {
         Text label = Engine.AllObjects().Select(o => o.GetComponent<Text>()).FirstOrDefault(t => t != null && t.text == text && t.gameObject.activeInHierarchy);
         for (Transform t = label?.transform; t != null; t = t.parent)
             foreach (Button b in t.GetComponentsInChildren<Button>())

@@ -17,9 +17,9 @@ public class LoginTests
     static void Guest(GameRun run)
     {
         AtLogin(run);
-        Assert.True(run.Click("AccountLoginBtn"));
+        Assert.True(run.Tap("AccountLoginBtn"));
         Assert.Contains("Play as a guest?", run.Screen());
-        Assert.True(run.Click("RightBtn"));
+        Assert.True(run.Tap("RightBtn"));
     }
     // The next start of the game on the same device, against a server that kept its players.
     static GameRun Restart(string data, List<Player> players) { return new GameRun(r => r.Server.State.players.AddRange(players.Where(p => r.Server.State.Player(p.userId) == null)), data); }
@@ -65,7 +65,7 @@ public class LoginTests
         using (var run = new GameRun())
         {
             AtLogin(run);
-            Assert.True(run.Click("FacebookLoginBtn"));
+            Assert.True(run.Tap("FacebookLoginBtn"));
             AtMain(run);
             Assert.Equal(1, PlayerPrefs.GetInt("FbId"));
             Assert.Equal(AccessToken.CurrentAccessToken.UserId, run.Server.State.players.Last().fbid);
@@ -82,7 +82,7 @@ public class LoginTests
         using (var run = Restart(data, players))
         {
             AtLogin(run);
-            Assert.True(run.Click("FacebookBindBtn"));
+            Assert.True(run.Tap("FacebookBindBtn"));
             AtMain(run);
             Assert.False(PlayerPrefs.HasKey("Password") || PlayerPrefs.HasKey("UserId"));
             Assert.Equal(1, PlayerPrefs.GetInt("FbId"));
@@ -196,7 +196,7 @@ public class LoginTests
         {
             Guest(run);
             Assert.True(run.Until(() => run.Screen().Contains("Network error")));
-            Assert.True(run.Click("EnterBtn"));
+            Assert.True(run.Tap("EnterBtn"));
             AtMain(run);
             Assert.Equal(2, run.Requests.Count(r => r.Contains("login_none")));
         }
@@ -211,7 +211,7 @@ public class LoginTests
             Answer(run, "guide_save", b => b.successful = false);
             Send();
             Assert.True(run.Until(() => run.Screen().Contains("The server is not available right now.")));
-            Assert.True(run.Click("EnterBtn"));
+            Assert.True(run.Tap("EnterBtn"));
             AtLogin(run);
             Assert.Equal(" ", NetworkClient.Instance.Session);
             Assert.Equal(0, NetworkClient.Instance.SessionTag);
@@ -224,12 +224,12 @@ public class LoginTests
         using (var run = new GameRun())
         {
             AtLogin(run);
-            Assert.True(run.Click("FacebookLoginBtn"));
+            Assert.True(run.Tap("FacebookLoginBtn"));
             AtMain(run);
             run.Server.State.players.Last().session = "signed in on another device";
             Send();
             Assert.True(run.Until(() => run.Screen().Contains("signed in on another device")));
-            Assert.True(run.Click("EnterBtn"));
+            Assert.True(run.Tap("EnterBtn"));
             AtLogin(run);
             Assert.False(PlayerPrefs.HasKey("FbId"));
             Assert.False(FB.IsLoggedIn);
@@ -244,7 +244,7 @@ public class LoginTests
         {
             Guest(run);
             Assert.True(run.Until(() => run.Screen().Contains("no longer supported")));
-            Assert.True(run.Click("EnterBtn"));
+            Assert.True(run.Tap("EnterBtn"));
             Assert.True(Engine.QuitRequested);
             Assert.Equal("Login", run.Scene);
         }
@@ -277,7 +277,7 @@ public class LoginTests
         using (var run = new GameRun())
         {
             AtLogin(run);
-            Assert.True(run.Click("FacebookLoginBtn"));
+            Assert.True(run.Tap("FacebookLoginBtn"));
             AtMain(run);
             data = run.Data;
         }
@@ -286,7 +286,7 @@ public class LoginTests
         {
             Assert.True(run.Until(() => run.Screen().Contains(popup), 10));
             Assert.False(Find("LoadingOverlay").activeSelf);
-            Assert.True(run.Click("EnterBtn"));
+            Assert.True(run.Tap("EnterBtn"));
             Assert.True(run.Until(() => run.Screen().Contains("FacebookLoginBtn")));
             Assert.False(PlayerPrefs.HasKey("FbId"));
         }

@@ -44,7 +44,7 @@ public class RoomTests
         run.Main.EnterMission(1001);
         Assert.True(run.Until(() => run.Logged("房间下载失败")));
         Assert.False(run.House.gameObject.activeSelf);
-        Assert.True(run.Click("MapTab"));
+        Assert.True(run.Tap("MapTab"));
     }
 
     [Fact]
@@ -57,13 +57,13 @@ public class RoomTests
         Assert.Contains("Name: \"Grey Sofa\"", s);
         Assert.Contains("Name: \"Brown Sofa\"", s);
         Assert.DoesNotContain("Velvet", s); // a prize piece is never sold
-        Assert.True(run.Click("TagList"));
-        Assert.True(run.Click("BrandTags"));
+        Assert.True(run.Tap("TagList"));
+        Assert.True(run.Tap("BrandTags"));
         Assert.True(run.Tap<TagRightButton>("TagChoice(Clone)", b => b.m_Id == 101));
         s = run.Screen();
         Assert.Contains("Grey Sofa", s);
         Assert.DoesNotContain("Brown Sofa", s);
-        Assert.True(run.Click("ClearTags"));
+        Assert.True(run.Tap("ClearTags"));
         run.Place(101, "Shop", 2006);
         Assert.Contains("PurchaseLabelText: \"To buy\"", run.Screen());
         Assert.True(run.Tap<Button>("BuyTileButton", b => b.GetComponentInParent<FurnitureGrid>().m_id == 2006));
@@ -111,16 +111,16 @@ public class RoomTests
         run.Place(102, "Owned", 2002); // an oak table is not white
         Assert.Contains("ProgressText: \"1/2\"", run.Screen());
         Assert.DoesNotContain("FinishButton", run.Screen());
-        Assert.True(run.Click("MissionProgress"));
+        Assert.True(run.Tap("MissionProgress"));
         string s = run.Screen();
         Assert.Contains("StateText: \"Conditions not met\"", s);
         Assert.Contains("DetailButtonText: \"Keep Designing\"", s);
-        Assert.True(run.Click("DetailCondition1"));
+        Assert.True(run.Tap("DetailCondition1"));
         Assert.Equal(102, run.House.CurrentSlot);
         Assert.Contains("TagName: \"White\"", run.Screen());
         run.Place(102, "Shop", 2007);
         Assert.Contains("ProgressText: \"2/2\"", run.Screen());
-        Assert.True(run.Click("FinishButton"));
+        Assert.True(run.Tap("FinishButton"));
         s = run.Screen();
         Assert.Contains("StateText: \"Required items not bought\"", s);
         Assert.Contains("DetailButtonText: \"Finish\"", s);
@@ -133,7 +133,7 @@ public class RoomTests
         using var run = Alice(r => r.Server.ClockOffsetMs = (38 * 3600 - 25) * 1000L);
         Assert.Matches("CountDownText: \"00:[0-2][0-9]\"", run.Screen());
         Assert.True(run.Until(() => run.Screen().Contains("EnterBtn"), 45));
-        Assert.True(run.Click("EnterBtn"));
+        Assert.True(run.Tap("EnterBtn"));
         Assert.True(run.Until(() => !run.House.gameObject.activeSelf));
     }
 
@@ -142,7 +142,7 @@ public class RoomTests
     {
         using var run = Alice();
         run.Place(101, "Owned", 2001);
-        Assert.True(run.Click("BackButton"));
+        Assert.True(run.Tap("BackButton"));
         Assert.Contains("\"m_missionAndUserId\":\"1001100001\",\"m_slot\":[{\"m_index\":101,\"m_furnitureId\":2001}]", File.ReadAllText(Path.Combine(run.Data, "DesignStateSave")));
         run.EnterRoom(1001);
         Assert.True(run.Until(() => !run.Bubble(101).activeSelf));
@@ -157,16 +157,16 @@ public class RoomTests
         run.Place(102, "Owned", 2002);
         run.Place(201, "Shop", 2003); // white lamp, 20 diamonds
         run.Place(202, "Shop", 2005); // rug, 150 cash
-        Assert.True(run.Click("FinishButton"));
+        Assert.True(run.Tap("FinishButton"));
         Assert.Contains("StateText: \"Optional items not bought\"", run.Screen());
-        Assert.True(run.Click("DetailButton"));
+        Assert.True(run.Tap("DetailButton"));
         string s = run.Screen();
         Assert.Contains("NoneRequired", s);
         Assert.Contains("AllCashTotal: \"150\"", s);
         Assert.Contains("AllDiamondsTotal: \"20\"", s);
         Assert.True(run.Tap<Button>("BuyItemButton", b => b.GetComponentInParent<UnPurchasedItemsGrid>().m_id == 2003));
         Assert.True(run.Until(() => PlayerData.Instance.Diamond == 130));
-        Assert.True(run.Click("BuyAllButton"));
+        Assert.True(run.Tap("BuyAllButton"));
         Assert.True(run.Until(() => PlayerData.Instance.GetMissIdAll().Contains(1001)));
         Assert.Equal(7850, PlayerData.Instance.Money);
         Assert.Contains(run.Server.Requests, r => r.StartsWith("POST /upload/design 200 design/100001"));
@@ -176,10 +176,10 @@ public class RoomTests
         Assert.InRange(design.star, 6969, 6970); // 100 * (60 + 0.01 * 800 required + 0.01 * 170 optional)
         Assert.Equal(new[] { 2001, 2002, 2003, 2005 }, design.items.Select(i => i.itemId).OrderBy(i => i));
         Assert.Contains("Worth: \"+970\"", run.Screen());
-        Assert.True(run.Click("ShareButton")); // no Facebook sign-in: offers to bind one
+        Assert.True(run.Tap("ShareButton")); // no Facebook sign-in: offers to bind one
         Assert.True(run.Until(() => run.Screen().Contains("RightBtn")));
-        Assert.True(run.Click("LeftBtn"));
-        Assert.True(run.Click("PublishButton"));
+        Assert.True(run.Tap("LeftBtn"));
+        Assert.True(run.Tap("PublishButton"));
         Assert.True(run.Until(() => PlayerData.Instance.Money == 8050));
         Assert.Equal(135, PlayerData.Instance.Diamond);
         var alice = run.Server.State.Player(100001);
@@ -193,9 +193,9 @@ public class RoomTests
         run.Place(101, "Owned", 2001);
         run.Place(102, "Owned", 2002);
         run.Place(202, "Shop", 2005); // 150 cash
-        Assert.True(run.Click("FinishButton"));
-        Assert.True(run.Click("DetailButton"));
-        Assert.True(run.Click("BuyAllButton"));
+        Assert.True(run.Tap("FinishButton"));
+        Assert.True(run.Tap("DetailButton"));
+        Assert.True(run.Tap("BuyAllButton"));
         Assert.Contains("RightBtn", run.Screen());
         Assert.DoesNotContain(run.Server.Requests, r => r.Contains("buy_some"));
     }

@@ -73,7 +73,7 @@ public class UpdateTests
             Assert.True(run.Until(() => run.Screen().Contains("EnterBtn")));
             Assert.True(run.Logged("BIG_UPDATE, 0/0"));
             Assert.Contains("The game needs to be updated", run.Screen());
-            Assert.True(run.Click("EnterBtn"));
+            Assert.True(run.Tap("EnterBtn"));
             string store = JsonUtility.FromJson<StreamingAssetsManager.VersionManifest>(File.ReadAllText(Path.Combine(run.Www, "version.manifest"))).BigUpdateAndroidUrl;
             Assert.Equal(new[] { store.Replace(":8090/", ":" + run.Server.Port + "/") }, Application.OpenedUrls);
             Assert.Equal("Update", run.Scene);
