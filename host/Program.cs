@@ -1,5 +1,5 @@
 // The start: plays the Unity player's part. Sets the data folders, registers the scenes, builds "Update", runs frames
-// and takes typed commands (screen, click NAME, quit).
+// and takes typed commands (screen, click NAME [N], type NAME TEXT, drag NAME DX DY, quit).
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -33,13 +33,32 @@ public static class Program
                 string[] words = line.Trim().Split(' ', 2);
                 if (words[0] == "quit") { PlayerPrefs.Save(); return 0; }
                 else if (words[0] == "screen") Console.Write(Screen());
-                else if (words[0] == "click" && words.Length > 1) Console.WriteLine(Click(words[1].Trim()) ? "clicked " + words[1] : "nothing to click named " + words[1]);
+                else if (words[0] == "click" && words.Length > 1)
+                {
+                    // "NAME N": the Nth shown object of that name
+                    string name = words[1].Trim();
+                    int space = name.LastIndexOf(' ');
+                    if (space < 0 || !int.TryParse(name.Substring(space + 1), out int n) || n < 1) n = 1;
+                    else name = name.Substring(0, space).TrimEnd();
+                    Console.WriteLine(Click(name, n) ? "clicked " + words[1] : "nothing to click named " + words[1]);
+                }
                 else if (words[0] == "type" && words.Length > 1)
                 {
                     string[] field = words[1].Split(' ', 2);
                     Console.WriteLine(Type(field[0], field.Length > 1 ? field[1] : "") ? "typed into " + field[0] : "no input field named " + field[0]);
                 }
-                else if (words[0] != "") Console.WriteLine("commands: screen | click NAME | type NAME TEXT | quit");
+                else if (words[0] == "drag" && words.Length > 1)
+                {
+                    string[] drag = words[1].Trim().Split(' ');
+                    int n = drag.Length;
+                    if (n > 2 && int.TryParse(drag[n - 2], out int dx) && int.TryParse(drag[n - 1], out int dy))
+                    {
+                        string name = string.Join(" ", drag, 0, n - 2);
+                        Console.WriteLine(Drag(name, dx, dy) ? "dragged " + name : "nothing to drag named " + name);
+                    }
+                    else Console.WriteLine("drag NAME DX DY");
+                }
+                else if (words[0] != "") Console.WriteLine("commands: screen | click NAME [N] | type NAME TEXT | drag NAME DX DY | quit");
             }
             Thread.Sleep(15);
         }
@@ -97,9 +116,12 @@ public static class Program
     }
 
     /// <summary>Clicks the active object of that name as a tap would.</summary>
-    public static bool Click(string name)
+    public static bool Click(string name) { return Click(name, 1); }
+
+    /// <summary>Clicks the nth (from 1, in the order of Screen) active object of that name as a tap would.</summary>
+    public static bool Click(string name, int n)
     {
-        Func<GameObject> find = () => Engine.AllObjects().FirstOrDefault(o => o.name == name && Shown(o) && Clickable(o) != null);
+        Func<GameObject> find = () => Engine.AllObjects().Where(o => o.name == name && Shown(o) && Clickable(o) != null).ElementAtOrDefault(n - 1);
         GameObject g = EventSystem.current == null ? null : find();
         if (g == null) return false;
         // A tap there: the scripts' Update sees its release in the next frame, then the UI takes the click on what is there.
@@ -114,5 +136,45 @@ public static class Program
         else if (g.GetComponent<Toggle>() is Toggle t) t.isOn = !t.isOn;
         foreach (var h in g.GetComponents<IPointerClickHandler>()) if (!(h is Button) && !(h is Toggle)) h.OnPointerClick(data);
         return true;
+    }
+
+    /// <summary>A finger pressed on the shown object of that name, moved by dx, dy and lifted, one frame each: the scripts'
+    /// Update sees the press, the move and the release; the UI gives them to the nearest object, from that one up its
+    /// parents, that takes them (a scroll view moves its content with the drag).</summary>
+    public static bool Drag(string name, int dx, int dy)
+    {
+        GameObject g = EventSystem.current == null ? null : Engine.AllObjects().FirstOrDefault(o => o.name == name && Shown(o));
+        GameObject pressed = Taker<IPointerDownHandler>(g), dragged = Taker<IDragHandler>(g);
+        if (dragged == null) return false;
+        var data = new PointerEventData(EventSystem.current) { position = g.transform.position };
+        Input.mousePosition = data.position;
+        Input.SetMouseButton(0, true);
+        Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(data));
+        Engine.Step();
+        data.delta = new Vector2(dx, dy);
+        data.position += data.delta;
+        Input.mousePosition = data.position;
+        Send<IBeginDragHandler>(dragged, h => h.OnBeginDrag(data));
+        Send<IDragHandler>(dragged, h => h.OnDrag(data));
+        Engine.Step();
+        data.delta = Vector2.zero;
+        Input.SetMouseButton(0, false);
+        Send<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
+        Send<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
+        Engine.Step();
+        return true;
+    }
+
+    static GameObject Taker<T>(GameObject g)
+    {
+        for (Transform t = g == null ? null : g.transform; t != null; t = t.parent) if (t.GetComponents<T>().Length > 0) return t.gameObject;
+        return null;
+    }
+
+    // Input off (or the object gone) since the press: the UI sends nothing more, the finger still moves.
+    static void Send<T>(GameObject g, Action<T> call)
+    {
+        if (g == null || EventSystem.current == null) return;
+        foreach (T h in g.GetComponents<T>()) call(h);
     }
 }

@@ -63,6 +63,9 @@ static class SocialScene
         Tap("RankingTop", rank.transform, cf, "RankingListToTop");
         CircleOfFriendList feed = Ui.Add<CircleOfFriendList>("NewsList", c);
         RectTransform nc = Rt(Ui.Node("NewsContent", feed.transform));
+        ScrollRect newsScroll = feed.gameObject.AddComponent<ScrollRect>(); // pulled past its ends: refresh, and more
+        newsScroll.content = nc;
+        newsScroll.horizontal = false;
         GameObject noMore = Ui.Label("NoMoreText", feed.transform, "No more posts").gameObject;
         noMore.SetActive(false);
         feed.Set("desParent", Loop(feed, nc, 10)).Set("desContent", nc).Set("parentContent", nc.gameObject).Set("personLabel", PostCell)

@@ -93,7 +93,7 @@ public class MissionsTests
         foreach (bool earlierDone in new[] { false, true })
             using (var run = Alice(s => { if (earlierDone) s.Player(100001).missId.AddRange(new[] { 1003, 1004 }); }))
             {
-                Assert.True(run.ClickIn("Berlin", "MissionName"));
+                Assert.True(run.Until(() => Program.Click("MissionName", 2))); // Berlin, after London
                 See(run, "SeriesProgress: \"3/3\"");
                 Assert.Equal(3, run.Main.GetComponentInChildren<MissionInfoSeriesMgr>().transform.Find("SeriesIcons").childCount);
                 Assert.Contains(earlierDone ? "Finish every mission of the series to win:" : "A mission was missed.", run.Screen());

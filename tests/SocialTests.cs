@@ -102,6 +102,22 @@ public class SocialTests
     }
 
     [Fact]
+    public void FeedPulledPastItsEndLoadsTheOlderPosts()
+    {
+        // twelve newer posts of Alice's own: the first page holds ten of them, the seed's older posts come with "more"
+        using var run = Start(s =>
+        {
+            for (int id = 6; id <= 17; id++)
+                s.contents.Add(new Content { contentId = id, valueId = 1, attachId = 1007, userId = 100001, type = 1, time = 1796040000000 + id * 60000, text = "Corner " + id, path = "d1" });
+        });
+        Press(run, "CircleTab");
+        Assert.True(run.Until(() => run.Screen().Contains("\"Corner 17\"")));
+        Assert.DoesNotContain("My first room", run.Screen());
+        Assert.True(run.Until(() => Program.Drag("NewsList", 0, 600)));
+        Assert.True(run.Until(() => run.Screen().Contains("My first room") && run.Screen().Contains("NoMoreText")));
+    }
+
+    [Fact]
     public void OwnProfileRenamesShowsWorksInventoryPhotoMailAndSettings()
     {
         using var run = Start();
