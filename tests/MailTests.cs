@@ -1,5 +1,7 @@
 // Mail, daily check-in, month card and gift popup, through the MainGameUI scene against the server stand-in.
+using System.Collections.Generic;
 using System.Linq;
+using GameServerStub;
 using UnityEngine;
 using Xunit;
 
@@ -78,6 +80,32 @@ public class MailTests
         run.Server.ClockOffsetMs = 3 * Day;
         Assert.True(run.Tap("BackButton") && run.Tap("MailButton"));
         Assert.True(run.Until(() => Object.FindObjectsOfType<MailCtr>().Length == 5));
+    }
+
+    [Fact]
+    public void ALevelUpFromAMailKeepsItsPrizesAtTheNextStart()
+    {
+        string data; List<Player> players;
+        var mail = new Mail { mailId = 8, userId = 100001, type = 3, time = GameServer.SeedTime, reward = "{\"exp\":800}", text = "\"Thanks for playing.\":\"Experience\"", path = "9527" };
+        using (var run = new GameRun(r => r.Server.State.mails.Add(mail)))
+        {
+            run.LoginAs(100001, "alice-pass"); // 1200 exp: level 6
+            Assert.True(run.Tap("CloseGift"));
+            OpenMailBox(run);
+            Assert.True(run.Until(() => run.ClickIn("Experience", "MailItem"))); // 800 exp: levels 7 and 8, each popup credits its prize on the device
+            Assert.True(run.Until(() => run.Screen().Contains("LevelUpTitle: \"Level 7!\"") && PlayerData.Instance.Money == 8700));
+            Assert.True(run.Tap("LevelUpOkButton"));
+            Assert.True(run.Until(() => run.Screen().Contains("LevelUpTitle: \"Level 8!\"") && PlayerData.Instance.Money == 9500));
+            Assert.Equal((225, 14, 5, 5), (PlayerData.Instance.Diamond, PlayerData.Instance.Stamina, PlayerData.Instance.GetInventory(2012).itemCount, PlayerData.Instance.GetInventory(2008).itemCount));
+            (data, players) = (run.Data, run.Server.State.players);
+        }
+        using (var run = new GameRun(r => { r.Server.State.players.Clear(); r.Server.State.players.AddRange(players); }, data)) // the server kept its players
+        {
+            run.LoginAs(100001, "alice-pass");
+            Assert.Contains("Money: \"9,500\"", run.Screen());
+            Assert.Equal((2000, 9500, 225, 14), (PlayerData.Instance.Exp, PlayerData.Instance.Money, PlayerData.Instance.Diamond, PlayerData.Instance.Stamina));
+            Assert.Equal((5, 5), (PlayerData.Instance.GetInventory(2012).itemCount, PlayerData.Instance.GetInventory(2008).itemCount));
+        }
     }
 
     [Theory]

@@ -91,6 +91,19 @@ public class SocialTests
     }
 
     [Fact]
+    public void FeedShowsFriendsPostsAfterStrangersPostedMore()
+    {
+        using var run = Start(s =>
+        {
+            for (int i = 0; i < 10; i++) // Chiara, whom Alice does not follow, posts ten rooms after the friends' posts
+                s.contents.Add(new Content { contentId = 10 + i, valueId = 4, attachId = 1004, userId = 100003, type = 1, time = GameServer.SeedTime - i * 60000, text = "Chiara's room " + i, path = "d4" });
+        });
+        Press(run, "CircleTab");
+        Assert.True(run.Until(() => run.Screen().Contains("Reading corner") && run.Screen().Contains("My first room")));
+        Assert.DoesNotContain("Chiara's room", run.Screen());
+    }
+
+    [Fact]
     public void FeedMergesASingleSystemPostAboveThePlayersPosts()
     {
         using var run = Start(s => s.contents.RemoveAll(x => x.contentId == 2));

@@ -1,5 +1,5 @@
 // Stands in for the game server's mail box (mail_edit) and daily rewards (notice_sign: check-in and month card), with the
-// rewards read from the same tables the game ships (Meta/*.txt beside the server).
+// rewards, and the level prizes of the exp they bring, read from the same tables the game ships (Meta/*.txt beside the server).
 using System.Text.Json;
 
 namespace GameServerStub;
@@ -61,6 +61,7 @@ public sealed partial class GameServer
 
     void Grant(Player p, MailReward r)
     {
+        int before = p.exp;
         (p.power, p.exp, p.cash, p.diamond, p.stars) = (p.power + r.power, p.exp + r.exp, p.cash + r.cash, p.diamond + r.diamond, p.stars + r.star);
         foreach (var s in r.stocks)
         {
@@ -68,5 +69,14 @@ public sealed partial class GameServer
             if (held == null) p.items.Add(new Stock { itemId = s.itemId, itemCount = s.itemCount, time = s.time });
             else held.itemCount += s.itemCount;
         }
+        // each level the exp reached brings its LevelPrize row, as the game's level-up popups credit it on the device:
+        // diamonds, cash, keys and five of each furniture, for levels up to UtilsConfig's LevelLimit
+        int limit = int.Parse(MetaTable("UtilsConfig")[0][4]);
+        foreach (var f in MetaTable("LevelPrize").Where(f => int.Parse(f[2]) <= limit && before < int.Parse(f[3]) && int.Parse(f[3]) <= p.exp))
+            Grant(p, new MailReward
+            {
+                diamond = int.Parse(f[4]), cash = int.Parse(f[5]), power = int.Parse(f[6]),
+                stocks = f[7].Split(',').Select(id => new Stock { itemId = int.Parse(id), itemCount = 5, time = Now }).ToList(),
+            });
     }
 }

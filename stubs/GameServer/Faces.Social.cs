@@ -31,9 +31,10 @@ public sealed partial class GameServer
             var r = c.Req<FriendReq>(); var p = c.Player; var other = State.Player(r.userId);
             switch (r.type)
             {
-                case 1: return new { state = 1, friends = Beans(p.friends), fbFriends = string.IsNullOrWhiteSpace(p.fbid) ? [] : State.players.Where(f => f != p && !string.IsNullOrWhiteSpace(f.fbid)).Select(PlayerBean).ToArray() };
+                case 1: return new { state = 1, friends = Beans(p.friends), fbFriends = FbFriends(p).Select(PlayerBean).ToArray() };
                 case 2 when other != null && other != p:
                     if (!p.friends.Contains(other.userId)) p.friends.Add(other.userId);
+                    p.history.Remove(other.userId); // followed again: no longer only met
                     return new { state = 1, newFriend = PlayerBean(other) };
                 case 3 when p.friends.Remove(r.userId):
                     p.history.Remove(r.userId); p.history.Insert(0, r.userId);
@@ -53,9 +54,11 @@ public sealed partial class GameServer
                     var got = r.ids.Select(id => State.contents.FirstOrDefault(x => x.contentId == id)).Where(x => x != null).ToList();
                     return new { contents = got.Select(Str).ToArray(), liked = got.Where(x => Liked(p, x.contentId)).Select(x => x.contentId).ToArray() };
                 case 2:
-                    // the older page is asked with the last id it holds as "time"
+                    // the older page is asked with the last id it holds as "time"; the feed holds the posts of the player's
+                    // circle (its own, the players it follows, its Facebook friends), the only ones the game keeps
+                    var circle = FbFriends(p).Select(f => f.userId).Concat(p.friends).Append(p.userId).ToHashSet();
                     var ids = r.self ? posts.Where(x => x.userId == r.userId)
-                        : r.down ? posts.Where(x => x.time > r.time) : posts.Where(x => x.contentId < r.time);
+                        : (r.down ? posts.Where(x => x.time > r.time) : posts.Where(x => x.contentId < r.time)).Where(x => circle.Contains(x.userId));
                     return new { ids = ids.Select(x => x.contentId).Take(r.self ? 1000 : 10).ToArray() };
                 case 3:
                     var placards = State.contents.Where(x => x.type == 2).OrderByDescending(x => x.time).ToList();

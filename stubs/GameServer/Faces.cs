@@ -62,9 +62,12 @@ public sealed partial class GameServer
         designs = State.designs.Count(d => d.userId == p.userId),
         p.items, p.guide, p.missId,
         friends = p.friends.Select(State.Player).Where(f => f != null).Select(PlayerBean).ToArray(),
-        fbFriends = string.IsNullOrWhiteSpace(p.fbid) ? [] : State.players.Where(f => f != p && !string.IsNullOrWhiteSpace(f.fbid)).Select(PlayerBean).ToArray(),
+        fbFriends = FbFriends(p).Select(PlayerBean).ToArray(),
         p.signs, p.rechs, p.cardBuy, p.cardGet, p.cardHold, p.path,
     };
+
+    /// <summary>A player's Facebook friends: for a player signed in with Facebook, every other player who is.</summary>
+    public IEnumerable<Player> FbFriends(Player p) => string.IsNullOrWhiteSpace(p.fbid) ? [] : State.players.Where(f => f != p && !string.IsNullOrWhiteSpace(f.fbid));
 
     /// <summary>PlayerBean of a player.</summary>
     public object PlayerBean(Player p) => new { p.userId, p.exp, p.cash, p.diamond, stars = (float)p.stars, works = State.designs.Count(d => d.userId == p.userId), p.fbid, p.name, p.path };
