@@ -150,6 +150,34 @@ public class RoomTests
     }
 
     [Fact]
+    public void OnAReturningDeviceTheSavedDesignComesBackFromTheFurnitureCacheAndLaterPicksLoad()
+    {
+        string data;
+        using (var run = new GameRun()) // a fresh device: the pieces download into FurnitureCache/
+        {
+            data = run.Data;
+            run.LoginAs(100001, "alice-pass");
+            run.EnterRoom(1002); // "Two modern pieces and a rug."
+            run.Place(101, "Owned", 2001); // modern
+            run.Place(102, "Owned", 2002);
+            Assert.True(run.Tap("BackButton"));
+        }
+        using (var run = new GameRun(data: data))
+        {
+            run.LoginAs(100001, "alice-pass");
+            run.EnterRoom(1002);
+            Assert.True(run.Until(() => !run.Bubble(101).activeSelf && !run.Bubble(102).activeSelf));
+            Assert.DoesNotContain(run.Requests, r => r.Contains("/res/furniture/"));
+            Assert.Contains("Count: \"(1/2)\"", run.Screen());
+            run.Place(202, "Shop", 2005); // a modern rug
+            Assert.Contains("ProgressText: \"2/2\"", run.Screen());
+            Assert.True(run.TapTile("Shop", 2005)); // tapped again: removed
+            Assert.True(run.Until(() => run.Bubble(202).activeSelf));
+            Assert.Contains("ProgressText: \"0/2\"", run.Screen());
+        }
+    }
+
+    [Fact]
     public void FinishingBuysTheMissingPiecesSubmitsTheDesignAndPaysTheReward()
     {
         using var run = Alice();

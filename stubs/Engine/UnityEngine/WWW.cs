@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.WWW and WWWForm: http(s) through HttpClient in the background, local files read at once.
+// Stand-in for UnityEngine.WWW and WWWForm: http(s) through HttpClient in the background, local files read at once
+// (done, as in Unity, only from the next frame, or when a script spins on isDone in the frame that started it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,7 +45,8 @@ namespace UnityEngine
         volatile string failure;
         long received, expected = -1;
         AssetBundle bundle;
-        int frame = int.MinValue; // as in Unity, a download is never done in the frame that started it
+        int frame; // as in Unity, a download is never done in the frame that started it
+        bool local, asked;
 
         public WWW(string url) : this(url, (HttpContent)null) { }
         public WWW(string url, WWWForm form) : this(url, form.Content()) { }
@@ -65,7 +67,10 @@ namespace UnityEngine
                 Task.Run(() => Download(url, post));
                 return;
             }
-            // file:// URLs and plain paths: read now, so the scripts' busy-waits on local loads end at once.
+            // file:// URLs and plain paths: read now, so the data can be read at once, as Unity's WWW waits for a local
+            // file when its data is asked for; isDone still waits for the next frame, so a coroutine that waits on it yields.
+            frame = Time.frameCount;
+            local = true;
             string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : url;
             if (!File.Exists(path) && path.Contains("\\")) path = path.Replace('\\', '/');
             try { data = File.ReadAllBytes(path); received = data.Length; }
@@ -103,7 +108,19 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting { get { return !isDone; } }
-        public bool isDone { get { return done && Time.frameCount > frame; } }
+        public bool isDone
+        {
+            get
+            {
+                if (!done) return false;
+                if (Time.frameCount > frame) return true;
+                // Asked again in the frame that started it, a local read is spun on (the scripts busy-wait on some
+                // loads): Unity's background read of a local file ends meanwhile.
+                if (local && asked) return true;
+                asked = local;
+                return false;
+            }
+        }
         public string error { get { return done ? failure : null; } }
         public float progress { get { return done ? 1f : expected > 0 ? Math.Min(0.99f, (float)Interlocked.Read(ref received) / expected) : 0f; } }
         public int bytesDownloaded { get { return (int)Interlocked.Read(ref received); } }
