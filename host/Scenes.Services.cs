@@ -54,16 +54,17 @@ public static partial class Scenes
         h.title = Ui.Label("GuideHintTitle", hint.transform); h.hintText = Ui.Label("GuideHintText", hint.transform); h.clickText = Ui.Label("GuideHintTap", hint.transform);
         var steps = new List<GameObject>
         {
-            Guide(1, 2, typeof(EnterToFinish)), Guide(2, 1), Guide(3, 2, typeof(EnterVotePanel), true), Guide(4, 3, typeof(GoBackToMainMap)),
-            Guide(5, 1), Guide(6, 1), Guide(7, 1), Guide(8, 2, typeof(EnterSettingPop)), Guide(9, 1, typeof(EnterOnSelect)),
+            Guide(1, 2, typeof(EnterToFinish)), MissionFinger(Guide(2, 2, typeof(EnterToDesign))), Guide(3, 2, typeof(EnterVotePanel), true),
+            Guide(4, 3, typeof(GoBackToMainMap)), Guide(5, 1), Guide(6, 1), Guide(7, 1), Guide(8, 2, typeof(EnterSettingPop), firstHook: typeof(EnterPersonal)),
+            Guide(9, 1, typeof(EnterOnSelect)),
         };
         guides.AddComponent<NoviceBootMgr>().Set("hintObj", hint).Set("stepObjPre", steps)
             .Set("rootObj", guides.GetComponent<RectTransform>()).Set("PopWindow", reward.gameObject);
     }
 
     /// <summary>Guide n: its steps (tap the step to go on; a restricted step only takes taps on its GuideTarget); the last
-    /// step carries the hook acting when it closes. Guide 1 greets with FirstStepChangeText.</summary>
-    static GameObject Guide(int n, int count, Type hook = null, bool restricted = false)
+    /// step carries the hook acting when it closes, the first step firstHook. Guide 1 greets with FirstStepChangeText.</summary>
+    static GameObject Guide(int n, int count, Type hook = null, bool restricted = false, Type firstHook = null)
     {
         GameObject go = new GameObject("Guide" + n).AsPrefab();
         go.AddComponent<RectTransform>();
@@ -87,10 +88,29 @@ public static partial class Scenes
                 step.test.localPosition = new Vector3(0, -600, 0);
             }
             if (s == count && hook != null) back.AddComponent(hook);
+            if (s == 1 && firstHook != null) back.AddComponent(firstHook);
             data.Add(step);
         }
         go.AddComponent<NoviceBootCtr>().allStetpData = data;
         return go;
+    }
+
+    /// <summary>Guide 2's first step: over a copy of the map's sites, the highlight on today's daily mission with the finger
+    /// beside it, and the button that SetMissionRectPos moves onto it (lying on the guide, over the steps), which opens the
+    /// mission's info; only a tap on it goes on.</summary>
+    static GameObject MissionFinger(GameObject guide)
+    {
+        StepData step = guide.GetComponent<NoviceBootCtr>().allStetpData[0];
+        RectTransform map = Ui.Node("GuideMap", step.backGroundObj.transform).GetComponent<RectTransform>();
+        map.sizeDelta = new Vector2(1080, 1600);
+        var highlight = Ui.Add<SetMissionRectPos>("MissionHighlight", map);
+        highlight.finger = Ui.Node("GuideFinger", map).transform;
+        Button button = Ui.Wire(Ui.Btn("DailyMissionButton", guide.transform), highlight, "ToDailyMission");
+        button.GetComponent<RectTransform>().sizeDelta = new Vector2(240, 240);
+        highlight.buttonTrans = button.transform;
+        step.canClickEverywhere = false;
+        step.test = button.GetComponent<RectTransform>();
+        return guide;
     }
 
     static GameObject PopTopPrefab()

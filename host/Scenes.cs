@@ -73,6 +73,12 @@ public static partial class Scenes
         GameObject canvas = Root("Canvas");
         canvas.AddComponent<Canvas>();
         Transform c = canvas.transform;
+        // The background: the stored cover (the built-in one, a blank placeholder, for index 1), and the next one fetched.
+        var cover = new Texture2D(1, 1);
+        RawImage background = Ui.Add<RawImage>("Background", c);
+        background.texture = cover;
+        background.gameObject.AddComponent<CoverImg>().FirstImage = cover;
+        background.gameObject.AddComponent<CoverMgr>();
         c.gameObject.AddComponent<LoginMgr>()
             .Set("AccountLoginBtn", Ui.Btn("AccountLoginBtn", c, "Account"))
             .Set("FacebookLoginBtn", Ui.Btn("FacebookLoginBtn", c, "Facebook"))

@@ -201,7 +201,7 @@ public class RoomTests
     }
 
     [Fact]
-    public void ANewPlayerFurnishesTheTutorialRoomAtTheFirstStartAndGetsItsReward()
+    public void ANewPlayerFurnishesTheTutorialRoomAtTheFirstStartGetsItsRewardAndGuide2LeadsToTodaysDailyMission()
     {
         using var run = new GameRun();
         Assert.True(run.Until(() => run.Scene == "Login" && run.Screen().Contains("Version:") && run.Click("AccountLoginBtn")));
@@ -212,12 +212,17 @@ public class RoomTests
         run.Place(101, "Owned", 2001);
         run.Place(102, "Owned", 2002);
         Assert.True(run.Until(() => run.Click("FinishButton")) && run.Until(() => run.Click("DetailButton")));
-        Assert.True(run.Until(() => run.Click("Guide2Step1")));
+        Assert.True(run.Until(() => run.Screen().Contains("Guide2Step1"))); // guide 2 once the design is in
         Assert.True(run.Until(() => run.Click("PublishButton")));
         Assert.True(run.Until(() => run.Screen().Contains("RewardCash")));
         Assert.Equal((1500, 60), (PlayerData.Instance.Money, PlayerData.Instance.Diamond));
         var guest = run.Server.State.players.Last();
         Assert.Equal((1500, 60, 12), (guest.cash, guest.diamond, guest.power));
         Assert.Contains(guest.missId, m => m == 10000);
+        Assert.True(run.Tap("DailyMissionButton")); // the finger on today's daily mission opens its info
+        Assert.True(run.Until(() => run.Screen().Contains("Site: \"Paris, France\"") && run.Screen().Contains("Guide2Step2")));
+        Assert.True(run.Tap("Guide2Step2")); // the last step's closing enters its room
+        Assert.True(run.Until(() => run.House.missionId == 1001 && run.House.transform.localScale == Vector3.one && run.Screen().Contains("Bubble(Clone)")));
+        Assert.Equal(2.5f, PlayerPrefs.GetFloat("step2"));
     }
 }

@@ -95,7 +95,10 @@ public class ServicesTests
         Assert.True(run.Tap("LevelRewardsButton")); // closing the last level also starts guide 8 (link Facebook)
         Assert.True(run.Until(() => run.Screen().Contains("RowLevel: \"Level 10\"") && run.Screen().Contains("Guide8Step1")));
         Assert.DoesNotContain("LevelUpTitle", run.Screen());
-        Assert.True(run.Tap("LevelRewardsCloseButton") && run.Tap("Guide8Step2")); // each tap goes on a step; the last opens the settings
+        Assert.DoesNotContain("SettingButton", run.Screen());
+        Assert.True(run.Tap("LevelRewardsCloseButton")); // each tap goes on a step; the first's closing opens the own profile
+        Assert.True(run.Until(() => run.Screen().Contains("SettingButton") && run.Screen().Contains("Guide8Step2")));
+        Assert.True(run.Tap("Guide8Step2")); // the last opens the settings
         Assert.True(run.Until(() => run.Screen().Contains("LinkFacebookButton")));
     }
 
