@@ -140,7 +140,7 @@ public class MissionsTests
         int asked = -1;
         Assert.True(run.Until(() =>
         {
-            int n = run.Server.Requests.Count(r => r.Contains("vote_works"));
+            int n = run.Requests.Count(r => r.Contains("vote_works"));
             bool settled = n >= 5 && n == asked && UnityEngine.EventSystems.EventSystem.current != null;
             asked = n;
             return settled;

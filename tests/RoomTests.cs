@@ -28,7 +28,7 @@ public class RoomTests
         Assert.Contains("MissionInfo: \"Place a sofa and something white.\"", s);
         Assert.Contains("ProgressText: \"0/2\"", s);
         Assert.DoesNotContain("MapTab", s);
-        Assert.Contains(run.Server.Requests, r => r.StartsWith("GET /res/house/r01-0001 200"));
+        Assert.Contains(run.Requests, r => r.StartsWith("GET /res/house/r01-0001 200"));
         Camera cam = run.House.m_camera;
         Assert.False(cam.enabled);
         Assert.True(cam.RenderCount > 0);
@@ -87,7 +87,7 @@ public class RoomTests
         run.Until(() => run.Bubble(101).activeSelf, 2);
         Assert.Contains("ProgressText: \"0/2\"", run.Screen());
         run.Place(101, "Owned", 2001);
-        Assert.Single(run.Server.Requests, r => r.Contains("/res/furniture/sofa_grey"));
+        Assert.Single(run.Requests, r => r.Contains("/res/furniture/sofa_grey"));
     }
 
     [Fact]
@@ -197,7 +197,7 @@ public class RoomTests
         Assert.True(run.Tap("BuyAllButton"));
         Assert.True(run.Until(() => PlayerData.Instance.GetMissIdAll().Contains(1001)));
         Assert.Equal(7850, PlayerData.Instance.Money);
-        Assert.Contains(run.Server.Requests, r => r.StartsWith("POST /upload/design 200 design/100001"));
+        Assert.Contains(run.Requests, r => r.StartsWith("POST /upload/design 200 design/100001"));
         var design = run.Server.State.designs.Last();
         Assert.Equal((100001, 1001), (design.userId, design.missionId));
         Assert.Equal(970, design.worth);
@@ -225,7 +225,7 @@ public class RoomTests
         Assert.True(run.Tap("DetailButton"));
         Assert.True(run.Tap("BuyAllButton"));
         Assert.Contains("RightBtn", run.Screen());
-        Assert.DoesNotContain(run.Server.Requests, r => r.Contains("buy_some"));
+        Assert.DoesNotContain(run.Requests, r => r.Contains("buy_some"));
     }
 
     [Fact]
@@ -236,7 +236,7 @@ public class RoomTests
         Assert.True(run.Until(() => run.Click("RightBtn"))); // a guest: the room of mission 10000 opens by itself
         Assert.True(run.Until(() => run.Click("Guide1Step1")) && run.Until(() => run.Click("Guide1Step2")));
         Assert.True(run.Until(() => run.Screen().Contains("MissionName: \"Welcome Home\"") && run.Click("CloseDetail")));
-        Assert.DoesNotContain(run.Server.Requests, r => r.Contains("/res/house/"));
+        Assert.DoesNotContain(run.Requests, r => r.Contains("/res/house/"));
         run.Place(101, "Owned", 2001);
         run.Place(102, "Owned", 2002);
         Assert.True(run.Until(() => run.Click("FinishButton")) && run.Until(() => run.Click("DetailButton")));
