@@ -2,7 +2,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -14,8 +13,7 @@ public sealed partial class GameRun
     /// <summary>Taps the shown object of that name (or a clone of it) whose T matches, as a person taps one of several alike.</summary>
     public bool Tap<T>(string name, Func<T, bool> which) where T : Component
     {
-        Engine.Step(); // no tap lands in the frame that showed its target
-        return Until(() => EventSystem.current != null && TapFirst(name, which)); // input is off while a request is out
+        return TapWhenInputOn(() => TapFirst(name, which));
     }
     static bool TapFirst<T>(string name, Func<T, bool> which) where T : Component
     {

@@ -1,7 +1,6 @@
-// Harness help for the shop tests: tapping one of several same-named objects (list cells) by the text it shows, once input is on.
+// Harness help for the shop tests: tapping one of several same-named objects (list cells) by the text it shows.
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public sealed partial class GameRun
@@ -9,8 +8,7 @@ public sealed partial class GameRun
     /// <summary>Taps the shown button or toggle named name whose own or parent's texts include text.</summary>
     public bool ClickWith(string name, string text)
     {
-        Engine.Step(); // no tap lands in the frame that showed its target
-        return Until(() => EventSystem.current != null && TapWith(name, text)); // input is off while a request is out
+        return TapWhenInputOn(() => TapWith(name, text));
     }
     bool TapWith(string name, string text)
     {

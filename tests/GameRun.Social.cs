@@ -1,7 +1,6 @@
 // Harness helpers for the social screens: typing into a field, and tapping a button of the card that shows a text.
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -13,8 +12,7 @@ public sealed partial class GameRun
     /// <summary>Taps the button of that name nearest to the shown text (the one of its card or row), as soon as it can be tapped.</summary>
     public bool ClickIn(string text, string name)
     {
-        Engine.Step(); // no tap lands in the frame that showed its target
-        return Until(() => EventSystem.current != null && TapNear(text, name)); // input is off while a request is out
+        return TapWhenInputOn(() => TapNear(text, name));
     }
     bool TapNear(string text, string name)
     {

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using GameServerStub;
 using Xunit;
@@ -84,6 +85,13 @@ public sealed partial class GameRun : IDisposable
     public bool Click(string name) { return Program.Click(name); }
     /// <summary>Clicks as soon as the object can be clicked (input is off while a request is on its way).</summary>
     public bool Tap(string name) { return Until(() => Click(name)); }
+    /// <summary>Runs a harness tap as soon as it lands: not in the frame that showed its target, nor while input is off
+    /// (a request is out).</summary>
+    public bool TapWhenInputOn(Func<bool> tap)
+    {
+        Engine.Step();
+        return Until(() => EventSystem.current != null && tap());
+    }
 
     /// <summary>Edits a JSON manifest of the server's www as text.</summary>
     public void EditWww(string file, Func<string, string> edit)

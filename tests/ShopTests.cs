@@ -22,7 +22,7 @@ public class ShopTests
     static string Text(GameObject g, string name) { return g.GetComponentsInChildren<Text>().First(t => t.name == name).text; }
     static string[] Names(string cell) { return Shown(cell).Select(c => Text(c, "Name")).ToArray(); }
     static bool Active(string name) { return Engine.AllObjects().Any(o => o.name == name && o.activeInHierarchy); }
-    static int Sent(GameRun run, string face) { lock (run.Server.Requests) return run.Server.Requests.Count(r => r.Contains("/" + face + " ")); }
+    static int Sent(GameRun run, string face) { return run.Requests.Count(r => r.Contains("/" + face + " ")); }
     static string Receipt(string id) { return "{\"Store\":\"GooglePlay\",\"TransactionID\":\"" + id + "\"}"; }
 
     [Fact]
