@@ -1137,7 +1137,9 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         else
         {
             // A failed or timed-out download clears the slot's furniture and meta through the same
-            // path as a player cancel.
+            // path as a player cancel. This load no longer counts as running, so the cancel neither
+            // stops it nor starts the next task; both happen below.
+            m_currentLoadingSlot = 0;
             CancelLoadFurniture(slotIndex);
         }
         if (m_www != null)

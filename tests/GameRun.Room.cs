@@ -15,7 +15,8 @@ public sealed partial class GameRun
     {
         return TapWhenInputOn(() => TapFirst(name, which));
     }
-    static bool TapFirst<T>(string name, Func<T, bool> which) where T : Component
+    /// <summary>Taps at once, in this frame, as a tap quicker than a download lands.</summary>
+    public static bool TapFirst<T>(string name, Func<T, bool> which) where T : Component
     {
         GameObject g = Engine.AllObjects().FirstOrDefault(o => (o.name == name || o.name == name + "(Clone)") && o.activeInHierarchy && o.GetComponent<T>() is T c && which(c));
         if (g == null) return false;
