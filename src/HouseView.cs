@@ -489,8 +489,10 @@ public class HouseView : MonoBehaviour, IPanelUIBase
             s.m_slotMeta = ts.GetSlot(f.m_index);
             s.NoShadow = f.NoShadow;
 
+            // A slot the icon table lacks is left out: it gets no bubble and takes no furniture.
             if (s.m_slotMeta == null) {
                 Debug.Log("Warning!!! Type Icon Meta is Null and index is: " + f.m_index);
+                continue;
             }
 
             // Slot indexes must be unique. A duplicate is logged and ignored, so the first one
@@ -1210,9 +1212,10 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         int slotIndex = furnitureSlot.m_index;
 
         Slot slot = null;
-        // This assumes every FurnitureSlot index is in m_slot. A duplicate index that was skipped
-        // during setup still resolves to the first slot registered under it.
-        m_slot.TryGetValue(slotIndex, out slot);
+        // A FurnitureSlot left out at setup (no icon table entry) has no slot here. A duplicate
+        // index that was skipped during setup still resolves to the first slot registered under it.
+        if (!m_slot.TryGetValue(slotIndex, out slot))
+            return;
         
         Slot origen = null;
 
