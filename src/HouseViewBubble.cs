@@ -68,11 +68,12 @@ public class HouseViewBubble : MonoBehaviour
         {
             var furType = FurnitureTypeMeta.Get(m_meta.TypesId[0]);
             if (furType == null) Debug.Log("TypeIconMeta 表填写错误， 找不到对应的家具");
-            m_iconRes   = furType.FurnitureTypeIcon;
+            m_iconRes   = furType != null ? furType.FurnitureTypeIcon : null;
             m_icon.sprite = Resources.Load<Sprite>("FurnitureTypeIcon/" + m_iconRes);
             // Scale maps the icon's current rect width onto the configured size. For example, a
-            // size of 120 over a width of 80 gives a scale of 1.5.
-            m_iconScale = furType.FurnitureTypeIconSize / m_icon.rectTransform.rect.width;
+            // size of 120 over a width of 80 gives a scale of 1.5. A type the table lacks keeps
+            // the template's size.
+            m_iconScale = furType != null ? furType.FurnitureTypeIconSize / m_icon.rectTransform.rect.width : 1f;
         }
         else if (m_meta == null)
         {
