@@ -1131,10 +1131,13 @@ public class HouseView : MonoBehaviour, IPanelUIBase
                 Resources.UnloadUnusedAssets();
             }
 
-            // The prefab is cached even when LoadAsset returned null. A later pick of the same id
-            // then takes the cache path with a null prefab.
-            m_furniturePrefabCache[meta.FurnitureId] = asset;
-            m_furniturePrefabCacheIdList.Add(meta.FurnitureId);
+            // Only a prefab that LoadAsset found is cached; a later pick of an id without one
+            // loads its bundle again.
+            if (asset != null)
+            {
+                m_furniturePrefabCache[meta.FurnitureId] = asset;
+                m_furniturePrefabCacheIdList.Add(meta.FurnitureId);
+            }
         }
         else
         {
