@@ -324,12 +324,12 @@ public class DesignEnteredPanel : MonoBehaviour
         byte[] bytes = t2d.EncodeToJPG();
 
         WWWForm form = new WWWForm();
-        // The file name is user id, month, day and 12-hour time without a separator, so two
-        // uploads in the same second share one name.
+        // The file name is user id, two-digit month and day and 24-hour time without a separator,
+        // so uploads share one name only in the same second of the same month and day.
         string keyName = PlayerData.Instance.UserId.ToString();
-        keyName = keyName + NetworkClient.Instance.SystemTime.Month.ToString();
-        keyName = keyName + NetworkClient.Instance.SystemTime.Day.ToString();
-        keyName = keyName + NetworkClient.Instance.SystemTime.ToString("hh_mm_ss");
+        keyName = keyName + NetworkClient.Instance.SystemTime.Month.ToString("00");
+        keyName = keyName + NetworkClient.Instance.SystemTime.Day.ToString("00");
+        keyName = keyName + NetworkClient.Instance.SystemTime.ToString("HH_mm_ss");
 
         lastDesignName = keyName;
         string designPath = ResourceURL.Instance.WorksPictureCache + keyName + ".jpg";
@@ -373,9 +373,10 @@ public class DesignEnteredPanel : MonoBehaviour
                 SubmitDesign();
                 LoadingCtrl.Instance.StartLoading();
             });
-            // Nothing yields after this call, so the coroutine still runs to the end and disposes
-            // www a second time.
+            // Nothing yields after this call, so the coroutine ends here itself; the retry button
+            // starts a fresh Submit.
             StopAllCoroutines();
+            yield break;
         }
         if (www.isDone && string.IsNullOrEmpty(www.error) && result == "true")
         {

@@ -228,6 +228,28 @@ public class RoomTests
     }
 
     [Fact]
+    public void AFailedPictureUploadIsOfferedAgainAndThePictureIsNamedWithTheDateAndThe24HourTime()
+    {
+        // 22:00 on 2026-12-01 at the server; Alice owns a white table, so nothing needs buying
+        using var run = Alice(r =>
+        {
+            r.Server.ClockOffsetMs = 12 * 3600 * 1000L;
+            r.Server.State.Player(100001).items.Add(new GameServerStub.Stock { itemId = 2007, itemCount = 1 });
+        });
+        run.Place(101, "Owned", 2001);
+        run.Place(102, "Owned", 2007);
+        run.Server.UploadsFailing = 1;
+        Assert.True(run.Tap("FinishButton"));
+        Assert.True(run.Tap("DetailButton"));
+        Assert.True(run.Until(() => run.Screen().Contains("The design picture could not be uploaded.")));
+        Assert.True(run.Tap("EnterBtn")); // retry
+        Assert.True(run.Until(() => PlayerData.Instance.GetMissIdAll().Contains(1001)));
+        Assert.Contains("PublishButton", run.Screen());
+        Assert.Contains(run.Requests, r => r.StartsWith("POST /upload/design 200 design/100001120122_"));
+        Assert.StartsWith("100001120122_", run.Server.State.designs.Last().path);
+    }
+
+    [Fact]
     public void BuyAllNeedsTheMoneyForEverything()
     {
         using var run = Alice(r => r.Server.State.Player(100001).cash = 100);
