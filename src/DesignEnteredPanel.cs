@@ -467,6 +467,7 @@ public class DesignEnteredPanel : MonoBehaviour
                                                     {
                                                         if (!NetworkClient.Instance.IsRequestSucceed(back))
                                                         {
+                                                            lastDesignName = path;
                                                             return;
                                                         }
 
@@ -491,8 +492,9 @@ public class DesignEnteredPanel : MonoBehaviour
                                                         getReward = null;
                                                     }
                                                    );
-            // This only clears the local copy; lastDesignName keeps its value.
-            path = null;
+            // Cleared until the answer, so a second tap before it sends nothing; a failed answer
+            // puts the name back for another try.
+            lastDesignName = null;
         }
     }
 
