@@ -667,6 +667,8 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         {
             if (c.m_needPurchase && c.m_furniture != null)
             {
+                // The piece no longer stands here, so it no longer counts as a placed copy.
+                m_furnitureCount[c.m_furnitureMeta.FurnitureId]--;
                 c.m_furniture.SetActive(false);
                 Destroy(c.m_furniture);
                 c.m_furniture = null;
