@@ -70,10 +70,18 @@ public class NewArrivalsGridCtr : MonoBehaviour
         {
             RemoteTextureManager.Instance.CancelTask(m_Icon.gameObject);
         }
-        // Id 0 marks an empty slot: the tile is greyed and left without content, and m_FrnitureId
-        // keeps its previous value.
+        // Id 0 marks an empty slot: the tile is greyed and a reused tile drops the item it showed.
         if (furnitureId == 0)
         {
+            m_FrnitureId = 0;
+            m_NameText.text = m_Brand.text = m_Price.text = string.Empty;
+            m_Icon.texture = null;
+            m_New.SetActive(false);
+            m_Hot.SetActive(false);
+            m_Count.SetActive(false);
+            m_LongCount.SetActive(false);
+            m_MoneyIcon.SetActive(false);
+            m_DiamondIcom.SetActive(false);
             m_Button.interactable = false;
             m_Shadow.SetActive(true);
             return;
