@@ -132,9 +132,8 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
             }
         }
 
-        // Reads slot 1, so at least two slots must exist. The tip shows when only the slot-0 chip
-        // is left.
-        m_TagTouchTip.SetActive(!m_tagList[1].gameObject.activeSelf);
+        // The tip shows when only the slot-0 chip is left, or no second slot was ever made.
+        m_TagTouchTip.SetActive(m_tagList.Count < 2 || !m_tagList[1].gameObject.activeSelf);
         m_TagClearButton.SetActive(!m_TagTouchTip.activeSelf);
 
         m_view.UpdateFurnitureList();
