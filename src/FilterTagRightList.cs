@@ -70,13 +70,13 @@ public class FilterTagRightList : MonoBehaviour
             m_buttonList[index].m_IsSelected = m_FilterTagList.IsClassTagSelected(metaList[index].FurnitureClassId);
         }
 
-        // In the 600 block, type tags fill the remaining buttons. The index is shared with the
-        // class buttons, so the first metaList.Count types are skipped.
+        // In the 600 block, type tags fill the buttons after the class buttons, every type from
+        // the first.
         if (startId / 100 == 6)
         {
             List<FurnitureTypeMeta> typeList = FurnitureTypeMeta.GetAll().OrderBy((FurnitureTypeMeta Current) => { return Current.OrderBy; }).ToList();
 
-            for (; index < typeList.Count; index++)
+            for (int t = 0; t < typeList.Count; t++, index++)
             {
                 if (index >= m_buttonList.Count)
                 {
@@ -86,8 +86,8 @@ public class FilterTagRightList : MonoBehaviour
                     m_buttonList.Add(g);
                 }
                 m_buttonList[index].gameObject.SetActive(true);
-                m_buttonList[index].SetTypeTag(typeList[index].FurnitureTypeId);
-                m_buttonList[index].m_IsSelected = m_FilterTagList.IsClassTagSelected(typeList[index].FurnitureTypeId);
+                m_buttonList[index].SetTypeTag(typeList[t].FurnitureTypeId);
+                m_buttonList[index].m_IsSelected = m_FilterTagList.IsClassTagSelected(typeList[t].FurnitureTypeId);
             }
         }
 
