@@ -412,12 +412,12 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Only keeps date order when month and day are written with two digits.
+    /// yyyymmdd as a number, whether month and day are written with one digit or two.
     /// </summary>
     private int Date(FurnitureMeta meta)
     {
         var arr = meta.ActivateDate.Split('-');
-        return int.Parse(arr[0] + arr[1] + arr[2]);
+        return int.Parse(arr[0]) * 10000 + int.Parse(arr[1]) * 100 + int.Parse(arr[2]);
     }
 
     public void OnPointerClick(PointerEventData eventData)

@@ -167,15 +167,15 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
     }
 
     /// <summary>
-    /// True if the first date is earlier; the concatenation only orders correctly with two-digit
-    /// months and days, e.g. 2018-03-05 becomes 20180305.
+    /// True if the first date is earlier; each date is compared as yyyymmdd, e.g. 2018-3-5 and
+    /// 2018-03-05 both become 20180305.
     /// </summary>
     private bool Judge(string FirstDateTime , string SecondDateTime)
     {
         string[] FirstTime = FirstDateTime.Split('-');
         string[] SecondTime = SecondDateTime.Split('-');
 
-        if (int.Parse(FirstTime[0] + FirstTime[1] + FirstTime[2]) < int.Parse(SecondTime[0] + SecondTime[1] + SecondTime[2]))
+        if (int.Parse(FirstTime[0]) * 10000 + int.Parse(FirstTime[1]) * 100 + int.Parse(FirstTime[2]) < int.Parse(SecondTime[0]) * 10000 + int.Parse(SecondTime[1]) * 100 + int.Parse(SecondTime[2]))
         {
             return true;
         }
@@ -200,7 +200,7 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
     private int Date(FurnitureMeta meta)
     {
         string[] temp = meta.ActivateDate.Split('-');
-        return int.Parse(temp[0] + temp[1] + temp[2]);
+        return int.Parse(temp[0]) * 10000 + int.Parse(temp[1]) * 100 + int.Parse(temp[2]);
     }
 
     /// <summary>

@@ -550,9 +550,8 @@ public class TagList : MonoBehaviour, IPointerClickHandler
         int year = int.Parse(datas[0]);
         int month = int.Parse(datas[1]);
         int day = int.Parse(datas[2]);
-        // Joins the raw parts as written, so "2020-3-5" gives 202035 and sorts correctly only when
-        // month and day are two digits.
-        return int.Parse(datas[0] + datas[1] + datas[2]);
+        // yyyymmdd as a number, so "2020-3-5" gives 20200305 as "2020-03-05" does.
+        return year * 10000 + month * 100 + day;
     }
 
     private int PurchaseDate(StockBean stockBean)
