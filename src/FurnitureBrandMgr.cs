@@ -53,7 +53,10 @@ public class FurnitureBrandMgr : MonoBehaviour,IPanelUIBase
         }
         m_BrandInfo.text = TextContentMeta.Get(meta.BrandBriefId).TextContent.Replace("\\n", "\n");
 
-        // The loading image is hidden only when the texture arrives.
+        // The previous brand's picture is dropped and the loading image shown until the texture
+        // arrives.
+        m_Icon.texture = null;
+        m_Loading.gameObject.SetActive(true);
         RemoteTextureManager.Instance.AddFurnitureBrandPictureTask(m_BrandId, m_Icon.gameObject, (Texture2D tex) =>
         {
             m_Loading.gameObject.SetActive(false);
