@@ -78,9 +78,9 @@ public class LevelUpPopupMgr : MonoBehaviour
             Instantiate(FurnitureCellPrefab, ParentRt).GetComponent<LvUpFurnitureCell>().Init(id);
         }
 
-        // Rewards are granted 0.5 s after the popup opens. If the object is disabled first, the
-        // coroutine stops and that grant is never made.
-        StartCoroutine(Wait(0.5f, () =>
+        // Rewards are granted 0.5 s after the popup opens. The wait runs on MainUI, so closing the
+        // popup first does not stop that grant.
+        gameObject.GetComponentInParent<MainUI>().StartCoroutine(Wait(0.5f, () =>
         {
             PlayerData.Instance.ReceiveRewardBackdata(InitPrize(Lv), null);
 

@@ -103,6 +103,18 @@ public class ServicesTests
     }
 
     [Fact]
+    public void ALevelUpClosedAtOnceStillGrantsItsPrize()
+    {
+        using var run = new GameRun();
+        run.LoginAs(100001, "alice-pass"); // 1200 exp: level 6
+        PlayerData.Instance.ReceiveRewardBackdata(new RewardBean { exp = 300 }, null);
+        // closed in the frame after it shows, before the half second after which its prize is credited
+        Assert.True(run.Until(() => run.Screen().Contains("LevelUpTitle: \"Level 7!\"") && run.Click("LevelUpOkButton")));
+        Assert.True(run.Until(() => PlayerData.Instance.Money == 8700 && PlayerData.Instance.GetInventory(2012).itemCount == 5));
+        Assert.DoesNotContain("LevelUpTitle", run.Screen());
+    }
+
+    [Fact]
     public void SettingsBindFacebookThenSignOutBackToLogin()
     {
         using var run = new GameRun();
