@@ -93,13 +93,15 @@ public class MissionCountDownCtrl : MonoBehaviour
                         .GetComponentInParent<MainUI>()
                         .GotoMainPage(2);
                 });
+                // The popup is shown once; the countdown ends here.
+                yield break;
             }
         }
 
 
 
         // Real time is used so the countdown keeps running while the game timescale is paused.
-        // Each tick starts a new coroutine rather than looping.
+        // Each tick until zero starts a new coroutine rather than looping.
         yield return new WaitForSecondsRealtime(1.0f);
         CountDownSecond--;
         StartCoroutine(CountDown());
