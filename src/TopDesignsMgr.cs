@@ -46,10 +46,6 @@ public class TopDesignsMgr : MonoBehaviour {
         int i = 0;
         // At most nine cells are shown; a server list of 20 still fills only slots 0 to 8.
         int count = Mathf.Clamp(designBeanList.Count, 0, 9);
-        // On an empty list the method returns before the hide loop, so cells from an earlier call
-        // stay visible.
-        if ( count == 0 )
-            return;
 
         for ( ; i < count; i++){
             var designBean = designBeanList[i];
