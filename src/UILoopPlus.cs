@@ -211,7 +211,7 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
                 }
                 MyCellList.RemoveAt(CellPointer + FindPointer);
                 TopCubeSize += GetPreferredSize(ReCellRt);
-                ShowCellRt[0] = CreateCellFunc(MyCellList[CellPointer], ContentRt, ReCellRt);
+                ShowCellRt[0] = CreateCellFunc(MyCellList[CellPointer - 1], ContentRt, ReCellRt);
                 ShowCellRt[0].SetAsFirstSibling();
                 LayoutRebuilder.ForceRebuildLayoutImmediate(ShowCellRt[0]);
                 TopCubeSize -= GetPreferredSize(ShowCellRt[0]);
