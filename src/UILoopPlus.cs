@@ -200,10 +200,11 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
         }
         else
         {
-            // At the end of the data with rows scrolled off above, the views shift down instead.
-            // The freed view shows the item before the window, so the top spacer and CellPointer
-            // shrink.
-            if (CellPointer > 0)
+            // At the end of the data with rows scrolled off above, the views of a one-column list
+            // shift down instead. The freed view shows the item before the window, so the top
+            // spacer and CellPointer shrink. A grid keeps its rows, so CellPointer stays a multiple
+            // of ColumnNum.
+            if (CellPointer > 0 && ColumnNum == 1)
             {
                 for (int i = FindPointer; i > 0; i--)
                 {
@@ -220,8 +221,8 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
             else
             {
 
-                // The whole list fits in the window, so the freed view is hidden at the end and
-                // the window shrinks by one.
+                // The whole list fits in the window, or a grid is at the end of its data, so the
+                // freed view is hidden at the end and the window shrinks by one.
                 for (int i = FindPointer; i < MaxCount - 1; i++)
                 {
                     ShowCellRt[i] = ShowCellRt[i + 1];
