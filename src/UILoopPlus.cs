@@ -278,10 +278,10 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
                     {
                         Destroy(ShowCellRt[i].gameObject);
                     }
-                    // Takes the height of the new last row off the bottom spacer and clamps it at
-                    // zero. The spacer can then never go negative when rows differ in size.
-                    BottomCubeSize = BottomCubeSize - GetPreferredSize(ShowCellRt[MaxCount - ColumnNum]) > 0 ? BottomCubeSize - GetPreferredSize(ShowCellRt[MaxCount - ColumnNum]) : 0;
                 }
+                // Takes the height of the new last row off the bottom spacer, once per row, and
+                // clamps it at zero. The spacer can then never go negative when rows differ in size.
+                BottomCubeSize = BottomCubeSize - GetPreferredSize(ShowCellRt[MaxCount - ColumnNum]) > 0 ? BottomCubeSize - GetPreferredSize(ShowCellRt[MaxCount - ColumnNum]) : 0;
             }
             else
             {
