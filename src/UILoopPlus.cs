@@ -44,7 +44,8 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
     bool IsAdd = true;
 
     /// <summary>
-    /// The offset grows as content scrolls forward on either axis, so the horizontal x is negated.
+    /// The offset grows as content scrolls forward on either axis, so the horizontal x is negated
+    /// when read and when written.
     /// </summary>
     float ContentRtAnchoredPos
     {
@@ -67,7 +68,7 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
             }
             else
             {
-                ContentRt.anchoredPosition = new Vector2(value, ContentRt.anchoredPosition.y);
+                ContentRt.anchoredPosition = new Vector2(-value, ContentRt.anchoredPosition.y);
             }
         }
     }
