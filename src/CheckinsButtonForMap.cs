@@ -40,6 +40,8 @@ public class CheckinsButtonForMap : MonoBehaviour
         // Signs is indexed by day of month minus one, so day 1 reads index 0. The red point shows
         // while today's entry is 0.
         redPoint.SetActive(PlayerData.Instance.Signs[NetworkClient.Instance.SystemTime.Day - 1] == 0);
+        // Removed first, as each enable adds it again.
+        gameObject.GetComponent<Button>().onClick.RemoveListener(OpenCheckIns);
         gameObject.GetComponent<Button>().onClick.AddListener(OpenCheckIns);
     }
 
