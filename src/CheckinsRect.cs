@@ -262,11 +262,12 @@ public class CheckinsRect : MonoBehaviour
     public void SignInButton()
     {
         MusicManager.Instance.PlayPress();
-        // Hint 4008 appears when the cell was filled on a different server day, for example when
-        // the panel was opened before midnight.
+        // Hint 4008 appears, and nothing is sent, when the cell was filled on a different server
+        // day, for example when the panel was opened before midnight.
         if(creatThisDataTime.Day != NetworkClient.Instance.SystemTime.Day)
         {
             LightHintMgr.Instance.ShowPopup(4008);
+            return;
         }
         SignInfoReceive receiveData = new SignInfoReceive()
         {
