@@ -289,6 +289,12 @@ public class MainUI : MonoBehaviour
 			panel.gameObject.GetComponent<IPanelUIBase>().SkipShow();
 			//将面板的Transform移到最后
 			panel.transform.SetAsLastSibling();
+			// A panel already on top is shown again where it is, not hidden as the old top and
+			// pushed a second time.
+			if ( m_uiStack.Count > 0 && m_uiStack[m_uiStack.Count - 1] == panel.gameObject )
+			{
+				return panel;
+			}
 			//将其他所有面板关闭
 			if ( m_uiStack.Count > 0 )
 			{
