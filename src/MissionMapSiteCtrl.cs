@@ -54,11 +54,11 @@ public class MissionMapSiteCtrl : MonoBehaviour {
         {
             GameObject.Destroy(RtList[i].gameObject);
         }
+        // Order counts the unfinished missions, so the first unfinished label gets 1 and the next
+        // 2; finished ones, sorted first, get 0.
+        int Order = 0;
         foreach (MissionMeta item in NowList)
         {
-            // Order is reset for every mission, so it is 1 for each unfinished mission and 0 for
-            // each finished one; it is not a running count.
-            int Order = 0;
             bool IsFinish = MissionTool.IsMissionFinish(item.MissionId);
             GameObject MissionObj = IsFinish ? MissionFinishPrefab : MissionPrefab;
             if(!IsFinish)
