@@ -82,10 +82,10 @@ public class MissionMapVoteCell : MonoBehaviour
         // Names of 13 or more characters are cut to 12 plus "...". For example, a 20-character
         // name shows as 12 characters and "...".
         SiteText.text = sitetext.Length < 13 ? sitetext : sitetext.Substring(0, 12) + "...";
-        // The "_1080" suffix selects the picture variant to fetch; the callback may run after this
-        // cell has been reused.
+        // The "_1080" suffix selects the picture variant to fetch. The task is keyed by the image's
+        // object, which OnDisable cancels; the map asks again through Init each time it shows.
         RemoteTextureManager.Instance.AddMissionBackTask(MyMission.MissionPic + "_1080",
-            null, (Texture2D MyTexture) =>
+            SiteImage.gameObject, (Texture2D MyTexture) =>
             {
                 SiteImage.gameObject.SetActive(true);
                 SiteImage.texture = MyTexture;
