@@ -80,7 +80,7 @@ public class MissionInfoBase : MonoBehaviour
 		this.Site.text = TextContentMeta.GetText(Mission.MissionLocationId);
 		this.Name.text = MissionContentMeta.Get(Mission.MissionNameId).TextContent;
 		this.Info.text = MissionContentMeta.Get(Mission.MissionBriefId).TextContent;
-		RemoteTextureManager.Instance.AddMissionBackTask(Mission.MissionPic + "_1500", null, delegate (Texture2D MyTexture)
+		RemoteTextureManager.Instance.AddMissionBackTask(Mission.MissionPic + "_1500", this.Backdrop.gameObject, delegate (Texture2D MyTexture)
 		{
 			this.Backdrop.gameObject.SetActive(true);
 			this.Backdrop.texture = MyTexture;
@@ -250,7 +250,7 @@ public class MissionInfoBase : MonoBehaviour
 		{
 			this.Backdrop.gameObject.SetActive(false);
 			this.ImageLoadingGo.SetActive(true);
-			RemoteTextureManager.Instance.AddMissionBackTask(this.MyMission.MissionPic + "_1500", null, delegate (Texture2D MyTexture)
+			RemoteTextureManager.Instance.AddMissionBackTask(this.MyMission.MissionPic + "_1500", this.Backdrop.gameObject, delegate (Texture2D MyTexture)
 			{
 				this.Backdrop.gameObject.SetActive(true);
 				this.Backdrop.texture = MyTexture;

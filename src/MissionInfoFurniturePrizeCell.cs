@@ -76,7 +76,7 @@ public class MissionInfoFurniturePrizeCell : MonoBehaviour
 			this.PrizeIcon.sprite = this.DiamondIcon;
 			this.PrizeNumText.text = MyFurnitureMeta.PriceDiamond.ToString();
 		}
-		RemoteTextureManager.Instance.AddFuniturePictureTask(FurnitureId, false, null, delegate (Texture2D MyTexture)
+		RemoteTextureManager.Instance.AddFuniturePictureTask(FurnitureId, false, this.PrizeImage.gameObject, delegate (Texture2D MyTexture)
 		{
 			this.PrizeImage.gameObject.SetActive(true);
 			this.PrizeImage.texture = MyTexture;
@@ -92,7 +92,7 @@ public class MissionInfoFurniturePrizeCell : MonoBehaviour
 		{
 			this.LoadingGo.SetActive(true);
 			this.PrizeImage.gameObject.SetActive(false);
-			RemoteTextureManager.Instance.AddFuniturePictureTask(this.m_FurnitureId, false, null, delegate (Texture2D MyTexture)
+			RemoteTextureManager.Instance.AddFuniturePictureTask(this.m_FurnitureId, false, this.PrizeImage.gameObject, delegate (Texture2D MyTexture)
 			{
 				this.PrizeImage.gameObject.SetActive(true);
 				this.PrizeImage.texture = MyTexture;
