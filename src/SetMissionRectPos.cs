@@ -12,6 +12,8 @@ public class SetMissionRectPos : MonoBehaviour
     MissionMeta missionID;
     private void OnEnable()
     {
+        // Found again on each enable, so a mission that is no longer current is not kept.
+        missionID = null;
         // Mission set is chosen by server date as an integer, e.g. 20240115.
         string today = NetworkClient.Instance.SystemTime.ToString("yyyyMMdd");
         int intTime = int.Parse(today);
