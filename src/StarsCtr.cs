@@ -106,6 +106,8 @@ public class StarsCtr : MonoBehaviour
                 }
                 else
                 {
+                    // The last star: index goes back to it, so the flash below can run for it.
+                    index--;
                     break;
                 }
             }
