@@ -44,7 +44,8 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
     bool IsAdd = true;
 
     /// <summary>
-    /// The offset grows as content scrolls forward on either axis, so the horizontal x is negated.
+    /// The offset grows as content scrolls forward on either axis, so the horizontal x is negated
+    /// when read and when written.
     /// </summary>
     float ContentRtAnchoredPos
     {
@@ -67,7 +68,7 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
             }
             else
             {
-                ContentRt.anchoredPosition = new Vector2(value, ContentRt.anchoredPosition.y);
+                ContentRt.anchoredPosition = new Vector2(-value, ContentRt.anchoredPosition.y);
             }
         }
     }
@@ -200,10 +201,11 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
         }
         else
         {
-            // At the end of the data with rows scrolled off above, the views shift down instead.
-            // The freed view shows the item before the window, so the top spacer and CellPointer
-            // shrink.
-            if (CellPointer > 0)
+            // At the end of the data with rows scrolled off above, the views of a one-column list
+            // shift down instead. The freed view shows the item before the window, so the top
+            // spacer and CellPointer shrink. A grid keeps its rows, so CellPointer stays a multiple
+            // of ColumnNum.
+            if (CellPointer > 0 && ColumnNum == 1)
             {
                 for (int i = FindPointer; i > 0; i--)
                 {
@@ -211,7 +213,7 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
                 }
                 MyCellList.RemoveAt(CellPointer + FindPointer);
                 TopCubeSize += GetPreferredSize(ReCellRt);
-                ShowCellRt[0] = CreateCellFunc(MyCellList[CellPointer], ContentRt, ReCellRt);
+                ShowCellRt[0] = CreateCellFunc(MyCellList[CellPointer - 1], ContentRt, ReCellRt);
                 ShowCellRt[0].SetAsFirstSibling();
                 LayoutRebuilder.ForceRebuildLayoutImmediate(ShowCellRt[0]);
                 TopCubeSize -= GetPreferredSize(ShowCellRt[0]);
@@ -220,8 +222,8 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
             else
             {
 
-                // The whole list fits in the window, so the freed view is hidden at the end and
-                // the window shrinks by one.
+                // The whole list fits in the window, or a grid is at the end of its data, so the
+                // freed view is hidden at the end and the window shrinks by one.
                 for (int i = FindPointer; i < MaxCount - 1; i++)
                 {
                     ShowCellRt[i] = ShowCellRt[i + 1];
@@ -277,10 +279,10 @@ public abstract class UILoopPlus<T> : MonoBehaviour, IPointerDownHandler, IBegin
                     {
                         Destroy(ShowCellRt[i].gameObject);
                     }
-                    // Takes the height of the new last row off the bottom spacer and clamps it at
-                    // zero. The spacer can then never go negative when rows differ in size.
-                    BottomCubeSize = BottomCubeSize - GetPreferredSize(ShowCellRt[MaxCount - ColumnNum]) > 0 ? BottomCubeSize - GetPreferredSize(ShowCellRt[MaxCount - ColumnNum]) : 0;
                 }
+                // Takes the height of the new last row off the bottom spacer, once per row, and
+                // clamps it at zero. The spacer can then never go negative when rows differ in size.
+                BottomCubeSize = BottomCubeSize - GetPreferredSize(ShowCellRt[MaxCount - ColumnNum]) > 0 ? BottomCubeSize - GetPreferredSize(ShowCellRt[MaxCount - ColumnNum]) : 0;
             }
             else
             {
