@@ -63,8 +63,8 @@ public class RankingWorksListRect : MonoBehaviour
     //通过userID获取对应用户信息
     PlayerBean FindPlayerData(DesignBean getDesignData, List<PlayerBean> getUserData)
     {
-        // Returns the first player whose userId matches, or null when none does; SetData reads the
-        // name from the result.
+        // Returns the first player whose userId matches, or an empty player when none does, so
+        // SetData can still fill the cell.
         foreach (PlayerBean unit in getUserData)
         {
             if (unit.userId == getDesignData.userId)
@@ -72,7 +72,7 @@ public class RankingWorksListRect : MonoBehaviour
                 return unit;
             }
         }
-        return null;
+        return new PlayerBean();
     }
     public void ToDesignCenter()
     {

@@ -213,4 +213,13 @@ public class MissionsTests
         Assert.True(run.Tap("MapTab") && run.Tap("CircleTab") && run.Tap("RankingTab"));
         Assert.True(run.Until(() => friends.activeSelf && Places(run, "FriendsRanking") == "Bruno 1"));
     }
+
+    [Fact]
+    public void AFeaturedDesignWhoseAuthorIsGoneShowsWithTheOthers()
+    {
+        using var run = Alice(s => s.designs.Add(new Design { designId = 7, userId = 100009, missionId = 1006, star = 450, worth = 900, time = 1795860000000, path = "d7" }));
+        Assert.True(run.Tap("CircleTab") && run.Tap("RankingTab"));
+        See(run, "ExpRanking");
+        Assert.True(run.Until(() => Count(run, "FeaturedDesignButton") == 7), run.Screen());
+    }
 }

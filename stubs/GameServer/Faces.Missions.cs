@@ -23,9 +23,10 @@ public sealed partial class GameServer
             if (r.type == 1) return new { players = r.ids.Select(State.Player).Where(p => p != null).Select(PlayerBean).ToArray() };
             if (r.type == 2) return new { designs = State.designs.Where(d => r.ids.Contains(d.designId)).ToArray() };
             if (r.type != 5) return GameInfoSocial?.Invoke(c);
-            // top designs of the missions asked (all missions when none), each with its author at the same index
+            // top designs of the missions asked (all missions when none), each with its author at the same index (none where
+            // the author's account is gone)
             var top = State.designs.Where(d => r.ids.Length == 0 || r.ids.Contains(d.missionId)).OrderByDescending(d => d.star).ThenByDescending(d => d.worth).ToArray();
-            return new { designs = top, players = top.Select(d => PlayerBean(State.Player(d.userId))).ToArray() };
+            return new { designs = top, players = top.Select(d => State.Player(d.userId) is Player p ? PlayerBean(p) : null).ToArray() };
         };
         Faces["vote_works"] = c =>
         {
