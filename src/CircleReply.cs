@@ -180,7 +180,7 @@ public class CircleReply : UILoopPlus<ReplyBean>, IPanelUIBase {
             type = 1,//fetch
             reply = new ReplyBean()
             {
-                replyId =getReplyBean[getReplyBean.Count == 0 ? 0 : getReplyBean.Count - 1].replyId,
+                replyId =getReplyBean.Count > 0 ? getReplyBean[getReplyBean.Count - 1].replyId : 0,
                 contentId = currentContentID,
                 userId =0,
                 type = 2,
