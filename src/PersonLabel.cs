@@ -31,8 +31,8 @@ public class PersonLabel : MonoBehaviour
     public GameObject likesButton;		/*是否是自己已经点赞的内容*/
     public GameObject noLikesButton;	/*是否是没有点赞的内容*/
     /// <summary>
-    /// Stays false until SetValue has drawn the counts once. SetLikeButton adjusts the like count
-    /// only after that, so the first sync trusts the server value.
+    /// False while SetValue syncs the like button, so each bind trusts the server value.
+    /// SetLikeButton adjusts the like count only on later calls.
     /// </summary>
     bool changeText = false;
 
@@ -293,8 +293,9 @@ public class PersonLabel : MonoBehaviour
             }
         }
 
-        // changeText is still false on the first bind, so this call only sets the button state.
-        // Counts are adjusted only on later calls.
+        // This call only sets the button state, also when the card was bound before to another
+        // post. Counts are adjusted only on later calls.
+        changeText = false;
         SetLikeButton();
         changeText = true;
     }
@@ -331,7 +332,7 @@ public class PersonLabel : MonoBehaviour
 
     /// <summary>
     /// The local like list is the source of truth. When the list and the visible button disagree
-    /// after the first bind, the count is moved by one to match. For example, liked elsewhere with
+    /// outside SetValue, the count is moved by one to match. For example, liked elsewhere with
     /// the button off and 4 likes gives 5 likes and the button on.
     /// </summary>
     void SetLikeButton()

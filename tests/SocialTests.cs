@@ -115,19 +115,22 @@ public class SocialTests
     }
 
     [Fact]
-    public void FeedPulledPastItsEndLoadsTheOlderPosts()
+    public void FeedPulledPastItsEndLoadsTheOlderPostsEachWithItsLikes()
     {
-        // twelve newer posts of Alice's own: the first page holds ten of them, the seed's older posts come with "more"
+        // twelve newer posts of Alice's own, with three likes each: the first page holds ten of them, the seed's older posts come with "more"
         using var run = Start(s =>
         {
             for (int id = 6; id <= 17; id++)
-                s.contents.Add(new Content { contentId = id, valueId = 1, attachId = 1007, userId = 100001, type = 1, time = 1796040000000 + id * 60000, text = "Corner " + id, path = "d1" });
+                s.contents.Add(new Content { contentId = id, valueId = 1, attachId = 1007, userId = 100001, type = 1, time = 1796040000000 + id * 60000, text = "Corner " + id, path = "d1", likes = 3 });
         });
         Press(run, "CircleTab");
         Assert.True(run.Until(() => run.Screen().Contains("\"Corner 17\"")));
         Assert.DoesNotContain("My first room", run.Screen());
+        PressIn(run, "Corner 17", "LikeButton"); // its card shows Corner 7 after the pull, which Alice does not like
+        Assert.True(run.Until(() => run.Server.State.contents.First(x => x.contentId == 17).likes == 4));
         Assert.True(run.Until(() => Program.Drag("NewsList", 0, 600)));
         Assert.True(run.Until(() => run.Screen().Contains("My first room") && run.Screen().Contains("NoMoreText")));
+        Assert.Equal("3", UnityEngine.Object.FindObjectsOfType<PersonLabel>().First(l => l.contentText.text == "Corner 7").likesText.text);
     }
 
     [Fact]
