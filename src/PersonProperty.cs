@@ -35,9 +35,10 @@ public class PersonProperty : MonoBehaviour
         // Stars are stored times 100: 1250 shows as "12.50" with the default two decimals.
         star.text = string.Format("{0:N}", RectData.playDT.stars/100f);
         // Takes the first level whose Exp threshold exceeds the player's exp and shows the level
-        // before it; if exp reaches every threshold, the old text stays.
+        // before it; if exp reaches every threshold, the last level shows.
         foreach (LevelPrizeMeta LPMdata in LevelPrizeMeta.GetAll())
         {
+            level.text = "" + LPMdata.Levels;
             if (RectData.playDT.exp < LPMdata.Exp)
             {
                 level.text = "" + (LPMdata.Levels-1);

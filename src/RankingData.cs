@@ -59,9 +59,10 @@ public class RankingData : MonoBehaviour
         // 20-character name shows its first 13 characters and then "...".
         userName.text = get.playerBeanData.name.Length < 14 ? get.playerBeanData.name : get.playerBeanData.name.Remove(13, get.playerBeanData.name.Length - 13) + "...";
         // The level is one below the first threshold the player's exp has not reached. If no
-        // threshold is above exp, the text keeps whatever it showed before.
+        // threshold is above exp, the last level shows.
         foreach (LevelPrizeMeta itemData in LevelPrizeMeta.GetAll())
         {
+            levelText.text = itemData.Levels.ToString();
             if (get.playerBeanData.exp < itemData.Exp)
             {
                 levelText.text = (itemData.Levels - 1).ToString();

@@ -186,11 +186,13 @@ public class MissionsTests
     {
         using var run = Alice(s =>
         {
+            s.Player(100002).exp = 5000; // past the last level's exp
             s.Player(100003).exp = 1200;
             s.players.Add(new Player { userId = 100004, name = "Dora", pass = "dora-pass", exp = 100 });
         });
         Assert.True(run.Tap("CircleTab") && run.Tap("RankingTab"));
         Assert.True(run.Until(() => Places(run, "ExpRanking") == "Bruno 1, Chiara 2, Alice 2, Dora 4"), Places(run, "ExpRanking"));
+        Assert.Equal("10", RankList(run, "ExpRanking").desParent.GetComponentsInChildren<RankingData>()[0].levelText.text);
         Assert.Equal("Bruno 1, Alice 2, Chiara 3, Dora 4", Places(run, "StarsRanking"));
         Assert.Equal("Bruno 1, Chiara 2, Alice 3", Places(run, "MonthRanking")); // November's design stars
         Assert.Equal("Bruno 1", Places(run, "FriendsRanking"));

@@ -19,9 +19,10 @@ public class SocialTests
     [Fact]
     public void FriendsPageFollowsAndUnfollows()
     {
-        using var run = Start();
+        using var run = Start(s => s.Player(100002).exp = 5000); // past the last level's exp
         Press(run, "FriendsTab");
         Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Bruno\"")));
+        Assert.Contains("Level: \"10\"", run.Screen());
         Press(run, "PlayersTab");
         Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Chiara\"")));
         PressIn(run, "Chiara", "FollowButton");
