@@ -46,9 +46,10 @@ public class RankingListControl : MonoBehaviour
 
         var monStars = reciveData.mStars == null ? new List<int>() : new List<int>(reciveData.mStars);
         var month = reciveData.month == null ? new List<PlayerBean>() : new List<PlayerBean>(reciveData.month);
-        // Monthly values are matched to players by index and packed in the order they arrived.
-        // Places are assigned from that order before the sort on the next line.
-        var packMonData = PackingData(month, RankingType.mothstar, monStars);
+        // Monthly values are matched to players by index, so both are put in ranking order
+        // together before places are assigned.
+        var monthOrder = Enumerable.Range(0, month.Count).OrderByDescending(i => monStars[i]).ThenByDescending(i => month[i].exp).ThenByDescending(i => month[i].userId).ToList();
+        var packMonData = PackingData(monthOrder.Select(i => month[i]).ToList(), RankingType.mothstar, monthOrder.Select(i => monStars[i]).ToList());
         var monthList = packMonData.OrderByDescending(item => { return item.monthStarsValue; }).ThenByDescending(item => { return item.playerBeanData.exp; }).ThenByDescending(item => { return item.playerBeanData.userId; }).ToList();
         monthStarRanking.GetComponent<RankingListChildControl>().Init(monthList, RankingType.mothstar);
 

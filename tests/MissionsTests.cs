@@ -190,6 +190,14 @@ public class MissionsTests
             s.Player(100003).exp = 1200;
             s.players.Add(new Player { userId = 100004, name = "Dora", pass = "dora-pass", exp = 100 });
         });
+        run.Server.Tamper = c => // the month's players come fewest stars first
+        {
+            if (c.Bean.faceName != "rank_list") return;
+            var back = System.Text.Json.Nodes.JsonNode.Parse(c.Back.backStr);
+            foreach (string list in new[] { "month", "mStars" })
+                back[list] = new System.Text.Json.Nodes.JsonArray(back[list].AsArray().Reverse().Select(n => n.DeepClone()).ToArray());
+            c.Back.backStr = back.ToJsonString();
+        };
         Assert.True(run.Tap("CircleTab") && run.Tap("RankingTab"));
         Assert.True(run.Until(() => Places(run, "ExpRanking") == "Bruno 1, Chiara 2, Alice 2, Dora 4"), Places(run, "ExpRanking"));
         Assert.Equal("10", RankList(run, "ExpRanking").desParent.GetComponentsInChildren<RankingData>()[0].levelText.text);
