@@ -113,9 +113,10 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 				ContentBean temp = JsonUtility.FromJson<ContentBean> (item);
 				userContents.Add (temp);
 				combineContents.Add (temp);
-				if (systemContents.Count > 0) {
-					InsertComent ();
-				}
+			}
+			// Merged once, after the whole page: InsertComent tells the last page by the count of posts.
+			if (systemContents.Count > 0) {
+				InsertComent ();
 			}
 		} else {
 			// Posts are walked backwards and each is inserted at the front, so they end up in

@@ -135,6 +135,25 @@ public class SocialTests
     }
 
     [Fact]
+    public void FeedPulledPastItsEndMergesTheSystemPostLeftByItsTime()
+    {
+        // a third system post, the newest, takes the top with Sunny Studio's; Winter Lodge's waits for the older posts
+        using var run = Start(s =>
+        {
+            for (int id = 6; id <= 17; id++)
+                s.contents.Add(new Content { contentId = id, valueId = 1, attachId = 1007, userId = 100001, type = 1, time = 1796040000000 + id * 60000, text = "Corner " + id, path = "d1" });
+            s.contents.Add(new Content { contentId = 30, valueId = 3, attachId = 1004, userId = 100002, type = 2, time = GameServer.SeedTime - 60000, text = "Family room", path = "d3" });
+        });
+        Press(run, "CircleTab");
+        Assert.True(run.Until(() => run.Screen().Contains("\"Corner 17\"")));
+        Assert.DoesNotContain("Winter Lodge", run.Screen());
+        Assert.True(run.Until(() => Program.Drag("NewsList", 0, 600)));
+        Assert.True(run.Until(() => run.Screen().Contains("My first room") && run.Screen().Contains("NoMoreText")));
+        string s = run.Screen();
+        Assert.True(s.IndexOf("Reading corner") < s.IndexOf("Winter Lodge") && s.IndexOf("Winter Lodge") < s.IndexOf("My first room"), s);
+    }
+
+    [Fact]
     public void OwnProfileRenamesShowsWorksInventoryPhotoMailAndSettings()
     {
         using var run = Start();
