@@ -140,15 +140,15 @@ public class ControlHotList:UILoopPlus<MarkBool> {
     //向历史列表中增加新对话
     public void AddHistory(MarkBool history)
     {
-        // A known recent contact is moved to index 0 of the whole list rather than re-added, so it
-        // is never duplicated. Its section still comes from inGroup when cells are built.
+        // A known recent contact is moved to the top of the recent section, after the group-1
+        // entries, rather than re-added, so it is never duplicated.
         for (int i =0;i<hotList.Count;i++) {
             if (hotList[i].playDT.userId == history.playDT.userId && hotList[i].inGroup == 2) {
                 //说明该玩家存在，将玩家过往信息移动到顶部
                 hotList[i].buttonType = 1;
                 MarkBool mm = hotList[i];
                 hotList.RemoveAt(i);//删除
-                hotList.Insert(0, mm);//将移除的项插入到列表开头
+                hotList.Insert(hotList.FindAll(h => h.inGroup == 1).Count, mm);//将移除的项插入到最近玩家的开头
                 Init(hotList);
                 return;
             }

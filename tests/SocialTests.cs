@@ -40,6 +40,31 @@ public class SocialTests
     }
 
     [Fact]
+    public void APlayerMetAgainKeepsThePlayersMetBefore()
+    {
+        // ten players Alice met lately, and ten more to recommend: twenty rows
+        using var run = Start(s =>
+        {
+            for (int i = 0; i < 20; i++) s.players.Add(new Player { userId = 200000 + i, name = (i < 10 ? "Met " : "New ") + i, exp = 100 });
+            s.Player(100001).history.AddRange(Enumerable.Range(200000, 10).Select(i => (long)i));
+        });
+        Press(run, "FriendsTab", "PlayersTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Met 9\"")));
+        PressIn(run, "Met 0", "FollowButton");
+        Assert.True(run.Until(() => Alice(run).friends.Contains(200000)));
+        Press(run, "FollowingTab");
+        PressIn(run, "Met 0", "UnfollowButton"); // met again: back to the top of the players met
+        Press(run, "ConfirmButton", "RightBtn");
+        Assert.True(run.Until(() => !Alice(run).friends.Contains(200000)));
+        PressIn(run, "Bruno", "UnfollowButton");
+        Press(run, "ConfirmButton", "RightBtn");
+        Assert.True(run.Until(() => !Alice(run).friends.Contains(100002)));
+        Press(run, "PlayersTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Bruno\"")));
+        Assert.Contains("PlayerName: \"Met 9\"", run.Screen());
+    }
+
+    [Fact]
     public void FollowIsRefusedAtTheFriendLimit()
     {
         using var run = Start(s =>
