@@ -52,7 +52,7 @@ public class CircleReplyRect : MonoBehaviour
         }
         else if ((NetworkClient.Instance.SystemTime - getTime).TotalDays > 1)
         {
-            timeText.text = getTime.ToString("MMM dd") + " at " + getTime.ToString("hh:mm");
+            timeText.text = getTime.ToString("MMM dd") + " at " + getTime.ToString("H:mm");
         }
         else if ((int)((NetworkClient.Instance.SystemTime - getTime).TotalHours) > 1)
         {
