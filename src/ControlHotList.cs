@@ -130,6 +130,7 @@ public class ControlHotList:UILoopPlus<MarkBool> {
             cententRect.anchoredPosition += new Vector2(0, 2000f * Time.deltaTime);
             // Stops once the content has moved past its own height.
             if (cententRect.anchoredPosition.y - cententRect.sizeDelta.y > 0) {//避免滑动超出
+                ViewPort.GetComponent<ScrollRect>().inertia = true; //继续惯性
                 StopAllCoroutines();
             }
             yield return new WaitForEndOfFrame();
