@@ -82,8 +82,9 @@ public class MailCtr : MonoBehaviour {
             if(designBean==null)
             {
                 Debug.LogError("结算奖励中未获取对应的作品数据");
-                // Leaves the info text and vote line from the previous use of this row, since the
-                // early return skips them.
+                // The info text is cleared so a recycled row does not keep the previous mail's; the
+                // vote line was hidden above.
+                m_InfoText.text = string.Empty;
                 return;
             }
             m_InfoText.text = MissionContentMeta.Get(MissionMeta.Get(designBean.missionId).MissionNameId).TextContent.Replace("\\n", "\n");
