@@ -637,6 +637,7 @@ public class PersonLabel : MonoBehaviour
         sharesText.text = contentData.shares < 1000 ? contentData.shares.ToString() : "999+";
         sharesText.gameObject.SetActive(contentData.shares > 0 ? true : false);
         shareTitle.gameObject.SetActive(contentData.shares > 0 ? true : false);
+        shareTitle.text = contentData.shares > 1 ? TextContentMeta.GetText(5011).Replace(@"\n", "\n") : TextContentMeta.GetText(5068).Replace(@"\n", "\n");
     }
 
     public void ShareTextButton()
