@@ -44,6 +44,7 @@ public class MailTests
         Assert.True(run.Tap("BackButton") && run.Until(() => run.Screen().Contains("MailItem")));
         var read = Object.FindObjectsOfType<MailCtr>().First(c => c.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.text == "Welcome Gift"));
         Assert.False(read.transform.Find("MailItem/UnreadIcon").gameObject.activeSelf);
+        Assert.False(read.transform.Find("MailItem/WhiteBackground").gameObject.activeSelf); // the unread background
         Assert.True(run.ClickIn("Welcome Gift", "DeleteMail"));
         Assert.True(run.Until(() => !run.Screen().Contains("Welcome Gift") && run.Server.State.mails.Count == 6));
         Assert.Equal(new long[] { 1 }, run.Server.State.mails.Where(m => m.userId == 100001).Select(m => m.mailId));
