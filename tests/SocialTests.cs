@@ -19,9 +19,10 @@ public class SocialTests
     [Fact]
     public void FriendsPageFollowsAndUnfollows()
     {
-        using var run = Start();
+        using var run = Start(s => s.Player(100002).exp = 5000); // past the last level's exp
         Press(run, "FriendsTab");
         Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Bruno\"")));
+        Assert.Contains("Level: \"10\"", run.Screen());
         Press(run, "PlayersTab");
         Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Chiara\"")));
         PressIn(run, "Chiara", "FollowButton");
@@ -36,6 +37,31 @@ public class SocialTests
         Assert.DoesNotContain(100002L, Alice(run).friends);
         Press(run, "PlayersTab");
         Assert.True(run.Until(() => run.Screen().Contains("HistoryTitle") && run.Screen().Contains("PlayerName: \"Bruno\"")));
+    }
+
+    [Fact]
+    public void APlayerMetAgainKeepsThePlayersMetBefore()
+    {
+        // ten players Alice met lately, and ten more to recommend: twenty rows
+        using var run = Start(s =>
+        {
+            for (int i = 0; i < 20; i++) s.players.Add(new Player { userId = 200000 + i, name = (i < 10 ? "Met " : "New ") + i, exp = 100 });
+            s.Player(100001).history.AddRange(Enumerable.Range(200000, 10).Select(i => (long)i));
+        });
+        Press(run, "FriendsTab", "PlayersTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Met 9\"")));
+        PressIn(run, "Met 0", "FollowButton");
+        Assert.True(run.Until(() => Alice(run).friends.Contains(200000)));
+        Press(run, "FollowingTab");
+        PressIn(run, "Met 0", "UnfollowButton"); // met again: back to the top of the players met
+        Press(run, "ConfirmButton", "RightBtn");
+        Assert.True(run.Until(() => !Alice(run).friends.Contains(200000)));
+        PressIn(run, "Bruno", "UnfollowButton");
+        Press(run, "ConfirmButton", "RightBtn");
+        Assert.True(run.Until(() => !Alice(run).friends.Contains(100002)));
+        Press(run, "PlayersTab");
+        Assert.True(run.Until(() => run.Screen().Contains("PlayerName: \"Bruno\"")));
+        Assert.Contains("PlayerName: \"Met 9\"", run.Screen());
     }
 
     [Fact]
@@ -115,19 +141,41 @@ public class SocialTests
     }
 
     [Fact]
-    public void FeedPulledPastItsEndLoadsTheOlderPosts()
+    public void FeedPulledPastItsEndLoadsTheOlderPostsEachWithItsLikes()
     {
-        // twelve newer posts of Alice's own: the first page holds ten of them, the seed's older posts come with "more"
+        // twelve newer posts of Alice's own, with three likes each: the first page holds ten of them, the seed's older posts come with "more"
         using var run = Start(s =>
         {
             for (int id = 6; id <= 17; id++)
-                s.contents.Add(new Content { contentId = id, valueId = 1, attachId = 1007, userId = 100001, type = 1, time = 1796040000000 + id * 60000, text = "Corner " + id, path = "d1" });
+                s.contents.Add(new Content { contentId = id, valueId = 1, attachId = 1007, userId = 100001, type = 1, time = 1796040000000 + id * 60000, text = "Corner " + id, path = "d1", likes = 3 });
         });
         Press(run, "CircleTab");
         Assert.True(run.Until(() => run.Screen().Contains("\"Corner 17\"")));
         Assert.DoesNotContain("My first room", run.Screen());
+        PressIn(run, "Corner 17", "LikeButton"); // its card shows Corner 7 after the pull, which Alice does not like
+        Assert.True(run.Until(() => run.Server.State.contents.First(x => x.contentId == 17).likes == 4));
         Assert.True(run.Until(() => Program.Drag("NewsList", 0, 600)));
         Assert.True(run.Until(() => run.Screen().Contains("My first room") && run.Screen().Contains("NoMoreText")));
+        Assert.Equal("3", UnityEngine.Object.FindObjectsOfType<PersonLabel>().First(l => l.contentText.text == "Corner 7").likesText.text);
+    }
+
+    [Fact]
+    public void FeedPulledPastItsEndMergesTheSystemPostLeftByItsTime()
+    {
+        // a third system post, the newest, takes the top with Sunny Studio's; Winter Lodge's waits for the older posts
+        using var run = Start(s =>
+        {
+            for (int id = 6; id <= 17; id++)
+                s.contents.Add(new Content { contentId = id, valueId = 1, attachId = 1007, userId = 100001, type = 1, time = 1796040000000 + id * 60000, text = "Corner " + id, path = "d1" });
+            s.contents.Add(new Content { contentId = 30, valueId = 3, attachId = 1004, userId = 100002, type = 2, time = GameServer.SeedTime - 60000, text = "Family room", path = "d3" });
+        });
+        Press(run, "CircleTab");
+        Assert.True(run.Until(() => run.Screen().Contains("\"Corner 17\"")));
+        Assert.DoesNotContain("Winter Lodge", run.Screen());
+        Assert.True(run.Until(() => Program.Drag("NewsList", 0, 600)));
+        Assert.True(run.Until(() => run.Screen().Contains("My first room") && run.Screen().Contains("NoMoreText")));
+        string s = run.Screen();
+        Assert.True(s.IndexOf("Reading corner") < s.IndexOf("Winter Lodge") && s.IndexOf("Winter Lodge") < s.IndexOf("My first room"), s);
     }
 
     [Fact]
