@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using System.Linq;
+using System.Security.Cryptography;
 
 public class StreamingAssetsManager : MonoBehaviour {
     #region MemberValue
@@ -134,6 +135,10 @@ public class StreamingAssetsManager : MonoBehaviour {
                 yield return null;
             }
         }
+        if (!string.IsNullOrEmpty(remoteVersionWWW.error)) {
+            callback(UpdateEventType.UPDATE_ERROR, 0, 0);
+            yield break;
+        }
         VersionManifest remoteVersion = JsonUtility.FromJson<VersionManifest>(remoteVersionWWW.text);
         byte[] remoteVersionByte = remoteVersionWWW.bytes;
         remoteVersionWWW.Dispose();
@@ -173,6 +178,9 @@ public class StreamingAssetsManager : MonoBehaviour {
         if (remoteVersion.version == localVersion.version) {
             version = localVersion.version;
             webServerUrl = localVersion.webServerUrl;
+            if (debug) {
+                webServerUrl = localVersion.webServerTestUrl;
+            }
 			addLuaList(localProject);
             callback(UpdateEventType.ALREADY_UP_TO_DATE, 0, 0);
             yield break;
@@ -205,7 +213,7 @@ public class StreamingAssetsManager : MonoBehaviour {
             }
 
             yield return remoteProjectWWW;
-            if (!remoteProjectWWW.isDone) {
+            if (!remoteProjectWWW.isDone || !string.IsNullOrEmpty(remoteProjectWWW.error)) {
                 callback(UpdateEventType.UPDATE_ERROR, 0, 0);
                 yield break;
             }
@@ -245,7 +253,9 @@ public class StreamingAssetsManager : MonoBehaviour {
                 fileWWW = new WWW(remoteVersion.PackageUrl + downloadList[i]);
             }
             yield return fileWWW;
-            if (!fileWWW.isDone) {
+            // A failed download, or bytes other than the manifest's md5, is never installed.
+            if (!fileWWW.isDone || !string.IsNullOrEmpty(fileWWW.error)
+                || !string.Equals(Md5(fileWWW.bytes), remoteProject.assets.First(a => a.file == downloadList[i]).md5, System.StringComparison.OrdinalIgnoreCase)) {
                 callback(UpdateEventType.UPDATE_ERROR, 0, 0);
                 yield break;
             }
@@ -253,6 +263,7 @@ public class StreamingAssetsManager : MonoBehaviour {
             string writePath = downloadPath + "/" + downloadList[i];
             Directory.CreateDirectory(Path.GetDirectoryName(writePath));
             File.WriteAllBytes(writePath, fileWWW.bytes);
+            fileWWW.Dispose();
             callback(UpdateEventType.UPDATE_PROGRESS, i + 1, downloadList.Count);
         }
 
@@ -296,6 +307,12 @@ public class StreamingAssetsManager : MonoBehaviour {
         callback(UpdateEventType.UPDATE_FINISH, downloadList.Count, downloadList.Count);
         m_updateCoroutine = null;
         MetaManager.Instance.Init(true);
+    }
+
+    static string Md5(byte[] bytes) {
+        using (MD5 md5 = MD5.Create()) {
+            return System.BitConverter.ToString(md5.ComputeHash(bytes)).Replace("-", "");
+        }
     }
 
     static bool IsUnderFolder(string folder, string relativePath) {

@@ -91,6 +91,37 @@ public class UpdateTests
         }
     }
 
+    [Theory]
+    [InlineData("version.manifest")] // the version check fails
+    [InlineData("project.manifest")] // a newer version is offered, its list of files fails
+    public void ARemoteManifestThatFailsToLoadIsAnUpdateError(string missing)
+    {
+        using (var run = new GameRun(r => { OfferUpdate(r, "1.0.0.1", "Updated notice"); File.Delete(Path.Combine(r.Www, missing)); }))
+        {
+            Assert.True(run.Until(() => run.Logged("UPDATE_ERROR, 0/0")));
+            Assert.Equal("Update", run.Scene);
+        }
+    }
+
+    [Theory]
+    [InlineData(null)] // the server lacks the file
+    [InlineData("print('not the listed script')")] // the file is not the one whose md5 the list gives
+    public void AnUpdateFileThatFailsToDownloadOrDiffersFromItsMd5IsAnUpdateErrorAndNotInstalled(string served)
+    {
+        using (var run = new GameRun(r =>
+        {
+            OfferUpdate(r, "1.0.0.1", "Updated notice");
+            if (served == null) File.Delete(Path.Combine(r.Www, "package/Script/update.lua"));
+            else r.EditWww("package/Script/update.lua", _ => served);
+        }))
+        {
+            Assert.True(run.Until(() => run.Logged("UPDATE_ERROR, 0/0")));
+            Assert.False(File.Exists(Path.Combine(run.Data, "updateAssets/Script/update.lua")));
+            Assert.False(run.Logged("UPDATE_FINISH"));
+            Assert.Equal("Update", run.Scene);
+        }
+    }
+
     [Fact]
     public void TablesLoadFromStreamingAssetsAndABadLineNullsItsTable()
     {
