@@ -56,7 +56,9 @@ public class NoticeFirstRechargeMeta : MetaDataBase
 		RewardFurnitureStr = fields[field++];
 		RewardFurniture = new int[6];
 		//Parse array
-		string[] strArray = RewardFurnitureStr.Split(',');
+		string[] strArray = RewardFurnitureStr.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+		if (strArray.Length > RewardFurniture.Length)
+			RewardFurniture = new int[strArray.Length];
 		for (int i = 0; i < strArray.Length; ++i)
 		{
 			RewardFurniture[i] = int.Parse(strArray[i]);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 //Auto-generated, do not edit!
 
@@ -64,7 +65,7 @@ public class ShopRechargeMeta : MetaDataBase
 		int field = 1;
 
 		GoodsId = int.Parse(fields[field++]);
-		Price = float.Parse(fields[field++]);
+		Price = float.Parse(fields[field++], CultureInfo.InvariantCulture);
 		Diamonds = int.Parse(fields[field++]);
 		AddedGive = int.Parse(fields[field++]);
 		AddedRatio = fields[field++];

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 //Auto-generated, do not edit!
 
@@ -143,27 +144,27 @@ public class UtilsConfigMeta : MetaDataBase
 		GainNum = int.Parse(fields[field++]);
 		NewTime = int.Parse(fields[field++]);
 		FinishScores = int.Parse(fields[field++]);
-		Star5Ratio = float.Parse(fields[field++]);
+		Star5Ratio = float.Parse(fields[field++], CultureInfo.InvariantCulture);
 		RefreshNum = int.Parse(fields[field++]);
 		NoSameNum = int.Parse(fields[field++]);
-		RequiredRatio = float.Parse(fields[field++]);
-		OptionalRatio = float.Parse(fields[field++]);
+		RequiredRatio = float.Parse(fields[field++], CultureInfo.InvariantCulture);
+		OptionalRatio = float.Parse(fields[field++], CultureInfo.InvariantCulture);
 		RequiredIndex = int.Parse(fields[field++]);
 		OptionalIndex = int.Parse(fields[field++]);
-		RequiredLowLimit = float.Parse(fields[field++]);
-		RequiredHighLimit = float.Parse(fields[field++]);
-		OptionalLowLimit = float.Parse(fields[field++]);
-		OptionalHighLimit = float.Parse(fields[field++]);
-		RequiredAdded = float.Parse(fields[field++]);
-		OptionalAdded = float.Parse(fields[field++]);
-		VoteAddScores = float.Parse(fields[field++]);
-		ValuePara = float.Parse(fields[field++]);
+		RequiredLowLimit = float.Parse(fields[field++], CultureInfo.InvariantCulture);
+		RequiredHighLimit = float.Parse(fields[field++], CultureInfo.InvariantCulture);
+		OptionalLowLimit = float.Parse(fields[field++], CultureInfo.InvariantCulture);
+		OptionalHighLimit = float.Parse(fields[field++], CultureInfo.InvariantCulture);
+		RequiredAdded = float.Parse(fields[field++], CultureInfo.InvariantCulture);
+		OptionalAdded = float.Parse(fields[field++], CultureInfo.InvariantCulture);
+		VoteAddScores = float.Parse(fields[field++], CultureInfo.InvariantCulture);
+		ValuePara = float.Parse(fields[field++], CultureInfo.InvariantCulture);
 		VoteHighLimit = int.Parse(fields[field++]);
 		VotePowerTimes = int.Parse(fields[field++]);
 		VotePowerNums = int.Parse(fields[field++]);
 		MonthPrice = int.Parse(fields[field++]);
-		InitStars = float.Parse(fields[field++]);
-		StarPara = float.Parse(fields[field++]);
+		InitStars = float.Parse(fields[field++], CultureInfo.InvariantCulture);
+		StarPara = float.Parse(fields[field++], CultureInfo.InvariantCulture);
 		MetaVer = long.Parse(fields[field++]);
 
 		return ID;

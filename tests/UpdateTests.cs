@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -139,5 +140,25 @@ public class UpdateTests
             Assert.Null(FaqTypeMeta.Get(1));
             Assert.True(run.Logged("Meta/FaqType.txt"));
         }
+    }
+
+    [Fact]
+    public void TablesReadTheirDottedDecimalsOnADeviceWhoseLocaleWritesDecimalCommas()
+    {
+        CultureInfo device = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            using (var run = new GameRun())
+            {
+                Assert.True(run.Until(() => run.Scene == "Login"));
+                Assert.Equal(0.2f, UtilsConfigMeta.Get(1).Star5Ratio);
+                Assert.Equal(0.99f, ShopRechargeMeta.Get(2).Price);
+            }
+        }
+        finally { CultureInfo.CurrentCulture = device; }
     }
 }
