@@ -34,8 +34,8 @@ public class WWWFileCache
     }
     public static void SaveCache(string localPath, WWW www)
     {
-        // Nothing is written until the request is done.
-        if (www.isDone)
+        // Nothing is written until the request is done, nor when it failed.
+        if (www.isDone && string.IsNullOrEmpty(www.error))
         {
             string path = Application.persistentDataPath + "/" + localPath;
             Directory.CreateDirectory(Path.GetDirectoryName(path));   //创建文件夹

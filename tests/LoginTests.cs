@@ -154,6 +154,18 @@ public class LoginTests
     }
 
     [Fact]
+    public void ALoginCoverThatFailsToDownloadIsNotCached()
+    {
+        using (var run = new GameRun(r => r.Server.Missing.Add("/res/loginui/cover_02.jpg")))
+        {
+            AtLogin(run);
+            Assert.True(run.Until(() => PlayerPrefs.GetInt("CoverNumber", 1) == 2)); // the next cover's download has ended
+            Assert.Contains(run.Requests, r => r.StartsWith("GET /res/loginui/cover_02.jpg 404"));
+            Assert.False(File.Exists(Path.Combine(run.Data, ResourceURL.Instance.LoginUiPicCache + "cover_02.jpg")));
+        }
+    }
+
+    [Fact]
     public void TopBarShowsTheAnswerTabsSwitchPagesBackPopsAndALockShowsTheHint()
     {
         using (var run = new GameRun())

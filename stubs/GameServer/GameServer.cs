@@ -50,6 +50,8 @@ public sealed partial class GameServer : IDisposable
     public HashSet<string> OpenFaces { get; } = new() { "login_none", "login_account", "login_bind" };
     /// <summary>Test hook: sees every call before its answer goes out and may change it (an error state, successful=false, needClose) or throw (no answer).</summary>
     public Action<Call> Tamper;
+    /// <summary>Test hook: paths the server lacks (answered 404, where a placeholder picture would be served).</summary>
+    public HashSet<string> Missing { get; } = new();
 
     readonly HttpListener listener = new();
     readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
@@ -121,6 +123,7 @@ public sealed partial class GameServer : IDisposable
         var file = Path.GetFullPath(Path.Combine(WwwRoot, path.TrimStart('/')));
         var ext = Path.GetExtension(file).ToLowerInvariant();
         var type = ext switch { ".png" => "image/png", ".jpg" => "image/jpeg", ".manifest" or ".json" => "application/json", ".lua" or ".txt" => "text/plain", _ => "application/octet-stream" };
+        if (Missing.Contains(path)) return (404, Encoding.UTF8.GetBytes("not found"), "text/plain");
         if (file.StartsWith(WwwRoot) && File.Exists(file))
         {
             var bytes = File.ReadAllBytes(file);
