@@ -28,7 +28,7 @@ public class BuddlePreview : MonoBehaviour
             m_www.Dispose();
         m_www = new WWW("file:///" + m_path + "\\" + name);
         yield return m_www;
-        if (m_www.isDone)
+        if (m_www.isDone && string.IsNullOrEmpty(m_www.error) && m_www.assetBundle != null)
         {
             // The asset inside the bundle must have the same name as the bundle file.
             GameObject go = m_www.assetBundle.LoadAsset<GameObject>(name);
@@ -37,6 +37,8 @@ public class BuddlePreview : MonoBehaviour
                 m_item = Instantiate(go);
                 m_item.transform.position = m_position.position;
             }
+            // Unloaded once the preview is made, so the same bundle loads again next time.
+            m_www.assetBundle.Unload(false);
         }
     }
 }

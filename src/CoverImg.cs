@@ -45,11 +45,14 @@ public class CoverImg : MonoBehaviour
             if (File.Exists(Path))
             {
                 WWW NewCoverWWW = new WWW("file://" + Path);
+                // Even a local file loads over frames: the texture is read once the load is done.
+                yield return NewCoverWWW;
                 if (NewCoverWWW.texture != null)
                 {
                     CoverImage.texture = NewCoverWWW.texture;
                     CatchPicture.CoverPic = CoverImage.texture;
                 }
+                NewCoverWWW.Dispose();
             }
         }
 

@@ -33,6 +33,7 @@ public class LuaGlobal : MonoBehaviour
         if (Instance == this)
         {
             Instance = null;
+            luaEnv.Dispose();
         }
     }
 }
