@@ -186,11 +186,21 @@ public class MissionsTests
     {
         using var run = Alice(s =>
         {
+            s.Player(100002).exp = 5000; // past the last level's exp
             s.Player(100003).exp = 1200;
             s.players.Add(new Player { userId = 100004, name = "Dora", pass = "dora-pass", exp = 100 });
         });
+        run.Server.Tamper = c => // the month's players come fewest stars first
+        {
+            if (c.Bean.faceName != "rank_list") return;
+            var back = System.Text.Json.Nodes.JsonNode.Parse(c.Back.backStr);
+            foreach (string list in new[] { "month", "mStars" })
+                back[list] = new System.Text.Json.Nodes.JsonArray(back[list].AsArray().Reverse().Select(n => n.DeepClone()).ToArray());
+            c.Back.backStr = back.ToJsonString();
+        };
         Assert.True(run.Tap("CircleTab") && run.Tap("RankingTab"));
         Assert.True(run.Until(() => Places(run, "ExpRanking") == "Bruno 1, Chiara 2, Alice 2, Dora 4"), Places(run, "ExpRanking"));
+        Assert.Equal("10", RankList(run, "ExpRanking").desParent.GetComponentsInChildren<RankingData>()[0].levelText.text);
         Assert.Equal("Bruno 1, Alice 2, Chiara 3, Dora 4", Places(run, "StarsRanking"));
         Assert.Equal("Bruno 1, Chiara 2, Alice 3", Places(run, "MonthRanking")); // November's design stars
         Assert.Equal("Bruno 1", Places(run, "FriendsRanking"));
@@ -212,5 +222,14 @@ public class MissionsTests
         run.Server.State.Player(100001).friends.Add(100002);
         Assert.True(run.Tap("MapTab") && run.Tap("CircleTab") && run.Tap("RankingTab"));
         Assert.True(run.Until(() => friends.activeSelf && Places(run, "FriendsRanking") == "Bruno 1"));
+    }
+
+    [Fact]
+    public void AFeaturedDesignWhoseAuthorIsGoneShowsWithTheOthers()
+    {
+        using var run = Alice(s => s.designs.Add(new Design { designId = 7, userId = 100009, missionId = 1006, star = 450, worth = 900, time = 1795860000000, path = "d7" }));
+        Assert.True(run.Tap("CircleTab") && run.Tap("RankingTab"));
+        See(run, "ExpRanking");
+        Assert.True(run.Until(() => Count(run, "FeaturedDesignButton") == 7), run.Screen());
     }
 }
