@@ -238,10 +238,11 @@ public class RoomTests
         });
         run.Place(101, "Owned", 2001);
         run.Place(102, "Owned", 2007);
-        run.Server.UploadsFailing = 1;
+        run.Server.Missing.Add("/upload/design");
         Assert.True(run.Tap("FinishButton"));
         Assert.True(run.Tap("DetailButton"));
         Assert.True(run.Until(() => run.Screen().Contains("The design picture could not be uploaded.")));
+        run.Server.Missing.Remove("/upload/design");
         Assert.True(run.Tap("EnterBtn")); // retry
         Assert.True(run.Until(() => PlayerData.Instance.GetMissIdAll().Contains(1001)));
         Assert.Contains("PublishButton", run.Screen());

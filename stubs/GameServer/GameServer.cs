@@ -48,11 +48,9 @@ public sealed partial class GameServer : IDisposable
     public Dictionary<string, Func<Call, object>> Faces { get; } = new();
     /// <summary>Faces that need no session.</summary>
     public HashSet<string> OpenFaces { get; } = new() { "login_none", "login_account", "login_bind" };
-    /// <summary>How many more picture uploads fail (HTTP 500, no "true"); tests set it.</summary>
-    public int UploadsFailing;
     /// <summary>Test hook: sees every call before its answer goes out and may change it (an error state, successful=false, needClose) or throw (no answer).</summary>
     public Action<Call> Tamper;
-    /// <summary>Test hook: paths the server lacks (answered 404, where a placeholder picture would be served).</summary>
+    /// <summary>Test hook: paths the server lacks (answered 404, where a placeholder picture would be served or an upload stored).</summary>
     public HashSet<string> Missing { get; } = new();
 
     readonly HttpListener listener = new();
@@ -103,8 +101,7 @@ public sealed partial class GameServer : IDisposable
             {
                 var ms = new MemoryStream(); req.InputStream.CopyTo(ms); var data = ms.ToArray();
                 if (path.StartsWith("/designserver/")) { (body, note) = Protocol(path[14..], Encoding.UTF8.GetString(data)); }
-                else if (path is "/upload/design" or "/upload/photo" && UploadsFailing > 0) { UploadsFailing--; code = 500; body = Encoding.UTF8.GetBytes("upload failed"); }
-                else if (path is "/upload/design" or "/upload/photo") { note = Upload(path[8..], req.ContentType, data); body = Encoding.UTF8.GetBytes("true"); }
+                else if (path is "/upload/design" or "/upload/photo" && !Missing.Contains(path)) { note = Upload(path[8..], req.ContentType, data); body = Encoding.UTF8.GetBytes("true"); }
                 else { code = 404; body = Encoding.UTF8.GetBytes("not found"); }
             }
             else (code, body, type) = Static(path);
