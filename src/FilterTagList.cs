@@ -132,9 +132,8 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
             }
         }
 
-        // Reads slot 1, so at least two slots must exist. The tip shows when only the slot-0 chip
-        // is left.
-        m_TagTouchTip.SetActive(!m_tagList[1].gameObject.activeSelf);
+        // The tip shows when only the slot-0 chip is left, or no second slot was ever made.
+        m_TagTouchTip.SetActive(m_tagList.Count < 2 || !m_tagList[1].gameObject.activeSelf);
         m_TagClearButton.SetActive(!m_TagTouchTip.activeSelf);
 
         m_view.UpdateFurnitureList();
@@ -413,12 +412,12 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
     }
 
     /// <summary>
-    /// Only keeps date order when month and day are written with two digits.
+    /// yyyymmdd as a number, whether month and day are written with one digit or two.
     /// </summary>
     private int Date(FurnitureMeta meta)
     {
         var arr = meta.ActivateDate.Split('-');
-        return int.Parse(arr[0] + arr[1] + arr[2]);
+        return int.Parse(arr[0]) * 10000 + int.Parse(arr[1]) * 100 + int.Parse(arr[2]);
     }
 
     public void OnPointerClick(PointerEventData eventData)

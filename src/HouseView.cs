@@ -489,8 +489,10 @@ public class HouseView : MonoBehaviour, IPanelUIBase
             s.m_slotMeta = ts.GetSlot(f.m_index);
             s.NoShadow = f.NoShadow;
 
+            // A slot the icon table lacks is left out: it gets no bubble and takes no furniture.
             if (s.m_slotMeta == null) {
                 Debug.Log("Warning!!! Type Icon Meta is Null and index is: " + f.m_index);
+                continue;
             }
 
             // Slot indexes must be unique. A duplicate is logged and ignored, so the first one
@@ -665,6 +667,8 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         {
             if (c.m_needPurchase && c.m_furniture != null)
             {
+                // The piece no longer stands here, so it no longer counts as a placed copy.
+                m_furnitureCount[c.m_furnitureMeta.FurnitureId]--;
                 c.m_furniture.SetActive(false);
                 Destroy(c.m_furniture);
                 c.m_furniture = null;
@@ -1129,15 +1133,20 @@ public class HouseView : MonoBehaviour, IPanelUIBase
                 Resources.UnloadUnusedAssets();
             }
 
-            // The prefab is cached even when LoadAsset returned null. A later pick of the same id
-            // then takes the cache path with a null prefab.
-            m_furniturePrefabCache[meta.FurnitureId] = asset;
-            m_furniturePrefabCacheIdList.Add(meta.FurnitureId);
+            // Only a prefab that LoadAsset found is cached; a later pick of an id without one
+            // loads its bundle again.
+            if (asset != null)
+            {
+                m_furniturePrefabCache[meta.FurnitureId] = asset;
+                m_furniturePrefabCacheIdList.Add(meta.FurnitureId);
+            }
         }
         else
         {
             // A failed or timed-out download clears the slot's furniture and meta through the same
-            // path as a player cancel.
+            // path as a player cancel. This load no longer counts as running, so the cancel neither
+            // stops it nor starts the next task; both happen below.
+            m_currentLoadingSlot = 0;
             CancelLoadFurniture(slotIndex);
         }
         if (m_www != null)
@@ -1208,9 +1217,10 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         int slotIndex = furnitureSlot.m_index;
 
         Slot slot = null;
-        // This assumes every FurnitureSlot index is in m_slot. A duplicate index that was skipped
-        // during setup still resolves to the first slot registered under it.
-        m_slot.TryGetValue(slotIndex, out slot);
+        // A FurnitureSlot left out at setup (no icon table entry) has no slot here. A duplicate
+        // index that was skipped during setup still resolves to the first slot registered under it.
+        if (!m_slot.TryGetValue(slotIndex, out slot))
+            return;
         
         Slot origen = null;
 

@@ -91,6 +91,19 @@ public class RoomTests
     }
 
     [Fact]
+    public void AFailedDownloadLetsThePieceQueuedBehindItLoad()
+    {
+        using var run = Alice();
+        File.Delete(Path.Combine(run.Www, "res/furniture/sofa_grey"));
+        // the sofa's download starts; the table, picked on the next slot before it ends, waits behind it
+        Assert.True(GameRun.TapFirst<HouseViewBubble>("Bubble(Clone)", b => b.m_index == 101) && GameRun.TapFirst<FurnitureGrid>("OwnedTile", g => g.m_id == 2001));
+        Assert.True(GameRun.TapFirst<HouseViewBubble>("Bubble(Clone)", b => b.m_index == 102) && GameRun.TapFirst<FurnitureGrid>("OwnedTile", g => g.m_id == 2002));
+        Assert.True(run.Until(() => !run.Bubble(102).activeSelf));
+        Assert.True(run.Bubble(101).activeSelf);
+        Assert.Single(run.Requests, r => r.Contains("/res/furniture/table_oak"));
+    }
+
+    [Fact]
     public void APieceWiderThanItsSlotIsNeitherSoldNorPlacedThere()
     {
         using var run = Alice();
@@ -212,6 +225,29 @@ public class RoomTests
         Assert.Equal(135, PlayerData.Instance.Diamond);
         var alice = run.Server.State.Player(100001);
         Assert.Equal((8050, 135, 10), (alice.cash, alice.diamond, alice.power));
+    }
+
+    [Fact]
+    public void AFailedPictureUploadIsOfferedAgainAndThePictureIsNamedWithTheDateAndThe24HourTime()
+    {
+        // 22:00 on 2026-12-01 at the server; Alice owns a white table, so nothing needs buying
+        using var run = Alice(r =>
+        {
+            r.Server.ClockOffsetMs = 12 * 3600 * 1000L;
+            r.Server.State.Player(100001).items.Add(new GameServerStub.Stock { itemId = 2007, itemCount = 1 });
+        });
+        run.Place(101, "Owned", 2001);
+        run.Place(102, "Owned", 2007);
+        run.Server.Missing.Add("/upload/design");
+        Assert.True(run.Tap("FinishButton"));
+        Assert.True(run.Tap("DetailButton"));
+        Assert.True(run.Until(() => run.Screen().Contains("The design picture could not be uploaded.")));
+        run.Server.Missing.Remove("/upload/design");
+        Assert.True(run.Tap("EnterBtn")); // retry
+        Assert.True(run.Until(() => PlayerData.Instance.GetMissIdAll().Contains(1001)));
+        Assert.Contains("PublishButton", run.Screen());
+        Assert.Contains(run.Requests, r => r.StartsWith("POST /upload/design 200 design/100001120122_"));
+        Assert.StartsWith("100001120122_", run.Server.State.designs.Last().path);
     }
 
     [Fact]
