@@ -140,6 +140,21 @@ public class MailTests
     }
 
     [Fact]
+    public void AClaimOnLastMonthsListAfterMidnightShowsTheNewDayHintAndSendsNothing()
+    {
+        using var run = new GameRun();
+        run.Server.ClockOffsetMs -= run.Server.Now - (GameServer.SeedTime - 10 * 3600000L - 40000); // 30 November, 23:59:20
+        run.LoginAs(100001, "alice-pass");
+        Assert.True(run.Until(() => run.Screen().Contains("ClaimCheckIn")));
+        Assert.Equal(30, NetworkClient.Instance.SystemTime.Day); // the list was filled on 30 November
+        Assert.True(run.Until(() => NetworkClient.Instance.SystemTime.Day == 1, 90)); // a new month: the list stays
+        int signs = run.Requests.Count(r => r.Contains("notice_sign"));
+        Assert.True(run.Tap("ClaimCheckIn") && run.Until(() => run.Screen().Contains("A new day has begun.")));
+        Assert.True(run.Until(() => UnityEngine.EventSystems.EventSystem.current != null)); // input is on: no request is out
+        Assert.Equal(signs, run.Requests.Count(r => r.Contains("notice_sign")));
+    }
+
+    [Fact]
     public void ADayAlreadyClaimedShowsClaimedAndNoPopupAtStart()
     {
         using var run = Start(100001, "alice-pass");
