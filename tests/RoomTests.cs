@@ -96,8 +96,8 @@ public class RoomTests
         using var run = Alice();
         File.Delete(Path.Combine(run.Www, "res/furniture/sofa_grey"));
         // the sofa's download starts; the table, picked on the next slot before it ends, waits behind it
-        Assert.True(GameRun.TapFirst<HouseViewBubble>("Bubble(Clone)", b => b.m_index == 101) && GameRun.TapFirst<FurnitureGrid>("OwnedTile", g => g.m_id == 2001));
-        Assert.True(GameRun.TapFirst<HouseViewBubble>("Bubble(Clone)", b => b.m_index == 102) && GameRun.TapFirst<FurnitureGrid>("OwnedTile", g => g.m_id == 2002));
+        Assert.True(run.TapWhenInputOn(() => GameRun.TapFirst<HouseViewBubble>("Bubble(Clone)", b => b.m_index == 101) && GameRun.TapFirst<FurnitureGrid>("OwnedTile", g => g.m_id == 2001)
+            && GameRun.TapFirst<HouseViewBubble>("Bubble(Clone)", b => b.m_index == 102) && GameRun.TapFirst<FurnitureGrid>("OwnedTile", g => g.m_id == 2002)));
         Assert.True(run.Until(() => !run.Bubble(102).activeSelf));
         Assert.True(run.Bubble(101).activeSelf);
         Assert.Single(run.Requests, r => r.Contains("/res/furniture/table_oak"));
