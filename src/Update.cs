@@ -40,9 +40,9 @@ public class Update : MonoBehaviour
     void DoHotFixScript()
     {
         List<string> luaList = StreamingAssetsManager.luaList;
-        foreach (string luamd5 in luaList)
+        foreach (string luaFile in luaList)
         {
-            WWW w = StreamingAssetsManager.GetAsset(luamd5);
+            WWW w = StreamingAssetsManager.GetAsset(luaFile);
             while (!w.isDone)
             {
             }
