@@ -36,7 +36,7 @@ public class PopupCtrlUpdate : MonoBehaviour
     /// Unlike PopupCtrl, the arguments here are the display strings themselves, not text ids, and
     /// are shown unchanged.
     /// </summary>
-    public void ShowPopup(string TitleId, string InfoId, string EnterBtnId, UnityAction EnterBtnCollback)
+    public void ShowPopup(string Title, string Info, string EnterBtnLabel, UnityAction EnterBtnCollback)
     {
         InfoText.transform.parent.gameObject.SetActive(true);
         BuyInfoGo.SetActive(false);
@@ -47,9 +47,9 @@ public class PopupCtrlUpdate : MonoBehaviour
         RightBtn.gameObject.SetActive(false);
 
 
-        TitleText.text = TitleId;
-        InfoText.text = InfoId;
-        EnterBtnText.text = EnterBtnId;
+        TitleText.text = Title;
+        InfoText.text = Info;
+        EnterBtnText.text = EnterBtnLabel;
 
         // No sound or hide listener is added, so the popup stays open after a click unless the
         // callback closes it.
