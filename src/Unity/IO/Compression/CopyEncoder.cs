@@ -13,16 +13,16 @@ namespace Unity.IO.Compression
 
 		public void GetBlock(DeflateInput input, OutputBuffer output, bool isFinal)
 		{
-            int num = 0;
+            int count = 0;
             if (input != null)
             {
                 // Room is left for the block header, length fields and any bits still pending in
                 // the buffer.
-                num = Math.Min(input.Count, output.FreeBytes - PaddingSize - output.BitsInBuffer);
+                count = Math.Min(input.Count, output.FreeBytes - PaddingSize - output.BitsInBuffer);
                 // The stored length is written as 16 bits, so a block is capped below 65536 bytes.
-                if (num > MaxUncompressedBlockSize - PaddingSize)
+                if (count > MaxUncompressedBlockSize - PaddingSize)
                 {
-                    num = MaxUncompressedBlockSize - PaddingSize;
+                    count = MaxUncompressedBlockSize - PaddingSize;
                 }
             }
             if (isFinal)
@@ -38,11 +38,11 @@ namespace Unity.IO.Compression
             // Stored-block lengths must start on a byte boundary, so pending bits are flushed
             // first.
             output.FlushBits();
-            this.WriteLenNLen((ushort)num, output);
-            if (input != null && num > 0)
+            this.WriteLenNLen((ushort)count, output);
+            if (input != null && count > 0)
             {
-                output.WriteBytes(input.Buffer, input.StartIndex, num);
-                input.ConsumeBytes(num);
+                output.WriteBytes(input.Buffer, input.StartIndex, count);
+                input.ConsumeBytes(count);
             }
         }
 
