@@ -329,20 +329,20 @@ public class RemoteTextureManager : MonoBehaviour
 
     public void AddFuniturePictureTask(int furnitureId, bool big, GameObject owner, Action<Texture2D> callback)
     {
-        FurnitureMeta tmpFurnitureMeta = FurnitureMeta.Get(furnitureId);
-        if (tmpFurnitureMeta != null)
+        FurnitureMeta furnitureMeta = FurnitureMeta.Get(furnitureId);
+        if (furnitureMeta != null)
         {
             if (!big)
             {
-                var localPath = ResourceURL.Instance.FurniturePictureCache + "small" + tmpFurnitureMeta.FurniturePic + ".jpg";
-                var url = ResourceURL.Instance.FurniturePictureUrl + "small/" + tmpFurnitureMeta.FurniturePic + ".jpg";
+                var localPath = ResourceURL.Instance.FurniturePictureCache + "small" + furnitureMeta.FurniturePic + ".jpg";
+                var url = ResourceURL.Instance.FurniturePictureUrl + "small/" + furnitureMeta.FurniturePic + ".jpg";
                 this.AddTask(url, 3, false, localPath, owner, callback);
             }
             else
             {
-                var tmpLocalFilePath = ResourceURL.Instance.FurniturePictureCache + tmpFurnitureMeta.FurniturePic + ".jpg";
-                var tmpUrl = ResourceURL.Instance.FurniturePictureUrl + tmpFurnitureMeta.FurniturePic + ".jpg";
-                this.AddTask(tmpUrl, 3, false, tmpLocalFilePath, owner, callback);
+                var localPath = ResourceURL.Instance.FurniturePictureCache + furnitureMeta.FurniturePic + ".jpg";
+                var url = ResourceURL.Instance.FurniturePictureUrl + furnitureMeta.FurniturePic + ".jpg";
+                this.AddTask(url, 3, false, localPath, owner, callback);
             }
 
         }
