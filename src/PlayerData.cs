@@ -132,12 +132,12 @@ public class PlayerData
     {
         get
         {
-            int size = UtilsConfigMeta.Get (1).LevelLimit;
+            int levelLimit = UtilsConfigMeta.Get (1).LevelLimit;
             LevelPrizeMeta cur = new LevelPrizeMeta{Levels=1,Exp=0};
-            LevelPrizeMeta next =LevelPrizeMeta.Get(size-1);
+            LevelPrizeMeta next =LevelPrizeMeta.Get(levelLimit-1);
             foreach (var i in LevelPrizeMeta.GetAll()) 
             {
-                if (i.Levels > size)
+                if (i.Levels > levelLimit)
                     break;
                 if (Exp >= i.Exp)
                     cur = i;
@@ -460,8 +460,8 @@ public class PlayerData
             for (var i = 0; i < stepName.Count; i++) 
             {
                 var value = 0;
-                var tempId = userdata.guide[i];
-                int.TryParse(tempId.ToString(), out value);
+                var digit = userdata.guide[i];
+                int.TryParse(digit.ToString(), out value);
                 // A stored digit 9 becomes 2.5 rather than 9; every other digit is kept as its own
                 // value.
                 if (value == 9)
