@@ -48,7 +48,7 @@ internal class AESZipUtils
 
 
 
-    public static byte[] CompressByteToString(string str)
+    public static byte[] CompressStringToByte(string str)
     {
         byte[] mSourceBuffer = System.Text.Encoding.UTF8.GetBytes(str);
 

@@ -82,7 +82,7 @@ public class NetworkClient : MonoBehaviour
         byte[] postData;
         if (isEncode)
         {
-            byte[] compressed = AESZipUtils.CompressByteToString(RequestJson);
+            byte[] compressed = AESZipUtils.CompressStringToByte(RequestJson);
             string encrypted = AESZipUtils.Encrypt(compressed);
             postData = Encoding.UTF8.GetBytes(encrypted);
         }
