@@ -331,11 +331,11 @@ public class StreamingAssetsManager : MonoBehaviour {
     public static List<string> luaList = new List<string>();
     static void addLuaList(ProjectManifest project)
     {
-		foreach (ManifestAsset n in project.assets)
+		foreach (ManifestAsset asset in project.assets)
         {
-			if (n.file.IndexOf("Script/")!=-1)
+			if (asset.file.IndexOf("Script/")!=-1)
             {
-				luaList.Add(n.file);
+				luaList.Add(asset.file);
 			}
 		}
 	}
