@@ -20,11 +20,11 @@ public class GuidesLigntingHint : MonoBehaviour
     /// <summary>
     /// The argument is a text id for the hint body; the title and tap prompt texts are fixed.
     /// </summary>
-    public void ShowPop(int indexOneo)
+    public void ShowPop(int textId)
     {
         gameObject.SetActive(true);
         title.text = TextContentMeta.GetText(6225).Replace("\\n", "\n");
-        hintText.text = TextContentMeta.GetText(indexOneo).Replace("\\n", "\n");
+        hintText.text = TextContentMeta.GetText(textId).Replace("\\n", "\n");
         clickText.text= TextContentMeta.GetText(8001).Replace("\\n", "\n");
     }
 }

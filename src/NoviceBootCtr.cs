@@ -282,9 +282,9 @@ public class NoviceBootMgr : MonoBehaviour
         }
         return false;
     }
-    public void OpenHint(int indexOne)
+    public void OpenHint(int textId)
     {
-        hintObj.GetComponent<GuidesLigntingHint>().ShowPop(indexOne);
+        hintObj.GetComponent<GuidesLigntingHint>().ShowPop(textId);
     }
     /// <summary>
     /// Rewrites the first stepName.Count characters of the shared flag string from PlayerPrefs and
@@ -292,26 +292,26 @@ public class NoviceBootMgr : MonoBehaviour
     /// </summary>
     private void SendInfo()
     {
-        char[] isFinishStep;
-        isFinishStep = PlayerData.Instance.stepString;
+        char[] stepFlags;
+        stepFlags = PlayerData.Instance.stepString;
         for (int i = 0; i < PlayerData.Instance.stepName.Count; i++)
         {
-            float isFinish = PlayerPrefs.GetFloat(PlayerData.Instance.stepName[i]);
+            float shownCount = PlayerPrefs.GetFloat(PlayerData.Instance.stepName[i]);
             // Whole values store their first digit, e.g. 3 becomes '3'; fractional values such as
             // 2.5 become '9'.
-            if ((float)(int)isFinish == isFinish)
+            if ((int)shownCount == shownCount)
             {
-                isFinishStep[i] = isFinish.ToString().ToCharArray()[0];
+                stepFlags[i] = shownCount.ToString().ToCharArray()[0];
             }
             else
             {
-                isFinishStep[i] = '9';
+                stepFlags[i] = '9';
             }
         }
-        PlayerData.Instance.stepString = isFinishStep;
+        PlayerData.Instance.stepString = stepFlags;
         GuideInfoReceive data = new GuideInfoReceive();
         data.tag = 0;
-        data.msg = new string(isFinishStep);
+        data.msg = new string(stepFlags);
         string needSendData = JsonUtility.ToJson(data);
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "guide_save", needSendData, SendInfoBack);
     }
