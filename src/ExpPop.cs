@@ -79,7 +79,7 @@ public class ExpPop : MonoBehaviour
         LevelData.Exp = 0;
 
         // Upper bound used when no threshold above Exp is found within LevelLimit.
-        LevelPrizeMeta Data100 = LevelPrizeMeta.Get(LevelLimit - 1);
+        LevelPrizeMeta NextLevelData = LevelPrizeMeta.Get(LevelLimit - 1);
 
         foreach (LevelPrizeMeta ThisData in LevelPrizeMeta.GetAll())
         {
@@ -94,7 +94,7 @@ public class ExpPop : MonoBehaviour
             }
             else
             {
-                Data100 = ThisData;
+                NextLevelData = ThisData;
                 break;
             }
         }
@@ -102,13 +102,13 @@ public class ExpPop : MonoBehaviour
         Lv = LevelData.Levels;
         // If there is no higher threshold, for example at the level cap, the bar is shown full
         // instead of dividing by zero or a negative span.
-        if (Data100.Exp <= LevelData.Exp)
+        if (NextLevelData.Exp <= LevelData.Exp)
         {
             Progress = 1;
         }
         else
         {
-            Progress = (float)(Exp - LevelData.Exp) / (float)(Data100.Exp - LevelData.Exp);
+            Progress = (float)(Exp - LevelData.Exp) / (float)(NextLevelData.Exp - LevelData.Exp);
         }
     }
 

@@ -144,16 +144,16 @@ public class SettingCtr : MonoBehaviour
 
     float GetPictrueSize(string path)
     {
-        float futBefmemory = 0;
+        float folderSize = 0;
         if (Directory.Exists(path))
         {
             DirectoryInfo directoryInfo = new DirectoryInfo(path);
             foreach (FileInfo fileInfo in directoryInfo.GetFiles())
             {
-                futBefmemory += fileInfo.Length;
+                folderSize += fileInfo.Length;
             }
         }
-        return futBefmemory;
+        return folderSize;
     }
 
     /// <summary>
@@ -260,16 +260,16 @@ public class SettingCtr : MonoBehaviour
     {
         if(debugCode.Count >= code.Length)
         {
-            bool isc = true;
+            bool isMatch = true;
             for (int i = 0; i < code.Length; i++)
             {
                 if (code[i] != debugCode[i])
                 {
-                    isc = false;
+                    isMatch = false;
                     break;
                 }
             }
-            if(isc)
+            if(isMatch)
             {
                 // Stores the debug flag in PlayerPrefs and saves at once so it survives a restart.
                 PlayerPrefs.SetInt("DesignHomeDebug", 1);
