@@ -92,11 +92,11 @@ public class MailsMgr : MonoBehaviour, IPanelUIBase
             int StartYear = missionMeta.VoteStartDate / 10000;
             int StartMonth = (missionMeta.VoteStartDate % 10000) / 100;
             int StartDays = (missionMeta.VoteStartDate % 10000) % 100;
-            DateTime E = new DateTime(StartYear, StartMonth, StartDays, 0, 0, 0, DateTimeKind.Utc);
-            E = E.AddSeconds(missionMeta.VoteStartTime + missionMeta.VoteEndTime);
-            DateTime S = new DateTime(1970, 01, 01, 0, 0, 0, DateTimeKind.Utc);
-            var Time = E.Subtract(S);
-            return (long)Time.TotalSeconds;
+            DateTime VoteEnd = new DateTime(StartYear, StartMonth, StartDays, 0, 0, 0, DateTimeKind.Utc);
+            VoteEnd = VoteEnd.AddSeconds(missionMeta.VoteStartTime + missionMeta.VoteEndTime);
+            DateTime Epoch = new DateTime(1970, 01, 01, 0, 0, 0, DateTimeKind.Utc);
+            var SinceEpoch = VoteEnd.Subtract(Epoch);
+            return (long)SinceEpoch.TotalSeconds;
         }
         return mailBean.time;
     }
@@ -149,9 +149,9 @@ public class MailsMgr : MonoBehaviour, IPanelUIBase
                 temp.transform.localScale = Vector3.one;
                 m_grid.Add(temp);
             }
-            MailCtr TaskItem = m_grid[i];
-            TaskItem.gameObject.SetActive(true);
-            TaskItem.Init(mailBeanList[i],designBeanList);
+            MailCtr MailItem = m_grid[i];
+            MailItem.gameObject.SetActive(true);
+            MailItem.Init(mailBeanList[i],designBeanList);
         }
         for (int j = i; j < m_grid.Count; j++)
         {
