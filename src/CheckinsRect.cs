@@ -134,13 +134,13 @@ public class CheckinsRect : MonoBehaviour
         // NoticeSignDoubleMeta, and odd months read NoticeSignMeta.
         if (NetworkClient.Instance.SystemTime.Month % 2 == 0)
         {
-            NoticeSignDoubleMeta getdate = NoticeSignDoubleMeta.Get(day);
-            SetData(getdate.RewardDiamond, getdate.RewardCash, getdate.RewardPower, getdate.RewardFurniture);
+            NoticeSignDoubleMeta signMeta = NoticeSignDoubleMeta.Get(day);
+            SetData(signMeta.RewardDiamond, signMeta.RewardCash, signMeta.RewardPower, signMeta.RewardFurniture);
         }
         else
         {
-            NoticeSignMeta getdate = NoticeSignMeta.Get(day);
-            SetData(getdate.RewardDiamond, getdate.RewardCash, getdate.RewardPower, getdate.RewardFurniture);
+            NoticeSignMeta signMeta = NoticeSignMeta.Get(day);
+            SetData(signMeta.RewardDiamond, signMeta.RewardCash, signMeta.RewardPower, signMeta.RewardFurniture);
         }
         // Later days are not yet claimable. Today is claimable unless its Signs entry is 1.
         // Earlier days show received when the entry is 1 and missed otherwise.
