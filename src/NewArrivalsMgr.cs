@@ -78,16 +78,15 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
                     furnitureList.Add(CurrentMeta);
                 }
 
-                // Where calls Number() once per element in order, keeping the first 60 since index
-                // was last reset.
-                furnitureList = furnitureList.Where(Current => Number()).ToList();
+                // Where calls CountWithinLimit() once per element in order, keeping the first 60 since
+                // index was last reset.
+                furnitureList = furnitureList.Where(Current => CountWithinLimit()).ToList();
 
                 // Pad the last row with id-0 cells; e.g. 4 per row and 10 items add 2, giving 12.
                 number = furnitureList.Count % LineNumber;
                 if (number != 0)
                 {
-                    FurnitureMeta currentMeta = new FurnitureMeta() { FurnitureId = 0, ActivateDate = CurrentData };
-                    CellList CurrentMeta = new CellList() { currentData = CurrentData, furnitureId = currentMeta.FurnitureId };
+                    CellList CurrentMeta = new CellList() { currentData = CurrentData, furnitureId = 0 };
                     for (int j = 0; j < LineNumber - number; j++)
                     {
                         furnitureList.Add(CurrentMeta);
@@ -111,12 +110,11 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
             CellList CurrentMeta = new CellList() { currentData = CurrentData, furnitureId = m.FurnitureId };
             furnitureList.Add(CurrentMeta);
         }
-        furnitureList = furnitureList.Where(Current => Number()).ToList();
+        furnitureList = furnitureList.Where(Current => CountWithinLimit()).ToList();
         number = furnitureList.Count % LineNumber;
         if (number != 0)
         {
-            FurnitureMeta currentMeta = new FurnitureMeta() { FurnitureId = 0, ActivateDate = CurrentData };
-            CellList CurrentMeta = new CellList() { currentData = CurrentData, furnitureId = currentMeta.FurnitureId };
+            CellList CurrentMeta = new CellList() { currentData = CurrentData, furnitureId = 0 };
             for (int j = 0; j < LineNumber - number; j++)
             {
                 furnitureList.Add(CurrentMeta);
@@ -161,7 +159,7 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
     private List<FurnitureMeta> GetHotList(string dateTime, List<FurnitureMeta> StoreFurnitureList)
     {
         return FurnitureMeta.GetAll().Where(Current =>Current.HotDate != null && Array.IndexOf(Current.HotDate, dateTime) >= 0 &&
-        !Current.ActivateDate.Equals(dateTime) && Judge(Current.ActivateDate, dateTime)).OrderBy(Current => -Date(Current)).ThenBy(Current => Current.FurnitureTypeId).ThenBy(Current => Current.OrderBy).ToList();
+        !Current.ActivateDate.Equals(dateTime) && IsEarlierDate(Current.ActivateDate, dateTime)).OrderBy(Current => -Date(Current)).ThenBy(Current => Current.FurnitureTypeId).ThenBy(Current => Current.OrderBy).ToList();
 
         
     }
@@ -170,7 +168,7 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
     /// True if the first date is earlier; each date is compared as yyyymmdd, e.g. 2018-3-5 and
     /// 2018-03-05 both become 20180305.
     /// </summary>
-    private bool Judge(string FirstDateTime , string SecondDateTime)
+    private bool IsEarlierDate(string FirstDateTime , string SecondDateTime)
     {
         string[] FirstTime = FirstDateTime.Split('-');
         string[] SecondTime = SecondDateTime.Split('-');
@@ -206,7 +204,7 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
     /// <summary>
     /// Every call advances index, so it returns true for the first 60 calls after a reset.
     /// </summary>
-    private bool Number()
+    private bool CountWithinLimit()
     {
         index++;
         if(index <= 60)
@@ -283,11 +281,11 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
     /// </summary>
     private NewArrivalsGridPanelCtr getPanel(CellList currentMeta)
     {
-        foreach (NewArrivalsGridPanelCtr meta in NewArrivalsGridPanelList)
+        foreach (NewArrivalsGridPanelCtr panel in NewArrivalsGridPanelList)
         {
-            if (meta.currentDate.Equals(currentMeta.currentData))
+            if (panel.currentDate.Equals(currentMeta.currentData))
             {
-                return meta;
+                return panel;
             }
 
         }
