@@ -118,10 +118,10 @@ public class HelpFirstMenuCtr : MonoBehaviour
         float ContentRTWorldY = m_ContentRT.position.y;
         float MaskRTWorldY = m_ViewPortRT.position.y;
         float OffsetY = ContentRTWorldY - MaskRTWorldY;
-        float CloseChildby = ContentH - (m_ContentRT.transform.position.y - this.transform.position.y);
+        float BelowRowH = ContentH - (m_ContentRT.transform.position.y - this.transform.position.y);
         // When enough content remains below this row to fill the viewport, the row can reach the
         // top.
-        if (CloseChildby >= MaskH)
+        if (BelowRowH >= MaskH)
         {
             float moveH = MaskRTWorldY - this.transform.position.y;
             // Duration is distance over 1500 units per second; Abs keeps it positive when moving
