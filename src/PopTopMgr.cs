@@ -126,7 +126,7 @@ public class PopTopMgr : MonoBehaviour
         // inactive state to mean "no banner is playing".
         if (MyPopTopCtrl == null)
         {
-            GameObject PopTop = Instantiate(PopTopPrefab, transform) as GameObject;
+            GameObject PopTop = Instantiate(PopTopPrefab, transform);
             MyPopTopCtrl = PopTop.GetComponent<PopTopCtrl>();
             PopTop.SetActive(false);
         }
