@@ -28,7 +28,7 @@ public class AutoWarpLayout : LayoutGroup
     {
         // The row limit is the width minus right padding. With width 300 and right padding 10, a
         // child at x 250 with width 60 wraps, because 310 > 290.
-        float totalHeight = rectTransform.rect.width - padding.right;
+        float rowLimit = rectTransform.rect.width - padding.right;
         float totalWidth = padding.left;
         float totaly = padding.top;
         float rowMaxHeight = 0;
@@ -38,7 +38,7 @@ public class AutoWarpLayout : LayoutGroup
             float width = LayoutUtility.GetPreferredSize(child, 0);
             float height = LayoutUtility.GetPreferredSize(child, 1);
             // When padding.left is zero, the first child of a row never wraps.
-            if (totalWidth > 0 && totalWidth + width > totalHeight)
+            if (totalWidth > 0 && totalWidth + width > rowLimit)
             {
                 totalWidth = padding.left;
                 // The next row starts below the finished row's tallest child plus vertical
@@ -58,14 +58,14 @@ public class AutoWarpLayout : LayoutGroup
 
     public override void SetLayoutHorizontal()
     {
-        float totalHeight = rectTransform.rect.width - padding.right;
+        float rowLimit = rectTransform.rect.width - padding.right;
         float totalWidth = padding.left;
         for (int i = 0; i < rectChildren.Count; i++)
         {
             RectTransform child = rectChildren[i];
             float width = LayoutUtility.GetPreferredSize(child, 0);
             // Uses the same wrap test as the vertical passes, so x and y agree on row breaks.
-            if (totalWidth > 0 && totalWidth + width > totalHeight)
+            if (totalWidth > 0 && totalWidth + width > rowLimit)
             {
                 totalWidth = padding.left;
             }
@@ -76,7 +76,7 @@ public class AutoWarpLayout : LayoutGroup
 
     public override void SetLayoutVertical()
     {
-        float totalHeight = rectTransform.rect.width - padding.right;
+        float rowLimit = rectTransform.rect.width - padding.right;
         float totalWidth = padding.left;
         float totaly = padding.top;
         float rowMaxHeight = 0;
@@ -85,7 +85,7 @@ public class AutoWarpLayout : LayoutGroup
             RectTransform child = rectChildren[i];
             float width = LayoutUtility.GetPreferredSize(child, 0);
             float height = LayoutUtility.GetPreferredSize(child, 1);
-            if (totalWidth > 0 && totalWidth + width > totalHeight)
+            if (totalWidth > 0 && totalWidth + width > rowLimit)
             {
                 totalWidth = padding.left;
                 totaly += rowMaxHeight + m_SpaceVertical;
