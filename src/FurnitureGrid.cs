@@ -290,12 +290,12 @@ public class FurnitureGrid : MonoBehaviour
     private void UpdateBuyInfo()
     {
         FurnitureMeta meta = FurnitureMeta.Get(m_id);
-        float price2 = meta.PriceDiamond1;
-        float price1 = meta.PriceDollar1;
+        float diamondPrice = meta.PriceDiamond1;
+        float dollarPrice = meta.PriceDollar1;
         // Currency is chosen by the visible price icon; prices are truncated to int before
         // comparing with the balance.
-        if ((m_PriceMoney.activeSelf && (int)price1 > PlayerData.Instance.Money)
-         || (m_PriceDiamond.activeSelf && (int)price2 > PlayerData.Instance.Diamond))
+        if ((m_PriceMoney.activeSelf && (int)dollarPrice > PlayerData.Instance.Money)
+         || (m_PriceDiamond.activeSelf && (int)diamondPrice > PlayerData.Instance.Diamond))
         {
             // Child 0 of each purchase icon marks insufficient funds, along with the red price
             // text.
@@ -367,23 +367,23 @@ public class FurnitureGrid : MonoBehaviour
         MusicManager.Instance.PlayPress();
 
         FurnitureMeta meta = FurnitureMeta.Get(m_id);
-        float price2 = meta.PriceDiamond1;
-        float price1 = meta.PriceDollar1;
+        float diamondPrice = meta.PriceDiamond1;
+        float dollarPrice = meta.PriceDollar1;
         // Either currency suffices if its icon is visible and the balance covers the price; shop
         // type 2 is sent with the item id as shop id.
-        if ((m_PriceMoney.activeSelf && (int)price1 <= PlayerData.Instance.Money)
-            || (m_PriceDiamond.activeSelf && (int)price2 <= PlayerData.Instance.Diamond))
+        if ((m_PriceMoney.activeSelf && (int)dollarPrice <= PlayerData.Instance.Money)
+            || (m_PriceDiamond.activeSelf && (int)diamondPrice <= PlayerData.Instance.Diamond))
         {
             BuyFitment(m_id, 2, PlayerData.Instance.UserId.ToString(), "buy_some");
         }
-        else if (m_PriceMoney.activeSelf && (int)price1 > PlayerData.Instance.Money)
+        else if (m_PriceMoney.activeSelf && (int)dollarPrice > PlayerData.Instance.Money)
         {//钱不够     
                 // Short funds open a popup whose confirm action opens the top-up panel on the
                 // matching currency tab.
                 PopupMgr.Instance.ShowPopup(6001, 3008, 5006, 5005, null,
                 () => GetComponentInParent<MainUI>().ShowPopupPanel<PayPopupMgr>().OnCashToggle(true));
         }
-        else if (m_PriceDiamond.activeSelf && (int)price2 > PlayerData.Instance.Diamond)
+        else if (m_PriceDiamond.activeSelf && (int)diamondPrice > PlayerData.Instance.Diamond)
         {//钻石不够
             PopupMgr.Instance.ShowPopup(6001, 3008, 5006, 5005, null,
                 () => GetComponentInParent<MainUI>().ShowPopupPanel<PayPopupMgr>().OnDiamondsToggle(true));
