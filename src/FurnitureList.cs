@@ -68,10 +68,10 @@ public class FurnitureList : MonoBehaviour
             {
                 // Clones go under the template's parent with scale reset, since reparenting can
                 // change scale.
-                FurnitureGrid grid1 = GameObject.Instantiate(m_grid0);
-                grid1.transform.SetParent(m_grid0.transform.parent);
-                grid1.transform.localScale = Vector3.one;
-                m_grid.Add(grid1);
+                FurnitureGrid newGrid = GameObject.Instantiate(m_grid0);
+                newGrid.transform.SetParent(m_grid0.transform.parent);
+                newGrid.transform.localScale = Vector3.one;
+                m_grid.Add(newGrid);
             }
             // 显示
             FurnitureGrid grid = m_grid[gridCount];
