@@ -149,10 +149,10 @@ public class NewArrivalsGridCtr : MonoBehaviour
             // match.
             foreach (var item in hotDate)
             {
-                string[] iitemDate = item.Split('-');
-                DateTime iitemTime = new DateTime(int.Parse(iitemDate[0]), int.Parse(iitemDate[1]), int.Parse(iitemDate[2]), 0, 0, 0, DateTimeKind.Utc);
-                TimeSpan iinterValTime = currentTime.Subtract(iitemTime);
-                if (iinterValTime.TotalDays <= m_DayValue)
+                string[] hotDateParts = item.Split('-');
+                DateTime hotTime = new DateTime(int.Parse(hotDateParts[0]), int.Parse(hotDateParts[1]), int.Parse(hotDateParts[2]), 0, 0, 0, DateTimeKind.Utc);
+                TimeSpan hotInterval = currentTime.Subtract(hotTime);
+                if (hotInterval.TotalDays <= m_DayValue)
                 {
                     // 热卖时间在限定天数内，显示hot标志
                     m_Hot.SetActive(true);
@@ -161,11 +161,11 @@ public class NewArrivalsGridCtr : MonoBehaviour
             }
             // 如果当前需要刷新的list的时间已经和当前时间隔m_DayValue
             string[] currentDate = currentData.Split('-');
-            DateTime iCurrentTime = new DateTime(int.Parse(currentDate[0]), int.Parse(currentDate[1]), int.Parse(currentDate[2]), 0, 0, 0, DateTimeKind.Utc);
-            TimeSpan iInterValTime = currentTime.Subtract(iCurrentTime);
+            DateTime groupTime = new DateTime(int.Parse(currentDate[0]), int.Parse(currentDate[1]), int.Parse(currentDate[2]), 0, 0, 0, DateTimeKind.Utc);
+            TimeSpan groupInterval = currentTime.Subtract(groupTime);
             // A group dated 7 or more days ago, or dated in the future, never shows hot, even if a
             // hot date matched above.
-            if (iInterValTime.TotalDays >= m_DayValue || iInterValTime.TotalDays < 0)
+            if (groupInterval.TotalDays >= m_DayValue || groupInterval.TotalDays < 0)
             {
                 m_Hot.SetActive(false);
             }
