@@ -217,7 +217,7 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
         Dictionary<int, bool> colorDict = new Dictionary<int, bool>();
         Dictionary<int, bool> materialDict = new Dictionary<int, bool>();
         Dictionary<int, bool> patternDict = new Dictionary<int, bool>();
-        Dictionary<int, bool> styleDcit = new Dictionary<int, bool>();
+        Dictionary<int, bool> styleDict = new Dictionary<int, bool>();
 
         bool isBrand = false;
         bool isType = false;
@@ -258,7 +258,7 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
             else if (id > 500 && id < 600)
             {
                 isStyle = true;
-                styleDcit[id] = true;
+                styleDict[id] = true;
             }
             else if (id > 600 && id < 700)
             {
@@ -322,7 +322,7 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
 
              return false;
          };
-        Func<int[], TypeDict, bool> checkBrand = (id, type) =>
+        Func<int[], TypeDict, bool> checkTagGroup = (id, type) =>
         {
             bool isOK = false;
             switch (type)
@@ -337,7 +337,7 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
                     isOK = checkTagType(patternDict, id);
                     break;
                     case TypeDict.STYLE:
-                    isOK = checkTagType(styleDcit, id);
+                    isOK = checkTagType(styleDict, id);
                     break;
                 default:
                     break;
@@ -364,13 +364,13 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
             {
                 if (!isType || (checkTagBrand(typeDict, current.FurnitureTypeId)))
                 {
-                    if (!isColor || checkBrand(current.FurnitureColorId, TypeDict.COLOR))
+                    if (!isColor || checkTagGroup(current.FurnitureColorId, TypeDict.COLOR))
                     {
-                        if (!isMaterial || checkBrand(current.FurnitureMaterialId, TypeDict.MATERIAL))
+                        if (!isMaterial || checkTagGroup(current.FurnitureMaterialId, TypeDict.MATERIAL))
                         {
-                            if (!isPattern || checkBrand(current.FurniturePatternId, TypeDict.PATTERN))
+                            if (!isPattern || checkTagGroup(current.FurniturePatternId, TypeDict.PATTERN))
                             {
-                                if (!isStyle || checkBrand(current.FurnitureStyleId, TypeDict.STYLE))
+                                if (!isStyle || checkTagGroup(current.FurnitureStyleId, TypeDict.STYLE))
                                 {
                                     list.Add(current);
                                 }
@@ -382,9 +382,7 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
         }
         // Turns yyyy-mm-dd into one number, so 2021-03-05 gives 20210305, and negates it so the
         // newest comes first. Ties are ordered by OrderBy. Priced items are left out.
-        var OrderBy = list.Where((FurnitureMeta Current) => { return Current.IsActivate == 1 && Current.IsPrice != 1; }).OrderBy((FurnitureMeta Current) => { return -Date(Current); }).ThenBy((FurnitureMeta Current) => { return Current.OrderBy; });
-
-        list = OrderBy.ToList();
+        list = list.Where((FurnitureMeta Current) => { return Current.IsActivate == 1 && Current.IsPrice != 1; }).OrderBy((FurnitureMeta Current) => { return -Date(Current); }).ThenBy((FurnitureMeta Current) => { return Current.OrderBy; }).ToList();
 
         return list;
     }
