@@ -288,7 +288,7 @@ public class TagList : MonoBehaviour, IPointerClickHandler
         Dictionary<int, bool> colorDict = new Dictionary<int, bool>();
         Dictionary<int, bool> materialDict = new Dictionary<int, bool>();
         Dictionary<int, bool> patternDict = new Dictionary<int, bool>();
-        Dictionary<int, bool> styleDcit = new Dictionary<int, bool>();
+        Dictionary<int, bool> styleDict = new Dictionary<int, bool>();
 
         bool IsBrand = false;
         bool IsColor = false;
@@ -330,7 +330,7 @@ public class TagList : MonoBehaviour, IPointerClickHandler
             else if (500 < id && id < 600)
             {
                 IsStyle = true;
-                styleDcit[id] = true;
+                styleDict[id] = true;
             }
         }
 
@@ -381,7 +381,7 @@ public class TagList : MonoBehaviour, IPointerClickHandler
                     isViable = checkTagType(patternDict, id);
                     break;
                 case 4:
-                    isViable = checkTagType(styleDcit, id);
+                    isViable = checkTagType(styleDict, id);
                     break;
                 default:
                     break;
@@ -423,7 +423,7 @@ public class TagList : MonoBehaviour, IPointerClickHandler
             if (!NoviceBootMgr.Instance.IsStepFinished(3))
             {
                 itemList = PlayerData.Instance.GetStockAll()
-                .Where(Current => isGuilder(Current.itemId))
+                .Where(Current => isGuideFurniture(Current.itemId))
                 .OrderBy(Current => -PurchaseDate(Current))
                 .ThenBy(Current => FurnitureMeta.Get(Current.itemId).OrderBy)
                 .Select(Current => FurnitureMeta.Get(Current.itemId));
@@ -567,7 +567,7 @@ public class TagList : MonoBehaviour, IPointerClickHandler
         return true;
     }
 
-    private bool isGuilder(int FurnitureId)
+    private bool isGuideFurniture(int FurnitureId)
     {
         FurnitureGuide meta = FurnitureGuide.Get(FurnitureId);
         if (meta != null)
