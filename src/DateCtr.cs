@@ -73,17 +73,17 @@ public class DateCtr : MonoBehaviour {
         // so the two do not overlap.
         if (GetToAnchorPointDistance() < 0 && GetToAnchorPointDistance() > -LabelHeight)
         {
-            bool m_IsNextDate = true;
+            bool hasNextDate = true;
             
             if (isSetTitleDown)//反向属性
             {
                 isSetTitleDown = false;
                 // Only on first entering this band does the title step back to the previous
                 // header; false means there is no earlier header.
-                m_IsNextDate=m_DateTitleCtr.SetNextDateCtr(this);
+                hasNextDate=m_DateTitleCtr.SetNextDateCtr(this);
             }
 
-            if (m_IsNextDate&&!m_DateTitleCtr.isEqualsDate(this))
+            if (hasNextDate&&!m_DateTitleCtr.isEqualsDate(this))
             {
                 // Keeps the title exactly one label height above this header while it pushes up.
                 m_DateTitleCtr.transform.position = new Vector3(this.transform.position.x, this.transform.position.y + LabelHeight, this.transform.position.z);
@@ -124,7 +124,6 @@ public class DateCtr : MonoBehaviour {
         // Positive means this header is above the anchor, in world units.
         return m_RT.position.y - m_AnchorPoint.position.y;
     }
-    static Dictionary<string, int> aam;
     /// <summary>
     /// 把日期格式转换
     /// 例：2017-05-05 => MAY 05，2017
