@@ -87,7 +87,7 @@ public class MissionHistoryVotingSeriesCell : MissionHistoryCellBase
 		this.CurrentNumber = 0;
 		this.IconRtList.Clear();
 		foreach (Transform Old in this.IconParent) UnityEngine.Object.Destroy(Old.gameObject);
-		foreach (MissionMeta Tmp in MissionList)
+		foreach (MissionMeta SeriesMission in MissionList)
 		{
 			this.AllNumber++;
 			GameObject NewCell = UnityEngine.Object.Instantiate<GameObject>(this.IconPrefab, this.IconParent);
@@ -95,15 +95,15 @@ public class MissionHistoryVotingSeriesCell : MissionHistoryCellBase
 			this.IconRtList.Add(MyImage.rectTransform);
 			// Missions are ordered by start date: those starting no later than this one count
 			// toward CurrentNumber, so the text reads e.g. "2/5" for the second of five.
-			if (Tmp.MissionStartDate <= this.MyMission.MissionStartDate)
+			if (SeriesMission.MissionStartDate <= this.MyMission.MissionStartDate)
 			{
 				this.CurrentNumber++;
-				if (MissionTool.IsMissionFinish(Tmp.MissionId))
+				if (MissionTool.IsMissionFinish(SeriesMission.MissionId))
 				{
 					MyImage.sprite = this.IconFinish;
 					// Only the mission with the same start date as this one sets the cell's
 					// overall state icon and text.
-					if (Tmp.MissionStartDate == this.MyMission.MissionStartDate)
+					if (SeriesMission.MissionStartDate == this.MyMission.MissionStartDate)
 					{
 						this.StateImage.sprite = this.IconSeriesFinish;
 						this.StateText.text = TextContentMeta.GetText(6053);
@@ -112,7 +112,7 @@ public class MissionHistoryVotingSeriesCell : MissionHistoryCellBase
 				else
 				{
 					MyImage.sprite = this.IconUnfinish;
-					if (Tmp.MissionStartDate == this.MyMission.MissionStartDate)
+					if (SeriesMission.MissionStartDate == this.MyMission.MissionStartDate)
 					{
 						this.StateImage.sprite = this.IconSeries;
 						this.StateText.text = TextContentMeta.GetText(6054);
@@ -143,7 +143,7 @@ public class MissionHistoryVotingSeriesCell : MissionHistoryCellBase
 	private void SkipToVote()
 	{
 		MusicManager.Instance.PlayPress();
-		VoteMgr myMgr = base.gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
+		base.gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
 	}
 
     /// <summary>
@@ -163,26 +163,10 @@ public class MissionHistoryVotingSeriesCell : MissionHistoryCellBase
             // range.
             float PosCurr = this.IconRtList[this.CurrentNumber - 1].localPosition.x + this.IconRtList[this.CurrentNumber - 1].sizeDelta.x / 2f;
             float PosEnd = this.IconRtList[this.AllNumber - 1].localPosition.x + this.IconRtList[this.AllNumber - 1].sizeDelta.x / 2f;
-    		RectTransform lineFinish = this.LineFinish;
-            float x = PosStart;
-    		Vector3 localPosition = this.LineFinish.localPosition;
-            float y = localPosition.y;
-    		Vector3 localPosition2 = this.LineFinish.localPosition;
-            lineFinish.localPosition = new Vector3(x, y, localPosition2.z);
-    		RectTransform lineFinish2 = this.LineFinish;
-            float x2 = PosCurr - PosStart;
-    		Vector2 sizeDelta = this.LineFinish.sizeDelta;
-            lineFinish2.sizeDelta = new Vector2(x2, sizeDelta.y);
-    		RectTransform lineUnfinish = this.LineUnfinish;
-            float x3 = PosCurr;
-    		Vector3 localPosition3 = this.LineUnfinish.localPosition;
-            float y2 = localPosition3.y;
-    		Vector3 localPosition4 = this.LineUnfinish.localPosition;
-            lineUnfinish.localPosition = new Vector3(x3, y2, localPosition4.z);
-    		RectTransform lineUnfinish2 = this.LineUnfinish;
-            float x4 = PosEnd - PosCurr;
-    		Vector2 sizeDelta2 = this.LineUnfinish.sizeDelta;
-            lineUnfinish2.sizeDelta = new Vector2(x4, sizeDelta2.y);
+            this.LineFinish.localPosition = new Vector3(PosStart, this.LineFinish.localPosition.y, this.LineFinish.localPosition.z);
+            this.LineFinish.sizeDelta = new Vector2(PosCurr - PosStart, this.LineFinish.sizeDelta.y);
+            this.LineUnfinish.localPosition = new Vector3(PosCurr, this.LineUnfinish.localPosition.y, this.LineUnfinish.localPosition.z);
+            this.LineUnfinish.sizeDelta = new Vector2(PosEnd - PosCurr, this.LineUnfinish.sizeDelta.y);
         }
 	}
 	private void OnDisable()
