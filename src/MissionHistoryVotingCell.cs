@@ -116,7 +116,7 @@ public class MissionHistoryVotingCell : MissionHistoryCellBase
     private void SkipToVote()
     {
         MusicManager.Instance.PlayPress();
-        VoteMgr myMgr = base.gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
+        base.gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
     }
     /// <summary>
     /// Cancels the pending download keyed on the image object so the callback cannot touch a

@@ -71,7 +71,7 @@ public class MissionMapMgr : MonoBehaviour, IPanelUIBase
     void SkipToVote()
     {
         MusicManager.Instance.PlayPress();
-        VoteMgr VM = gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
+        gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
     }
 
     void SkipToSignIn()

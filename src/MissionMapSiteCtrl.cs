@@ -81,7 +81,7 @@ public class MissionMapSiteCtrl : MonoBehaviour {
     void SkipToMissionHistory()
     {
         MusicManager.Instance.PlayPress();
-        MissionHistoryMgr SkipPanel = this.gameObject.GetComponentInParent<MainUI>().ShowPanel<MissionHistoryMgr>();
+        this.gameObject.GetComponentInParent<MainUI>().ShowPanel<MissionHistoryMgr>();
     }
 	/// <summary>
 	/// Points the finger at the first mission in display order that the player has not finished.

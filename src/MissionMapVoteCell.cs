@@ -104,7 +104,7 @@ public class MissionMapVoteCell : MonoBehaviour
     void SkipToVote()
     {
         MusicManager.Instance.PlayPress();
-        VoteMgr SkipPanel = this.gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
+        this.gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
     }
 
     /// <summary>
