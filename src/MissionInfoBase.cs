@@ -69,11 +69,7 @@ public class MissionInfoBase : MonoBehaviour
         this.BaseRefresh();
         this.CleanCell(this.CellParent);
         // Resets the horizontal scroll of the reward list to the start.
-        RectTransform cellParent = this.CellParent;
-        Vector3 localPosition = this.CellParent.localPosition;
-        float y = localPosition.y;
-        Vector3 localPosition2 = this.CellParent.localPosition;
-        cellParent.localPosition = new Vector3(0f, y, localPosition2.z);
+        this.CellParent.localPosition = new Vector3(0f, this.CellParent.localPosition.y, this.CellParent.localPosition.z);
 		this.Backdrop.gameObject.SetActive(false);
 		this.ImageLoadingGo.SetActive(true);
 		this.RoomType.text = TextContentMeta.GetText(Mission.SceneTypeId);
