@@ -48,7 +48,7 @@ public class MissionCountDownCtrl : MonoBehaviour
     IEnumerator CountDown()
     {
         // Remaining seconds are converted to TimeSpan ticks, at 10,000,000 per second.
-        TimeSpan Ts = new TimeSpan(CountDownSecond * 10000000L);
+        TimeSpan Ts = new TimeSpan(CountDownSecond * TimeSpan.TicksPerSecond);
         if (Ts.TotalHours >= 1)
         {
             if (NowState != TimeState.NOTSHOW)

@@ -212,7 +212,7 @@ public class MissionInfoBase : MonoBehaviour
 	/// </summary>
 	protected string GetMissionTimeRemaining()
 	{
-		TimeSpan MissionTimeRemaining = new TimeSpan(MissionTool.GetMissionTimeRemaining(this.MyMission) * 10000000L);
+		TimeSpan MissionTimeRemaining = new TimeSpan(MissionTool.GetMissionTimeRemaining(this.MyMission) * TimeSpan.TicksPerSecond);
 		if (MissionTimeRemaining.TotalDays >= 2.0)
 		{
 			return string.Format("{0} {1}", Mathf.FloorToInt((float)MissionTimeRemaining.TotalDays), TextContentMeta.GetText(6203));
