@@ -68,7 +68,7 @@ public class MissionHistoryMgr : UILoopPlus<MissionMeta>, IPanelUIBase
 
 		if (MissionTool.IsVoteNow(CellData))
 		{
-			if (CellData.MissionTypeId == 2)
+			if (CellData.MissionTypeId == (int)MissionType.MISSION_SERIES)
 			{
 				MissionHistoryVotingSeriesCell VotingSeriesCell = GetCellScript<MissionHistoryVotingSeriesCell>(VotingParent, LowCellRt, ref NewCellRt, VotingSeriesPrefab);
 				VotingSeriesCell.Init(CellData);
@@ -81,7 +81,7 @@ public class MissionHistoryMgr : UILoopPlus<MissionMeta>, IPanelUIBase
 		}
 		else
 		{
-			if (CellData.MissionTypeId == 2)
+			if (CellData.MissionTypeId == (int)MissionType.MISSION_SERIES)
 			{
 				MissionHistoryPastSeriesCell PastSeriesCell = GetCellScript<MissionHistoryPastSeriesCell>(PastParent, LowCellRt, ref NewCellRt, PastSeriesPrefab);
 				PastSeriesCell.Init(CellData);

@@ -45,7 +45,7 @@ public class MissionHistoryPastCell : MissionHistoryCellBase
 		switch (MyMission.MissionTypeId)
 		{
 			// 日常
-			case 1:
+			case (int)MissionType.MISSION_DAILY:
 				// 為兩張不同圖片
 				if (MissionTool.IsMissionFinish(MyMission.MissionId))
 				{
@@ -58,7 +58,7 @@ public class MissionHistoryPastCell : MissionHistoryCellBase
 				break;
 
 			// 一般
-			case 3:
+			case (int)MissionType.MISSION_NORMAL:
 				if (MissionTool.IsMissionFinish(MyMission.MissionId))
 				{
 					VotingInit(IconNormalFinish, NormalBack, MissionTool.GetColor(MissionType.MISSION_NORMAL), TextContentMeta.GetText(6053));

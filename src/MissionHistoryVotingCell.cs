@@ -68,7 +68,7 @@ public class MissionHistoryVotingCell : MissionHistoryCellBase
         // showing whatever they held before.
         switch (this.MyMission.MissionTypeId)
         {
-            case 1:
+            case (int)MissionType.MISSION_DAILY:
                 if (MissionTool.IsMissionFinish(this.MyMission.MissionId))
                 {
                     this.VotingInit(this.IconDailyFinish, this.DailyBack, MissionTool.GetColor(MissionType.MISSION_DAILY), TextContentMeta.GetText(6053));
@@ -76,7 +76,7 @@ public class MissionHistoryVotingCell : MissionHistoryCellBase
                 }
                 this.VotingInit(this.IconDaily, this.DailyBack, MissionTool.GetColor(MissionType.MISSION_DAILY), TextContentMeta.GetText(6054));
                 break;
-            case 3:
+            case (int)MissionType.MISSION_NORMAL:
                 if (MissionTool.IsMissionFinish(this.MyMission.MissionId))
                 {
                     this.VotingInit(this.IconNormalFinish, this.NormalBack, MissionTool.GetColor(MissionType.MISSION_NORMAL), TextContentMeta.GetText(6053));

@@ -46,13 +46,13 @@ public class PopupTopDesignMgr : MonoBehaviour
         MissionType _Type;
         switch (MyMission.MissionTypeId)
         {
-            case 1:
+            case (int)MissionType.MISSION_DAILY:
                 _Type = MissionType.MISSION_DAILY;
                 break;
-            case 2:
+            case (int)MissionType.MISSION_SERIES:
                 _Type = MissionType.MISSION_SERIES;
                 break;
-            case 3:
+            case (int)MissionType.MISSION_NORMAL:
                 _Type = MissionType.MISSION_NORMAL;
                 break;
             default:

@@ -27,7 +27,7 @@ public class SetMissionRectPos : MonoBehaviour
                 list.Where(MissionTool.IsMissionNow));
         foreach (var item in mNow)
         {
-            if (item.MissionTypeId == 1)
+            if (item.MissionTypeId == (int)MissionType.MISSION_DAILY)
             {
                 missionID = item;
                 // Subtracts half the parent height from the configured y to place it inside the
