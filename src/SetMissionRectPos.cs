@@ -9,11 +9,11 @@ public class SetMissionRectPos : MonoBehaviour
 {
     public Transform finger;
     public Transform buttonTrans;
-    MissionMeta missionID;
+    MissionMeta dailyMission;
     private void OnEnable()
     {
         // Found again on each enable, so a mission that is no longer current is not kept.
-        missionID = null;
+        dailyMission = null;
         // Mission set is chosen by server date as an integer, e.g. 20240115.
         string today = NetworkClient.Instance.SystemTime.ToString("yyyyMMdd");
         int intTime = int.Parse(today);
@@ -29,7 +29,7 @@ public class SetMissionRectPos : MonoBehaviour
         {
             if (item.MissionTypeId == (int)MissionType.MISSION_DAILY)
             {
-                missionID = item;
+                dailyMission = item;
                 // Subtracts half the parent height from the configured y to place it inside the
                 // parent.
                 this.transform.localPosition = new Vector3(item.Location[0], item.Location[1] - this.transform.parent.GetComponent<RectTransform>().sizeDelta.y / 2);
@@ -43,12 +43,12 @@ public class SetMissionRectPos : MonoBehaviour
 
     public void ToDailyMission()
     {
-        // missionID stays null when no current type 1 mission is found today.
-        if(missionID==null)
+        // dailyMission stays null when no current type 1 mission is found today.
+        if(dailyMission==null)
         {
             UnityEngine.Debug.Log("没能获得任务ID");
             return;
         }
-        this.gameObject.GetComponentInParent<MainUI>().ShowPanel<MissionInfoMgr>().Init(missionID);
+        this.gameObject.GetComponentInParent<MainUI>().ShowPanel<MissionInfoMgr>().Init(dailyMission);
     }
 }
