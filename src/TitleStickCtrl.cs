@@ -27,7 +27,7 @@ public class TitleStickCtrl : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
     {
         OutsideSr.OnDrag(eventData);
 
-        float num = Vector2.Angle(eventData.delta, Vector2.up);
+        float angle = Vector2.Angle(eventData.delta, Vector2.up);
 
         // While the outer content sits below OutRtLimit, only the outer list scrolls and the inner
         // list stays pinned at InRtLimit.
@@ -48,7 +48,7 @@ public class TitleStickCtrl : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
                 OutsideSr.enabled = false;
                 InsideSr.enabled = true;
             }
-            else if (num > -90 && num < 90)
+            else if (angle > -90 && angle < 90)
             {
                 OutsideSr.enabled = false;
                 InsideSr.enabled = true;
