@@ -36,12 +36,12 @@ public class MissionHistoryPastSeriesCell : MissionHistoryCellBase
 
 		// Counts every mission sharing this series id, ordered by start date, to show the position
 		// like "2/5".
-		var VoteList = MissionMeta.GetAll().Where(Currnet => Currnet.MissionSeriesId == MyMission.MissionSeriesId).OrderBy(Currnet => Currnet.MissionStartDate);
+		var SeriesList = MissionMeta.GetAll().Where(Currnet => Currnet.MissionSeriesId == MyMission.MissionSeriesId).OrderBy(Currnet => Currnet.MissionStartDate);
 
         int MaxMissionNum = 0;
         int CurrentMissionNum = 0;
 
-        foreach (MissionMeta Currnet in VoteList)
+        foreach (MissionMeta Currnet in SeriesList)
         {
             MaxMissionNum++;
 
