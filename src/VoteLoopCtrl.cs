@@ -257,7 +257,7 @@ public class VoteLoopCtrl : UILoopPlus<VoteGroupData>
     /// <param name="ReceiveGroupList"></param>
     private bool RepetitionInQueue(List<VoteBean> ReceiveGroupList)
     {
-        bool b = false;
+        bool hasRepetition = false;
         // A received pair is dropped if either of its designs matches either design of any
         // remembered pair.
         foreach (VoteBean MyVote in VoteGroupQueue)
@@ -270,7 +270,7 @@ public class VoteLoopCtrl : UILoopPlus<VoteGroupData>
 
                     j--;
 
-                    b = true;
+                    hasRepetition = true;
                 }
             }
         }
@@ -288,7 +288,7 @@ public class VoteLoopCtrl : UILoopPlus<VoteGroupData>
             }
         }
 
-        return b;
+        return hasRepetition;
     }
 
     /// <summary>
