@@ -54,7 +54,7 @@ public class VoteCell : MonoBehaviour
     /// </summary>
     private void RequestWorksVote(long VoteWorksId)
     {
-        VoteInfoReceive Dms = new VoteInfoReceive
+        VoteInfoReceive RequestData = new VoteInfoReceive
         {
             isGetList = false,
             getCount = 0,
@@ -62,7 +62,7 @@ public class VoteCell : MonoBehaviour
             doneWorkId = MyCellData.Works1.designId == VoteWorksId ? MyCellData.Works1.designId : MyCellData.Works2.designId,
             disWorkId = MyCellData.Works1.designId != VoteWorksId ? MyCellData.Works1.designId : MyCellData.Works2.designId
         };
-        string JsonStr = JsonUtility.ToJson(Dms);
+        string JsonStr = JsonUtility.ToJson(RequestData);
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "vote_works", JsonStr, ReceiveWorksVote);
     }
 
@@ -74,24 +74,24 @@ public class VoteCell : MonoBehaviour
     {
         if (!NetworkClient.Instance.IsRequestSucceed(ReceiveData)) { return; }
 
-        VoteInfoBack Dmg = JsonUtility.FromJson<VoteInfoBack>(ReceiveData.backStr);
+        VoteInfoBack BackData = JsonUtility.FromJson<VoteInfoBack>(ReceiveData.backStr);
 
-        if (Dmg.done)
+        if (BackData.done)
         {
             // The server's user order need not match the cell's, so user1 is matched to Works1 by
             // user ID before being stored.
-            if (MyCellData.Works1.userId == Dmg.user1.userId)
+            if (MyCellData.Works1.userId == BackData.user1.userId)
             {
-                MyCellData.UpdateData(Dmg.user1, Dmg.user2, VoteId);
+                MyCellData.UpdateData(BackData.user1, BackData.user2, VoteId);
             }
             else
             {
-                MyCellData.UpdateData(Dmg.user2, Dmg.user1, VoteId);
+                MyCellData.UpdateData(BackData.user2, BackData.user1, VoteId);
             }
 
             // Receives times and power from the server reply, and the result animation starts
             // after the data is updated so it reads the new users and VoteId.
-            VoteSucceed?.Invoke(Dmg.times, Dmg.power);
+            VoteSucceed?.Invoke(BackData.times, BackData.power);
             VoteStartAnimat();
 
             //第一次投票时，记录引导进度
@@ -107,12 +107,12 @@ public class VoteCell : MonoBehaviour
 
     private void SendInfo()
     {
-        GuideInfoReceive Dms = new GuideInfoReceive
+        GuideInfoReceive RequestData = new GuideInfoReceive
         {
             tag = 22,
             msg = "9527",
         };
-        string JsonStr = JsonUtility.ToJson(Dms);
+        string JsonStr = JsonUtility.ToJson(RequestData);
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "guide_save", JsonStr, SendInfoBack);
     }
 
@@ -202,13 +202,13 @@ public class VoteCell : MonoBehaviour
 
     private void RequestUserInfo(DesignBean WorkInfo)
     {
-        GameInfoReceive Dms = new GameInfoReceive
+        GameInfoReceive RequestData = new GameInfoReceive
         {
             type = 1,
             valueId = WorkInfo.userId,
             ids = new long[] { WorkInfo.userId }
         };
-        string JsonStr = JsonUtility.ToJson(Dms);
+        string JsonStr = JsonUtility.ToJson(RequestData);
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", JsonStr, ReceiveUserInfo);
     }
 
@@ -219,10 +219,10 @@ public class VoteCell : MonoBehaviour
     {
         if (!NetworkClient.Instance.IsRequestSucceed(ReceiveData)) { return; }
 
-        GameInfoBack Dmg = JsonUtility.FromJson<GameInfoBack>(ReceiveData.backStr);
+        GameInfoBack BackData = JsonUtility.FromJson<GameInfoBack>(ReceiveData.backStr);
         // Only the first player in the reply is handled; any player not owning Works1 is treated
         // as the author of Works2.
-        foreach (var playerBean in Dmg.players)
+        foreach (var playerBean in BackData.players)
         {
             if (MyCellData.Works1.userId == playerBean.userId)
             {

@@ -146,7 +146,7 @@ public class WorksListCtrl : UILoopPlus<ContentBean>
     {
         // Type 2 with self set asks for this player's content IDs; an empty ids array is sent
         // because this request has no IDs to give.
-        ContentInfoReceive Dms = new ContentInfoReceive
+        ContentInfoReceive RequestData = new ContentInfoReceive
         {
             type = 2,
             down = true,
@@ -156,7 +156,7 @@ public class WorksListCtrl : UILoopPlus<ContentBean>
             month = 0,
             ids = new long[0]
         };
-        string JsonStr = JsonUtility.ToJson(Dms);
+        string JsonStr = JsonUtility.ToJson(RequestData);
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "content_related", JsonStr, ReceiveCircleIdList);
     }
     /// <summary>
@@ -168,8 +168,8 @@ public class WorksListCtrl : UILoopPlus<ContentBean>
 
         // IDs are appended, so they keep server order; Init clears the list before a new player's
         // IDs arrive.
-        ContentInfoBack Dmg = JsonUtility.FromJson<ContentInfoBack>(ReceiveData.backStr);
-        MyCircleIdList.AddRange(Dmg.ids);
+        ContentInfoBack BackData = JsonUtility.FromJson<ContentInfoBack>(ReceiveData.backStr);
+        MyCircleIdList.AddRange(BackData.ids);
         RequestCircleList();
     }
 
@@ -185,7 +185,7 @@ public class WorksListCtrl : UILoopPlus<ContentBean>
             return;
         }
 
-        ContentInfoReceive Dms = new ContentInfoReceive
+        ContentInfoReceive RequestData = new ContentInfoReceive
         {
             type = 1,
             down = false,
@@ -199,18 +199,18 @@ public class WorksListCtrl : UILoopPlus<ContentBean>
         // pages cover 0-9, 10-19 and 20-22, and CirclePoint ends at 23.
         if (MyCircleIdList.Count >= CirclePoint + RequestCount)
         {
-            Dms.ids = new long[RequestCount];
-            MyCircleIdList.CopyTo(CirclePoint, Dms.ids, 0, RequestCount);
+            RequestData.ids = new long[RequestCount];
+            MyCircleIdList.CopyTo(CirclePoint, RequestData.ids, 0, RequestCount);
             CirclePoint += RequestCount;
         }
         else
         {
-            Dms.ids = new long[MyCircleIdList.Count - CirclePoint];
-            MyCircleIdList.CopyTo(CirclePoint, Dms.ids, 0, MyCircleIdList.Count - CirclePoint);
+            RequestData.ids = new long[MyCircleIdList.Count - CirclePoint];
+            MyCircleIdList.CopyTo(CirclePoint, RequestData.ids, 0, MyCircleIdList.Count - CirclePoint);
             CirclePoint = MyCircleIdList.Count;
         }
 
-        string JsonStr = JsonUtility.ToJson(Dms);
+        string JsonStr = JsonUtility.ToJson(RequestData);
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "content_related", JsonStr, ReceiveCircleList);
     }
 
@@ -221,11 +221,11 @@ public class WorksListCtrl : UILoopPlus<ContentBean>
     {
         if (!NetworkClient.Instance.IsRequestSucceed(ReceiveData)) { return; }
 
-        ContentInfoBack Dmg = JsonUtility.FromJson<ContentInfoBack>(ReceiveData.backStr);
+        ContentInfoBack BackData = JsonUtility.FromJson<ContentInfoBack>(ReceiveData.backStr);
 
-        for (int i = 0; i < Dmg.contents.Length; i++)
+        for (int i = 0; i < BackData.contents.Length; i++)
         {
-            ContentBean Bean = JsonUtility.FromJson<ContentBean>(Dmg.contents[i]);
+            ContentBean Bean = JsonUtility.FromJson<ContentBean>(BackData.contents[i]);
             // Skips contents already held, so a page that comes back twice does not duplicate
             // cells.
             if (!MyCircleList.Exists(Cell => Cell.contentId == Bean.contentId))
@@ -236,7 +236,7 @@ public class WorksListCtrl : UILoopPlus<ContentBean>
 
         // Liked IDs from every page are pushed into the shared player data for the like state
         // elsewhere.
-        foreach (var item in Dmg.liked)
+        foreach (var item in BackData.liked)
         {
             PlayerData.Instance.AddLikeList(item);
         }
