@@ -67,7 +67,7 @@ public class VoteWorksCell : MonoBehaviour
         MyVoteId = VoteId;
 
         // star is stored times 100 and capped at five stars, so 340 gives 3.4 and 620 gives 5.
-        WorksStarNum = (Works.star / (float)100) >= 5f ? 5f : (Works.star / (float)100);
+        WorksStarNum = (Works.star / 100f) >= 5f ? 5f : (Works.star / 100f);
 
         VotingGo.GetComponent<CanvasGroup>().alpha = 1f;
         VoteGo.GetComponent<CanvasGroup>().alpha = 0f;
