@@ -96,7 +96,6 @@ public class MissionHistoryPastCell : MissionHistoryCellBase
 		MusicManager.Instance.PlayPress();
 		// The popup is opened through the nearest MainUI above this cell, so the cell must sit
 		// under one.
-		PopupTopDesignMgr PopTopDeign = gameObject.GetComponentInParent<MainUI>().ShowPopupPanel<PopupTopDesignMgr>();
-		PopTopDeign.Init(MyMission);
+		gameObject.GetComponentInParent<MainUI>().ShowPopupPanel<PopupTopDesignMgr>().Init(MyMission);
 	}
 }

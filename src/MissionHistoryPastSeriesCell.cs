@@ -65,7 +65,6 @@ public class MissionHistoryPastSeriesCell : MissionHistoryCellBase
 
 	void SkipToTopDesign()
 	{
-		PopupTopDesignMgr PopTopDeign = gameObject.GetComponentInParent<MainUI>().ShowPopupPanel<PopupTopDesignMgr>();
-		PopTopDeign.Init(MyMission);
+		gameObject.GetComponentInParent<MainUI>().ShowPopupPanel<PopupTopDesignMgr>().Init(MyMission);
 	}
 }

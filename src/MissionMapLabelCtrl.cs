@@ -114,8 +114,7 @@ public class MissionMapLabelCtrl : MonoBehaviour
         }
         else
         {
-            MissionInfoMgr MIM = gameObject.GetComponentInParent<MainUI>().ShowPanel<MissionInfoMgr>();
-            MIM.Init(MyMission);
+            gameObject.GetComponentInParent<MainUI>().ShowPanel<MissionInfoMgr>().Init(MyMission);
         }
     }
 
@@ -132,8 +131,7 @@ public class MissionMapLabelCtrl : MonoBehaviour
         }
         else
         {
-            MissionInfoSeriesMgr MISM = gameObject.GetComponentInParent<MainUI>().ShowPanel<MissionInfoSeriesMgr>();
-            MISM.Init(MyMission);
+            gameObject.GetComponentInParent<MainUI>().ShowPanel<MissionInfoSeriesMgr>().Init(MyMission);
         }
     }
 
