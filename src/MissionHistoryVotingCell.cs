@@ -100,7 +100,7 @@ public class MissionHistoryVotingCell : MissionHistoryCellBase
         // Without RemoveAllListeners a pooled cell would open the vote panel once per earlier
         // Init.
         this.SkipBtn.onClick.RemoveAllListeners();
-        this.SkipBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.SkipToVote));
+        this.SkipBtn.onClick.AddListener(this.SkipToVote);
     }
 
     private void VotingInit(Sprite Icon, Sprite Back, Color TypeColor, string StateStr)

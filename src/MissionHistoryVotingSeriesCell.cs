@@ -136,7 +136,7 @@ public class MissionHistoryVotingSeriesCell : MissionHistoryCellBase
 			this.LoadingGo.SetActive(false);
 		});
 		this.SkipBtn.onClick.RemoveAllListeners();
-		this.SkipBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.SkipToVote));
+		this.SkipBtn.onClick.AddListener(this.SkipToVote);
 	}
 
 	

@@ -199,11 +199,11 @@ public class MissionInfoBase : MonoBehaviour
 		if (MissionTool.IsMissionFinish(this.MyMission.MissionId))
 		{
 			this.SkipBtnText.text = TextContentMeta.GetText(5052);
-			this.SkipBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.SkipToBack));
+			this.SkipBtn.onClick.AddListener(this.SkipToBack);
 			return;
 		}
 		this.SkipBtnText.text = TextContentMeta.GetText(5051);
-		this.SkipBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.SkipToDesign));
+		this.SkipBtn.onClick.AddListener(this.SkipToDesign);
 	}
 
 	/// <summary>
