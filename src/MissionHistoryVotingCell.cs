@@ -68,7 +68,7 @@ public class MissionHistoryVotingCell : MissionHistoryCellBase
         // showing whatever they held before.
         switch (this.MyMission.MissionTypeId)
         {
-            case 1:
+            case (int)MissionType.MISSION_DAILY:
                 if (MissionTool.IsMissionFinish(this.MyMission.MissionId))
                 {
                     this.VotingInit(this.IconDailyFinish, this.DailyBack, MissionTool.GetColor(MissionType.MISSION_DAILY), TextContentMeta.GetText(6053));
@@ -76,7 +76,7 @@ public class MissionHistoryVotingCell : MissionHistoryCellBase
                 }
                 this.VotingInit(this.IconDaily, this.DailyBack, MissionTool.GetColor(MissionType.MISSION_DAILY), TextContentMeta.GetText(6054));
                 break;
-            case 3:
+            case (int)MissionType.MISSION_NORMAL:
                 if (MissionTool.IsMissionFinish(this.MyMission.MissionId))
                 {
                     this.VotingInit(this.IconNormalFinish, this.NormalBack, MissionTool.GetColor(MissionType.MISSION_NORMAL), TextContentMeta.GetText(6053));
@@ -100,7 +100,7 @@ public class MissionHistoryVotingCell : MissionHistoryCellBase
         // Without RemoveAllListeners a pooled cell would open the vote panel once per earlier
         // Init.
         this.SkipBtn.onClick.RemoveAllListeners();
-        this.SkipBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.SkipToVote));
+        this.SkipBtn.onClick.AddListener(this.SkipToVote);
     }
 
     private void VotingInit(Sprite Icon, Sprite Back, Color TypeColor, string StateStr)
@@ -116,7 +116,7 @@ public class MissionHistoryVotingCell : MissionHistoryCellBase
     private void SkipToVote()
     {
         MusicManager.Instance.PlayPress();
-        VoteMgr myMgr = base.gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
+        base.gameObject.GetComponentInParent<MainUI>().ShowPanel<VoteMgr>();
     }
     /// <summary>
     /// Cancels the pending download keyed on the image object so the callback cannot touch a

@@ -69,11 +69,7 @@ public class MissionInfoBase : MonoBehaviour
         this.BaseRefresh();
         this.CleanCell(this.CellParent);
         // Resets the horizontal scroll of the reward list to the start.
-        RectTransform cellParent = this.CellParent;
-        Vector3 localPosition = this.CellParent.localPosition;
-        float y = localPosition.y;
-        Vector3 localPosition2 = this.CellParent.localPosition;
-        cellParent.localPosition = new Vector3(0f, y, localPosition2.z);
+        this.CellParent.localPosition = new Vector3(0f, this.CellParent.localPosition.y, this.CellParent.localPosition.z);
 		this.Backdrop.gameObject.SetActive(false);
 		this.ImageLoadingGo.SetActive(true);
 		this.RoomType.text = TextContentMeta.GetText(Mission.SceneTypeId);
@@ -203,11 +199,11 @@ public class MissionInfoBase : MonoBehaviour
 		if (MissionTool.IsMissionFinish(this.MyMission.MissionId))
 		{
 			this.SkipBtnText.text = TextContentMeta.GetText(5052);
-			this.SkipBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.SkipToBack));
+			this.SkipBtn.onClick.AddListener(this.SkipToBack);
 			return;
 		}
 		this.SkipBtnText.text = TextContentMeta.GetText(5051);
-		this.SkipBtn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.SkipToDesign));
+		this.SkipBtn.onClick.AddListener(this.SkipToDesign);
 	}
 
 	/// <summary>
@@ -216,7 +212,7 @@ public class MissionInfoBase : MonoBehaviour
 	/// </summary>
 	protected string GetMissionTimeRemaining()
 	{
-		TimeSpan MissionTimeRemaining = new TimeSpan(MissionTool.GetMissionTimeRemaining(this.MyMission) * 10000000L);
+		TimeSpan MissionTimeRemaining = new TimeSpan(MissionTool.GetMissionTimeRemaining(this.MyMission) * TimeSpan.TicksPerSecond);
 		if (MissionTimeRemaining.TotalDays >= 2.0)
 		{
 			return string.Format("{0} {1}", Mathf.FloorToInt((float)MissionTimeRemaining.TotalDays), TextContentMeta.GetText(6203));
