@@ -60,7 +60,7 @@ public class CircleOfFriend : MonoBehaviour, IPanelUIBase
     /// </summary>
     bool canFrash;
 
-    RectTransform temp;
+    RectTransform activeParent;
 
     
     /// <summary>
@@ -288,7 +288,7 @@ public class CircleOfFriend : MonoBehaviour, IPanelUIBase
             // A new touch stops the scroll-to-top coroutine so it does not fight the drag.
             StopAllCoroutines();
             canFrash = true;
-            temp = newsList.activeSelf ? newsParent: rankingParent;
+            activeParent = newsList.activeSelf ? newsParent: rankingParent;
             // Parks the loader off-screen until the pull passes the threshold.
             loadingCircle.GetComponent<RectTransform>().anchoredPosition =new Vector2(0,1200);
         }
@@ -296,13 +296,13 @@ public class CircleOfFriend : MonoBehaviour, IPanelUIBase
         if (Input.GetMouseButton(0))
         {
             // A pull counts once the visible content is dragged more than 100 units below its top.
-            // temp is null until the first touch down.
-            if (((newsParent.gameObject.activeInHierarchy && newsParent.anchoredPosition.y < -100) || (rankingParent.gameObject.activeInHierarchy && rankingParent.anchoredPosition.y < -100)) && temp!=null)
+            // activeParent is null until the first touch down.
+            if (((newsParent.gameObject.activeInHierarchy && newsParent.anchoredPosition.y < -100) || (rankingParent.gameObject.activeInHierarchy && rankingParent.anchoredPosition.y < -100)) && activeParent!=null)
             {
                 // Places the loader midway between the top offset 881 and the drag position, then
                 // shifts it up by 280. For example, y = -200 gives (881 - 200) / 2 + 280 = 620.5.
                 // It spins at -360 degrees per second.
-                loadingCircle.GetComponent<RectTransform>().anchoredPosition =new Vector2(temp.anchoredPosition.x,(881+temp.anchoredPosition.y)/2+280);
+                loadingCircle.GetComponent<RectTransform>().anchoredPosition =new Vector2(activeParent.anchoredPosition.x,(881+activeParent.anchoredPosition.y)/2+280);
                 loadingCircle.transform.localRotation *= Quaternion.AngleAxis(Time.deltaTime * -360, Vector3.forward);
                 if (!loadingCircle.activeSelf)
                 {

@@ -48,7 +48,7 @@ public class FriendsSystem : MonoBehaviour, IPanelUIBase
     /// </summary>
     private bool canFrash;
 
-    private RectTransform temp;
+    private RectTransform activeParent;
     /// <summary>
     /// Opens on the recommended tab only when the player has no friends, no social-network friends
     /// and no social-network login; otherwise on the friends tab. Both lists scroll back to the top
@@ -371,17 +371,17 @@ public class FriendsSystem : MonoBehaviour, IPanelUIBase
         if (Input.GetMouseButtonDown(0))
         {
             canFrash = true;
-            temp = friendList.activeSelf ? friendParent : hotParent;
+            activeParent = friendList.activeSelf ? friendParent : hotParent;
             loadingCircle.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 1200);
         }
 
         if (Input.GetMouseButton(0))
         {
-            if (((friendParent.gameObject.activeInHierarchy && friendParent.anchoredPosition.y < -100) || (hotParent.gameObject.activeInHierarchy && hotParent.anchoredPosition.y < -100)) && temp != null)
+            if (((friendParent.gameObject.activeInHierarchy && friendParent.anchoredPosition.y < -100) || (hotParent.gameObject.activeInHierarchy && hotParent.anchoredPosition.y < -100)) && activeParent != null)
             {
                 // Spinner sits halfway between the list top and 881, plus 280; for y = -201 that
                 // gives (881-201)/2+280 = 620. It turns at -360 degrees per second.
-                loadingCircle.GetComponent<RectTransform>().anchoredPosition = new Vector2(temp.anchoredPosition.x, (881 + temp.anchoredPosition.y) / 2+280);
+                loadingCircle.GetComponent<RectTransform>().anchoredPosition = new Vector2(activeParent.anchoredPosition.x, (881 + activeParent.anchoredPosition.y) / 2+280);
                 loadingCircle.transform.localRotation *= Quaternion.AngleAxis(Time.deltaTime * -360, Vector3.forward);
                 if (!loadingCircle.activeSelf)
                 {
