@@ -35,12 +35,10 @@ public class ControlHotList:UILoopPlus<MarkBool> {
             RectTransform mTransform;
             if (CellData.inGroup == 1)
             {
-                GameObject tmp = Instantiate(personPerfabe, desParent);
-                mTransform = tmp.GetComponent<RectTransform>();
+                mTransform = Instantiate(personPerfabe, desParent).GetComponent<RectTransform>();
             }
             else {
-                GameObject tmp = Instantiate(personPerfabe, desParentSencond);
-                mTransform = tmp.GetComponent<RectTransform>();
+                mTransform = Instantiate(personPerfabe, desParentSencond).GetComponent<RectTransform>();
             }
             mTransform.GetComponent<PersonProperty>().ChangePlayer(CellData,2);
             mTransform.localScale = new Vector3(1f, 1f, 1f);
@@ -98,10 +96,10 @@ public class ControlHotList:UILoopPlus<MarkBool> {
         // Inertia is off during the stepped scroll, so leftover velocity does not add to the
         // movement.
         ViewPort.GetComponent<ScrollRect>().inertia = false; //禁止惯性
-        Vector3 aa = labelObj.position;
+        Vector3 labelPos = labelObj.position;
         // 1710 lies between the 1735 and 1695 stop bounds, so whichever direction is chosen, the
         // label ends inside that band.
-        if (aa.y >= 1710f)
+        if (labelPos.y >= 1710f)
         {
             StartCoroutine(ScrollUp());
         }
@@ -147,9 +145,9 @@ public class ControlHotList:UILoopPlus<MarkBool> {
             if (hotList[i].playDT.userId == history.playDT.userId && hotList[i].inGroup == 2) {
                 //说明该玩家存在，将玩家过往信息移动到顶部
                 hotList[i].buttonType = 1;
-                MarkBool mm = hotList[i];
+                MarkBool entry = hotList[i];
                 hotList.RemoveAt(i);//删除
-                hotList.Insert(hotList.FindAll(h => h.inGroup == 1).Count, mm);//将移除的项插入到最近玩家的开头
+                hotList.Insert(hotList.FindAll(h => h.inGroup == 1).Count, entry);//将移除的项插入到最近玩家的开头
                 Init(hotList);
                 return;
             }
@@ -157,14 +155,14 @@ public class ControlHotList:UILoopPlus<MarkBool> {
         history.inGroup = 2;
         history.buttonType = 1;
         history.isFBFriend = false;
-        bool flag = true;
+        bool noHistory = true;
         // Recent contacts have inGroup 2 and sit after the group-1 entries, so j is the first
         // recent index and Count - j is how many recent contacts there are. At 20 or more, the
         // last entry is dropped after inserting. For example, with Count 25 and j 5 there are 20
         // recent contacts; the insert makes 21, and removing the last brings it back to 20.
         for (int j =0;j<hotList.Count;j++) {
             if (hotList[j].inGroup == 2) {
-                flag = false;
+                noHistory = false;
                 if (hotList.Count - j < 20)//不满20个插入玩家
                 {
                     hotList.Insert(j, history);
@@ -179,7 +177,7 @@ public class ControlHotList:UILoopPlus<MarkBool> {
         }
         // Reached only when no inGroup 2 entry exists, so the new contact becomes the whole recent
         // section.
-        if (flag) {
+        if (noHistory) {
             //说明此时没有最近玩家，插入
             hotList.Add(history);
         }
@@ -189,9 +187,9 @@ public class ControlHotList:UILoopPlus<MarkBool> {
         Init(hotList);
     }
     private bool HaveHistory() {
-        foreach (MarkBool mm in hotList)
+        foreach (MarkBool entry in hotList)
         {
-            if (mm.inGroup == 2)
+            if (entry.inGroup == 2)
                 return true;
         }
         return false;
