@@ -114,8 +114,7 @@ public class LikesAndShare : UILoopPlus<ReplyBean>, IPanelUIBase
         // moved back under desParent.
         if (lowCellRt == null)
         {
-            GameObject go = Instantiate(usePerfab, desParent);
-            goRect = go.GetComponent<RectTransform>();
+            goRect = Instantiate(usePerfab, desParent).GetComponent<RectTransform>();
             goRect.GetComponent<LikesAndShareLabel>().Init(cellData, listType);
         }
         else
@@ -137,14 +136,14 @@ public class LikesAndShare : UILoopPlus<ReplyBean>, IPanelUIBase
     {
         // The children are collected before they are destroyed, so the transform is not enumerated
         // while it changes.
-        List<RectTransform> getChile = new List<RectTransform>();
+        List<RectTransform> children = new List<RectTransform>();
         foreach (RectTransform item in desParent)
         {
-            getChile.Add(item);
+            children.Add(item);
         }
-        for (int i = 0; i < getChile.Count; i++)
+        for (int i = 0; i < children.Count; i++)
         {
-            Destroy(getChile[i].gameObject);
+            Destroy(children[i].gameObject);
         }
 
     }
@@ -204,8 +203,8 @@ public class LikesAndShare : UILoopPlus<ReplyBean>, IPanelUIBase
             }
         };
         //收到的回复数据
-        string sendStr1 = JsonUtility.ToJson(_send);
-        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr1, AddList);
+        string sendStr = JsonUtility.ToJson(_send);
+        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr, AddList);
     }
 
     //接收额外数据

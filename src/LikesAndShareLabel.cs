@@ -59,16 +59,16 @@ public class LikesAndShareLabel : MonoBehaviour
 	{
 		// A user counts as already followed if found in either the Facebook friend list or the
 		// in-game friend list.
-		List<PlayerBean> getFriends = new List<PlayerBean>(PlayerData.Instance.GetFbFriendsAll());
-		foreach (PlayerBean item in getFriends)
+		List<PlayerBean> fbFriends = new List<PlayerBean>(PlayerData.Instance.GetFbFriendsAll());
+		foreach (PlayerBean item in fbFriends)
 		{
 			if (item.userId == getData.userId)
 			{
 				return false;
 			}
 		}
-		List<PlayerBean> getFriends1 = new List<PlayerBean>(PlayerData.Instance.GetFriendsAll());
-		foreach (PlayerBean item in getFriends1)
+		List<PlayerBean> friends = new List<PlayerBean>(PlayerData.Instance.GetFriendsAll());
+		foreach (PlayerBean item in friends)
 		{
 			if (item.userId == getData.userId)
 			{
