@@ -378,8 +378,8 @@ public class PersonLabel : MonoBehaviour
     /// </summary>
     string FindUserName(long userID)
     {
-        List<PlayerBean> list = new List<PlayerBean>(PlayerData.Instance.GetFbFriendsAll());
-        foreach (var item in list)
+        List<PlayerBean> fbFriends = new List<PlayerBean>(PlayerData.Instance.GetFbFriendsAll());
+        foreach (var item in fbFriends)
         {
             if (item.userId == userID)
             {
@@ -391,8 +391,8 @@ public class PersonLabel : MonoBehaviour
                 return item.name;
             }
         }
-        List<PlayerBean> lists = new List<PlayerBean>(PlayerData.Instance.GetFriendsAll());
-        foreach (var item in lists)
+        List<PlayerBean> friends = new List<PlayerBean>(PlayerData.Instance.GetFriendsAll());
+        foreach (var item in friends)
         {
             if (item.userId == userID)
             {
@@ -460,23 +460,23 @@ public class PersonLabel : MonoBehaviour
         {
             fbId = FBTools.Instance.LoginFbId;
         }
-        ReplyInfoReceive contentData = new ReplyInfoReceive()
+        ReplyInfoReceive sendData = new ReplyInfoReceive()
         {
             type = 2,
             reply = new ReplyBean()
             {
                 replyId = 0,
-                contentId = this.contentData.contentId,
+                contentId = contentData.contentId,
                 userId = PlayerData.Instance.UserId,
                 type = 1,
-                time = (long)0,
+                time = 0,
                 text = string.Empty,
                 name = PlayerData.Instance.UserName,
                 fbid = fbId,
                 path = PlayerData.Instance.Path
             }
         };
-        string sendStr = JsonUtility.ToJson(contentData);
+        string sendStr = JsonUtility.ToJson(sendData);
 
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr, GetLikeData);
     }
@@ -605,16 +605,16 @@ public class PersonLabel : MonoBehaviour
         {
             fbId = FBTools.Instance.LoginFbId;
         }
-        ReplyInfoReceive contentData = new ReplyInfoReceive()
+        ReplyInfoReceive sendData = new ReplyInfoReceive()
         {
             type = 2,
             reply = new ReplyBean()
             {
                 replyId = 0,
-                contentId = this.contentData.contentId,
+                contentId = contentData.contentId,
                 userId = PlayerData.Instance.UserId,
                 type = 3,
-                time = (long)0,
+                time = 0,
                 text = string.Empty,
                 name = PlayerData.Instance.UserName,
                 fbid = fbId,
@@ -622,7 +622,7 @@ public class PersonLabel : MonoBehaviour
             }
         };
         
-        string sendStr = JsonUtility.ToJson(contentData);
+        string sendStr = JsonUtility.ToJson(sendData);
 
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr, ShareAction);
     }
