@@ -35,7 +35,7 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 	/// front and loadCount grows by their count, so the whole already-loaded prefix is fetched
 	/// again.
 	/// </summary>
-	public void IdleData (List<long> allContentsID, List<ContentBean> temp, long time, List<long> systemLike)
+	public void IdleData (List<long> allContentsID, List<ContentBean> systemPosts, long time, List<long> systemLike)
 	{
 		CleanRt ();
 		insertList = true;
@@ -46,10 +46,10 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 			// CleanRt already ran above, so calling it again here only clears cells a second time.
 			CleanRt ();
 			loadCount = Mathf.Min (allContentsID.Count, 10);
-			systemContents = temp;
+			systemContents = systemPosts;
 			allID = allContentsID;
 		} else {
-			systemContents = temp;
+			systemContents = systemPosts;
 			allID.InsertRange (0, allContentsID);
 			loadCount += allContentsID.Count;
 		}
@@ -193,15 +193,15 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 
 	}
 
-	private int CountBean (List<ContentBean> testList)
+	private int CountBean (List<ContentBean> contents)
 	{
-		int testInt = 0;
-		foreach (var item in testList) {
+		int count = 0;
+		foreach (var item in contents) {
 			if (item.type != 2) {
-				testInt++;
+				count++;
 			}
 		}
-		return testInt;
+		return count;
 	}
 
 	/// <summary>
