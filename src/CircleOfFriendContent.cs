@@ -92,19 +92,19 @@ public class CircleOfFriendContent : UILoopPlus<ContentBean>
     /// </summary>
     private ContentBean FindUserName(ContentBean get)
     {
-        List<PlayerBean> tempBeanList = new List<PlayerBean>(PlayerData.Instance.GetFbFriendsAll());
-        foreach (var Temp in tempBeanList)
+        List<PlayerBean> fbFriendList = new List<PlayerBean>(PlayerData.Instance.GetFbFriendsAll());
+        foreach (var friend in fbFriendList)
         {
-            if (Temp.userId == get.userId)
+            if (friend.userId == get.userId)
             {
                 return null;
             }
         }
         
-        List<PlayerBean> tempNicknameList = new List<PlayerBean>(PlayerData.Instance.GetFriendsAll());
-        foreach (var Temp in tempNicknameList)
+        List<PlayerBean> friendList = new List<PlayerBean>(PlayerData.Instance.GetFriendsAll());
+        foreach (var friend in friendList)
         {
-            if (Temp.userId == get.userId)
+            if (friend.userId == get.userId)
             {
                 return null;
             }
