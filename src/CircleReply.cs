@@ -59,10 +59,10 @@ public class CircleReply : UILoopPlus<ReplyBean>, IPanelUIBase {
     }
 
     public void RefreshData () {
-        string temp="9527";
+        string fbId="9527";
         if(!string.IsNullOrEmpty(FBTools.Instance.LoginFbId))
         {
-             temp=FBTools.Instance.LoginFbId;
+             fbId=FBTools.Instance.LoginFbId;
         }
 
         ReplyInfoReceive sendInf = new ReplyInfoReceive {
@@ -76,7 +76,7 @@ public class CircleReply : UILoopPlus<ReplyBean>, IPanelUIBase {
                 time = 0,
                 text = string.Empty,
                 name = string.Empty,
-                fbid = temp,
+                fbid = fbId,
                 path =PlayerData.Instance.Path
             }
         };
@@ -170,10 +170,10 @@ public class CircleReply : UILoopPlus<ReplyBean>, IPanelUIBase {
     }
 
     protected override void AddCellFunc (List<ReplyBean> CellList) {
-        string temp="9527";
+        string fbId="9527";
         if(!string.IsNullOrEmpty(FBTools.Instance.LoginFbId))
         {
-             temp=FBTools.Instance.LoginFbId;
+             fbId=FBTools.Instance.LoginFbId;
         }
 
         ReplyInfoReceive sendInf = new ReplyInfoReceive {
@@ -187,7 +187,7 @@ public class CircleReply : UILoopPlus<ReplyBean>, IPanelUIBase {
                 time = 0,
                 text = string.Empty,
                 name = string.Empty,
-                fbid = temp,
+                fbid = fbId,
                 path = PlayerData.Instance.Path
             }
 		};
