@@ -234,11 +234,11 @@ public class CircleOfFriend : MonoBehaviour, IPanelUIBase
         }
 
         var getData = JsonUtility.FromJson<ContentInfoBack>(ReceivetData.backStr);
-        List<ContentBean> getContentUserList = new List<ContentBean>();
-        foreach (var CircleOfFriendPlacard in getData.placards)
+        List<ContentBean> placardList = new List<ContentBean>();
+        foreach (var placard in getData.placards)
         {
-            var getUserContent = JsonUtility.FromJson<ContentBean>(CircleOfFriendPlacard);
-            getContentUserList.Add(getUserContent);
+            var placardContent = JsonUtility.FromJson<ContentBean>(placard);
+            placardList.Add(placardContent);
         }
 
         playerBeanList = new List<string>(getData.contents);
@@ -251,7 +251,7 @@ public class CircleOfFriend : MonoBehaviour, IPanelUIBase
 
         // The old lastFreshTime is passed in, so this must run before the timestamp is advanced
         // below.
-        newsList.GetComponent<CircleOfFriendList>().IdleData(allContentsID, getContentUserList, lastFreshTime,getLikedIdList);
+        newsList.GetComponent<CircleOfFriendList>().IdleData(allContentsID, placardList, lastFreshTime,getLikedIdList);
 
         
         lastFreshTime = tempFreshTime;
