@@ -84,7 +84,7 @@ public class FbLoginPop : MonoBehaviour
         LevelData.Levels = 1;
         LevelData.Exp = 0;
 
-        LevelPrizeMeta Data100 = LevelPrizeMeta.Get(LevelLimit - 1);
+        LevelPrizeMeta NextLevelData = LevelPrizeMeta.Get(LevelLimit - 1);
 
         foreach (LevelPrizeMeta ThisData in LevelPrizeMeta.GetAll())
         {
@@ -99,20 +99,20 @@ public class FbLoginPop : MonoBehaviour
             }
             else
             {
-                Data100 = ThisData;
+                NextLevelData = ThisData;
                 break;
             }
         }
 
         Lv = LevelData.Levels;
-        if (Data100.Exp <= LevelData.Exp)
+        if (NextLevelData.Exp <= LevelData.Exp)
         {
             // At the cap, or when no threshold lies above, the bar is full.
             Progress = 1;
         }
         else
         {
-            Progress = (float)(Exp - LevelData.Exp) / (float)(Data100.Exp - LevelData.Exp);
+            Progress = (float)(Exp - LevelData.Exp) / (float)(NextLevelData.Exp - LevelData.Exp);
         }
     }
 }
