@@ -5,7 +5,7 @@ using System;
 using XLua;
 
 /// <summary>
-/// This is a scrolling list of users who liked (listType 1) or shared (listType 2) a post, with
+/// This is a scrolling list of users who liked (listType 1) or shared (listType 3) a post, with
 /// cells reused by UILoopPlus.
 /// </summary>
 [Hotfix(HotfixFlag.Stateless)]
@@ -16,7 +16,7 @@ public class LikesAndShare : UILoopPlus<ReplyBean>, IPanelUIBase
     public RectTransform desParent;                     //生成的父节点
     public Text titleText;                              //标题文本
     public Text titleCountText;                         //显示数目(Like || Share)
-    public int listType;                                //(1:like   2:share)
+    public int listType;                                //(1:like   3:share)
 
     //跳转按钮显示面板
     public void SkipShow()
