@@ -246,11 +246,11 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         // clones made per house.
         for (int i = 0; i < m_HouseUI.childCount; i++)
         {
-            var c = m_HouseUI.GetChild(i).gameObject;
-            if (c != m_Bubble0.gameObject &&
-                c != m_Lable0.gameObject)
+            var child = m_HouseUI.GetChild(i).gameObject;
+            if (child != m_Bubble0.gameObject &&
+                child != m_Lable0.gameObject)
             {
-                GameObject.Destroy(c);
+                GameObject.Destroy(child);
             }
         }
     }
@@ -422,11 +422,11 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         }
 
         // m_houseObject must be set before this runs. It is only called right after instantiation.
-        var ht = m_houseObject.transform;
+        var houseTransform = m_houseObject.transform;
 
         // set mission info
-        var mt = MissionTargetMeta.Get(m_missionMeta.TargetId);
-        m_MissionInfo.text = (mt != null) ? mt.TargetName : string.Empty;
+        var target = MissionTargetMeta.Get(m_missionMeta.TargetId);
+        m_MissionInfo.text = (target != null) ? target.TargetName : string.Empty;
 
         if(m_MissionInfo.text.Length>35)
         {
@@ -434,35 +434,35 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         }
 
         // find working canvas
-        Transform tc = null;
-        var fa = new List<FurnitureSlot>();
+        Transform bubbleRoot = null;
+        var slotList = new List<FurnitureSlot>();
         // The first child Canvas that holds bubbles supplies the bubble and label templates and is
         // then hidden. Only active children with a FurnitureSlot become slots.
-        for (var i = 0; i < ht.childCount; i++)
+        for (var i = 0; i < houseTransform.childCount; i++)
         {
-            var c = ht.GetChild(i);
-            if (tc == null &&
-                c.GetComponent<Canvas>() != null)
+            var child = houseTransform.GetChild(i);
+            if (bubbleRoot == null &&
+                child.GetComponent<Canvas>() != null)
             {
-                var b = c.GetComponentInChildren<HouseViewBubble>();
-                if (b != null)
+                var bubble = child.GetComponentInChildren<HouseViewBubble>();
+                if (bubble != null)
                 {
-                    tc = b.transform.parent;
+                    bubbleRoot = bubble.transform.parent;
                 }
-                c.gameObject.SetActive(false);
+                child.gameObject.SetActive(false);
             }
-            else if (c.gameObject.activeSelf)
+            else if (child.gameObject.activeSelf)
             {
-                var f = c.GetComponent<FurnitureSlot>();
-                if (f != null)
+                var furnitureSlot = child.GetComponent<FurnitureSlot>();
+                if (furnitureSlot != null)
                 {
-                    fa.Add(f);
+                    slotList.Add(furnitureSlot);
                 }
             }
         }
 
         // A house with no bubble canvas is dropped, so the load reports failure.
-        if (tc == null)
+        if (bubbleRoot == null)
         {
             GameObject.Destroy(m_houseObject);
             m_houseObject = null;
@@ -470,96 +470,96 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         }
 
         // load
-        m_furnitureSlot = fa.ToArray();
+        m_furnitureSlot = slotList.ToArray();
         m_slot = new Dictionary<int, Slot>();
-        var ts = TypeIconMeta.GetFirstScene(m_missionMeta.MissionScene);
+        var iconMeta = TypeIconMeta.GetFirstScene(m_missionMeta.MissionScene);
 
         // A HomeSceneConfig with a scene name longer than 3 characters overrides the mission's
         // scene for slot metadata and bubble icons.
         if(hConfig != null && hConfig.MissionScene != null && hConfig.MissionScene.Length > 3) {
             Debug.Log("Warning!!! Home Scene Config is: " + hConfig.MissionScene);
-            ts = TypeIconMeta.GetFirstScene(hConfig.MissionScene);
+            iconMeta = TypeIconMeta.GetFirstScene(hConfig.MissionScene);
         }
 
 
-        foreach (var f in m_furnitureSlot)
+        foreach (var furnitureSlot in m_furnitureSlot)
         {
             var s = new Slot();
-            s.m_slot = f;
-            s.m_slotMeta = ts.GetSlot(f.m_index);
-            s.NoShadow = f.NoShadow;
+            s.m_slot = furnitureSlot;
+            s.m_slotMeta = iconMeta.GetSlot(furnitureSlot.m_index);
+            s.NoShadow = furnitureSlot.NoShadow;
 
             // A slot the icon table lacks is left out: it gets no bubble and takes no furniture.
             if (s.m_slotMeta == null) {
-                Debug.Log("Warning!!! Type Icon Meta is Null and index is: " + f.m_index);
+                Debug.Log("Warning!!! Type Icon Meta is Null and index is: " + furnitureSlot.m_index);
                 continue;
             }
 
             // Slot indexes must be unique. A duplicate is logged and ignored, so the first one
             // keeps the index.
-            if (!m_slot.ContainsKey(f.m_index)){
-                m_slot.Add(f.m_index, s);
+            if (!m_slot.ContainsKey(furnitureSlot.m_index)){
+                m_slot.Add(furnitureSlot.m_index, s);
             }else {
-                m_slot.TryGetValue(f.m_index, out Slot slot);
-                Debug.LogError($"Warning!!! FurnitureSlot Index 冲突 {f.m_index} {f.gameObject.name} {slot?.m_slot.gameObject.name }");
+                m_slot.TryGetValue(furnitureSlot.m_index, out Slot slot);
+                Debug.LogError($"Warning!!! FurnitureSlot Index 冲突 {furnitureSlot.m_index} {furnitureSlot.gameObject.name} {slot?.m_slot.gameObject.name }");
             }
         }
 
         // prepare bubble
-        foreach (var b in tc.GetComponentsInChildren<HouseViewBubble>(true))
+        foreach (var source in bubbleRoot.GetComponentsInChildren<HouseViewBubble>(true))
         {
             Slot slot = null;
-            if (m_slot.TryGetValue(b.m_index, out slot))
+            if (m_slot.TryGetValue(source.m_index, out slot))
             {
-                var bu = GameObject.Instantiate<HouseViewBubble>(m_Bubble0, m_HouseUI);
+                var bubble = GameObject.Instantiate<HouseViewBubble>(m_Bubble0, m_HouseUI);
                 if (hConfig != null &&
                 hConfig.MissionScene != null &&
                 hConfig.MissionScene.Length > 3)
                 {
-                    bu.Init(b, this, hConfig.MissionScene);
+                    bubble.Init(source, this, hConfig.MissionScene);
                 }
                 else
                 {
-                    bu.Init(b, this, m_missionMeta.MissionScene);
+                    bubble.Init(source, this, m_missionMeta.MissionScene);
                 }
-                bu.gameObject.SetActive(true);
-                slot.m_bubble = bu;
+                bubble.gameObject.SetActive(true);
+                slot.m_bubble = bubble;
             }
         }
 
         // prepare label
-        foreach (var l in tc.GetComponentsInChildren<HouseViewLabel>(true))
+        foreach (var source in bubbleRoot.GetComponentsInChildren<HouseViewLabel>(true))
         {
             Slot slot = null;
-            if (m_slot.TryGetValue(l.m_index, out slot))
+            if (m_slot.TryGetValue(source.m_index, out slot))
             {
-                var ul = GameObject.Instantiate<HouseViewLabel>(m_Lable0, m_HouseUI);
-                ul.Init(l);
-                slot.m_label = ul;
+                var label = GameObject.Instantiate<HouseViewLabel>(m_Lable0, m_HouseUI);
+                label.Init(source);
+                slot.m_label = label;
             }
             else
             {
-                Debug.Log("Warning !!! Can't not find label in Furniture id is:" + l.m_index);
+                Debug.Log("Warning !!! Can't not find label in Furniture id is:" + source.m_index);
             }
         }
 
         // render camera
-        m_camera = ht.GetComponentInChildren<Camera>();
-        var al = m_camera.GetComponent<AudioListener>();
-        if (al != null)
+        m_camera = houseTransform.GetComponentInChildren<Camera>();
+        var audioListener = m_camera.GetComponent<AudioListener>();
+        if (audioListener != null)
         {
-            al.enabled = false;
+            audioListener.enabled = false;
         }
         // The camera stays disabled and renders only on demand in UpdateView, into a render
         // texture sized from the image's preferred layout size.
         m_camera.enabled = false;
 
-        var l0 = m_HouseViewImage.GetComponent<LayoutElement>();
+        var layout = m_HouseViewImage.GetComponent<LayoutElement>();
         // The render texture is created once and reused for later houses, so it keeps its first
         // size.
         if (m_rt == null)
         {
-            m_rt = new RenderTexture((int)l0.preferredWidth, (int)l0.preferredHeight, 24);
+            m_rt = new RenderTexture((int)layout.preferredWidth, (int)layout.preferredHeight, 24);
             m_rt.antiAliasing = 8;
         }
         m_HouseViewImage.texture = m_rt;
@@ -1186,11 +1186,11 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         {
             for (int i = 0; i < go.transform.childCount; i++)
             {
-                var c = go.transform.GetChild(i);
-                var m = c.GetComponent<MeshRenderer>();
-                if (m != null)
+                var child = go.transform.GetChild(i);
+                var meshRenderer = child.GetComponent<MeshRenderer>();
+                if (meshRenderer != null)
                 {
-                    m.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
+                    meshRenderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
                 }
             }
         }
@@ -1222,30 +1222,30 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         if (!m_slot.TryGetValue(slotIndex, out slot))
             return;
         
-        Slot origen = null;
+        Slot premise = null;
 
         // Only the desktop pass moves bubbles and labels onto the premise furniture. They go to
         // the span between 0.4 above its base and its top, or follow the premise bubble when no
         // furniture is placed there.
         if (slot.m_slotMeta.PremiseIconId > 0 && desktop)
         {
-            m_slot.TryGetValue(slot.m_slotMeta.PremiseIconId, out origen);
-            if (origen!=null && origen.m_furniture != null)
+            m_slot.TryGetValue(slot.m_slotMeta.PremiseIconId, out premise);
+            if (premise!=null && premise.m_furniture != null)
             {
-                var p2 = origen.m_furniture.transform.position + new Vector3(0f, origen.m_furnitureMeta.FurnitureSize.y, 0f);
-                var p1 = origen.m_furniture.transform.position + new Vector3(0f, 0.4f, 0f);
+                var premiseTop = premise.m_furniture.transform.position + new Vector3(0f, premise.m_furnitureMeta.FurnitureSize.y, 0f);
+                var premiseBase = premise.m_furniture.transform.position + new Vector3(0f, 0.4f, 0f);
 
-                slot.m_bubble.adjustBasePosition(p1, p2, m_camera);
+                slot.m_bubble.adjustBasePosition(premiseBase, premiseTop, m_camera);
                 if (slot.m_label != null)
                 {
-                    slot.m_label.adjustBasePosition(p1, p2, m_camera);
+                    slot.m_label.adjustBasePosition(premiseBase, premiseTop, m_camera);
                 }
             }
             else
             {
-                if (origen != null)
+                if (premise != null)
                 {
-                    slot.m_bubble.adjustBasePosition(origen.m_bubble);
+                    slot.m_bubble.adjustBasePosition(premise.m_bubble);
                 }
                 else
                 {
@@ -1264,20 +1264,20 @@ public class HouseView : MonoBehaviour, IPanelUIBase
             return;
         }
 
-        var r1 = furnitureSlot.transform.rotation;
-        var p = furnitureSlot.transform.position;
+        var rotation = furnitureSlot.transform.rotation;
+        var position = furnitureSlot.transform.position;
         
 
         // 对照家具一起动
-        if (origen != null && desktop)
+        if (premise != null && desktop)
         {
-            if (origen.m_furniture != null)
+            if (premise.m_furniture != null)
             {
 				// Desktop items sit on top of their premise furniture: the premise's position
 				// raised by its FurnitureSize.y. For example, a table 0.75 high at y=0 puts the
 				// desktop item at y=0.75, using the slot's own rotation.
-				slot.m_furniture.transform.position = origen.m_furniture.transform.position+new Vector3(0f, origen.m_furnitureMeta.FurnitureSize.y, 0f);
-				slot.m_furniture.transform.rotation = r1;
+				slot.m_furniture.transform.position = premise.m_furniture.transform.position+new Vector3(0f, premise.m_furnitureMeta.FurnitureSize.y, 0f);
+				slot.m_furniture.transform.rotation = rotation;
 				slot.m_furniture.SetActive(true);
 			}
 			else
@@ -1296,131 +1296,119 @@ public class HouseView : MonoBehaviour, IPanelUIBase
 
         // Non-desktop pass. The object takes the slot's rotation, then either sits at the slot
         // center or is pushed toward an edge.
-        slot.m_furniture.transform.rotation = r1;
+        slot.m_furniture.transform.rotation = rotation;
 
         if (furnitureSlot.m_align == FurnitureSlot.EAlignment.Center)
         {
-            slot.m_furniture.transform.position = p;
+            slot.m_furniture.transform.position = position;
             slot.m_furniture.SetActive(true);
             return;
         }
 
 		// all calculation probably should in world space
-		var o0 = new Vector3(0f, slot.m_furnitureMeta.FurnitureSize.y*0.5f, 0f);
-		// bs is the half-extent of the furniture box. The offsets below are half the slot size
+		var lift = new Vector3(0f, slot.m_furnitureMeta.FurnitureSize.y*0.5f, 0f);
+		// halfSize is the half-extent of the furniture box. The offsets below are half the slot size
 		// minus half the furniture size. For example, slot width 2 and furniture width 1.2 gives 1
 		// - 0.6 = 0.4 toward the aligned side.
-		var bs = slot.m_furnitureMeta.FurnitureSize * 0.5f;
+		var halfSize = slot.m_furnitureMeta.FurnitureSize * 0.5f;
 		// y box cast is prone to fail, reduce y to 0.01f
-		if (bs.y > 0.01f)
+		if (halfSize.y > 0.01f)
 		{
-			bs.y -= 0.01f;
+			halfSize.y -= 0.01f;
 		}
 
-        Vector3 o1 = Vector3.zero;
+        Vector3 offset = Vector3.zero;
         switch (furnitureSlot.m_align)
         {
             case FurnitureSlot.EAlignment.Right:
-                var v1 = (furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - bs.x));
-                o1 = v1;
+                offset = furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - halfSize.x);
                 break;
 
             case FurnitureSlot.EAlignment.RightFront:
-                var v2 = (furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - bs.x));
-                var v3 = (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - bs.z));
-                o1 = v2 + v3;
+                offset = (furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - halfSize.x)) + (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - halfSize.z));
                 break;
 
             case FurnitureSlot.EAlignment.Front:
-                var v4 = (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - bs.z));
-                o1 = v4;
+                offset = furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - halfSize.z);
                 break;
 
             case FurnitureSlot.EAlignment.LeftFront:
-                var v5 = (furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - bs.x));
-                var v6 = (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - bs.z));
-                o1 = -v5 + v6;
+                offset = -(furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - halfSize.x)) + (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - halfSize.z));
                 break;
 
             case FurnitureSlot.EAlignment.Left:
-                var v7 = (furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - bs.x));
-                o1 = (-v7);
+                offset = -(furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - halfSize.x));
                 break;
 
             case FurnitureSlot.EAlignment.LeftBack:
-                var v9 = (furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - bs.x));
-                var v10 = (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - bs.z));
-                o1 = -v9 - v10;
+                offset = -(furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - halfSize.x)) - (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - halfSize.z));
                 break;
 
             case FurnitureSlot.EAlignment.Back:
-                var v11 = (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - bs.z));
-                o1 = (-v11);
+                offset = -(furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - halfSize.z));
                 break;
 
             case FurnitureSlot.EAlignment.RightBack:
-                var v12 = (furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - bs.x));
-                var v13 = (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - bs.z));
-                o1 = v12 - v13;
+                offset = (furnitureSlot.transform.right * (furnitureSlot.m_width * 0.5f - halfSize.x)) - (furnitureSlot.transform.forward * (furnitureSlot.m_length * 0.5f - halfSize.z));
                 break;
         }
 
 		// box cast toward the alignment side, stop at anything in the way
-		var m1 = o1.magnitude;
+		var distance = offset.magnitude;
 
 		// With a zero offset, because the furniture fills the slot, there is no direction to cast
 		// in.
-		if (m1 > Mathf.Epsilon)
+		if (distance > Mathf.Epsilon)
 		{
-			var d1 = o1 / m1;
-			var o = p + o0;
+			var direction = offset / distance;
+			var origin = position + lift;
             RaycastHit hitInfo;
-            // First cast goes backward from the aligned side, opposite d1, to find how far back
-            // the box can start without overlapping something. For example, with m1=0.6 and a hit
+            // First cast goes backward from the aligned side, opposite direction, to find how far back
+            // the box can start without overlapping something. For example, with distance 0.6 and a hit
             // at 0.2, the start moves back by 0.2 and the sweep length becomes 0.8.
-            if (Physics.BoxCast(o, bs, -d1, out hitInfo, r1, m1))
+            if (Physics.BoxCast(origin, halfSize, -direction, out hitInfo, rotation, distance))
             {
-                o -= d1 * hitInfo.distance;
-                m1 += hitInfo.distance;
+                origin -= direction * hitInfo.distance;
+                distance += hitInfo.distance;
             }
             else
             {
                 // Nothing was hit behind, so the start moves back by the full offset and the sweep
-                // doubles to cover the whole slot width in direction d1.
-                o -= o1;
-                m1 += m1;
+                // doubles to cover the whole slot width in that direction.
+                origin -= offset;
+                distance += distance;
             }
             // Second cast sweeps toward the alignment side and stops at the first collider. The
-            // furniture is placed flush against it, shifted down again by o0 so the pivot stays on
+            // furniture is placed flush against it, shifted down again by lift so the pivot stays on
             // the floor.
-            if (Physics.BoxCast(o, bs, d1, out hitInfo, r1, m1))
+            if (Physics.BoxCast(origin, halfSize, direction, out hitInfo, rotation, distance))
             {
-                var fo = hitInfo.collider.GetComponent<FurnitureObject>();
-                if (fo != null)
+                var hitFurniture = hitInfo.collider.GetComponent<FurnitureObject>();
+                if (hitFurniture != null)
                 {
                     // give way to decor object
-                    if (fo.m_slot == 201)
+                    if (hitFurniture.m_slot == 201)
                     {
-                        slot.m_furniture.transform.position = p + o1;
+                        slot.m_furniture.transform.position = position + offset;
                     }
                     else
                     {
-                        slot.m_furniture.transform.position = o + d1 * hitInfo.distance - o0;
+                        slot.m_furniture.transform.position = origin + direction * hitInfo.distance - lift;
                     }
                 }
                 else
                 {
-                    slot.m_furniture.transform.position = o + d1 * hitInfo.distance - o0;
+                    slot.m_furniture.transform.position = origin + direction * hitInfo.distance - lift;
                 }
             }
             else
             {
-                slot.m_furniture.transform.position = p + o1;
+                slot.m_furniture.transform.position = position + offset;
             }
         }
 		else
 		{
-            slot.m_furniture.transform.position = p + o1;
+            slot.m_furniture.transform.position = position + offset;
 		}
 
 		slot.m_furniture.SetActive(true);
@@ -1475,19 +1463,19 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         {
             if (s.m_bubble != null)
             {
-                bool hasOrigen = false;
+                bool hasPremise = false;
                 if (s.m_slotMeta.PremiseIconId > 0)
                 {
-                    Slot origen = null;
-                    if (m_slot.TryGetValue(s.m_slotMeta.PremiseIconId, out origen))
+                    Slot premise = null;
+                    if (m_slot.TryGetValue(s.m_slotMeta.PremiseIconId, out premise))
                     {
-                        if (origen.m_furniture != null)
+                        if (premise.m_furniture != null)
                         {
-                            hasOrigen = true;
+                            hasPremise = true;
                         }
                     }
                 }
-                s.m_bubble.UpdateImage(s.m_bubble.m_index == CurrentSlot , hasOrigen,s.m_furnitureMeta != null && s.m_furniture == null);
+                s.m_bubble.UpdateImage(s.m_bubble.m_index == CurrentSlot , hasPremise,s.m_furnitureMeta != null && s.m_furniture == null);
             }
             if (s.m_label != null)
             {
@@ -1548,13 +1536,13 @@ public class HouseView : MonoBehaviour, IPanelUIBase
                         // its type, brand or one of its color, material, pattern or style ids.
                         for (int j = 0; j < m_missionMeta.Condition[i].ConditionId.Length; j++)
                         {
-                            var c = m_missionMeta.Condition[i].ConditionId[j];
-                            if (s.m_furnitureMeta.FurnitureTypeId != c &&
-                                s.m_furnitureMeta.FurnitureBrandId != c &&
-                                Array.IndexOf(s.m_furnitureMeta.FurnitureColorId, c) < 0 &&
-                                Array.IndexOf(s.m_furnitureMeta.FurnitureMaterialId, c) < 0 &&
-                                Array.IndexOf(s.m_furnitureMeta.FurniturePatternId, c) < 0 &&
-                                Array.IndexOf(s.m_furnitureMeta.FurnitureStyleId, c) < 0)
+                            var conditionId = m_missionMeta.Condition[i].ConditionId[j];
+                            if (s.m_furnitureMeta.FurnitureTypeId != conditionId &&
+                                s.m_furnitureMeta.FurnitureBrandId != conditionId &&
+                                Array.IndexOf(s.m_furnitureMeta.FurnitureColorId, conditionId) < 0 &&
+                                Array.IndexOf(s.m_furnitureMeta.FurnitureMaterialId, conditionId) < 0 &&
+                                Array.IndexOf(s.m_furnitureMeta.FurniturePatternId, conditionId) < 0 &&
+                                Array.IndexOf(s.m_furnitureMeta.FurnitureStyleId, conditionId) < 0)
                             {
                                 all = false;
                                 break;
@@ -1699,34 +1687,34 @@ public class HouseView : MonoBehaviour, IPanelUIBase
             return;
         }
 
-        var c = m_missionMeta.Condition[index];
+        var condition = m_missionMeta.Condition[index];
 
         // get class, ignore brand
-        var tc = 0;
-        for (int i = 0; i < c.ConditionId.Length; i++)
+        var typeId = 0;
+        for (int i = 0; i < condition.ConditionId.Length; i++)
         {
             // Ids above 600 are taken as a furniture class and ids below 600 as tags. Only the
             // first class id is used.
-            if (c.ConditionId[i] > 600)
+            if (condition.ConditionId[i] > 600)
             {
-                tc = c.ConditionId[i];
+                typeId = condition.ConditionId[i];
                 break;
             }
         }
 
-        Slot ts = null;
-        if (tc > 0)
+        Slot target = null;
+        if (typeId > 0)
         {
             //find the slot with the lowest index that accepts the class
             foreach (var s in m_slot.Values)
             {
                 // The lowest-index slot whose types accept the class wins, whatever the dictionary
                 // order.
-                if (ts == null || s.m_slot.m_index < ts.m_slot.m_index)
+                if (target == null || s.m_slot.m_index < target.m_slot.m_index)
                 {
-                    if (Array.IndexOf(s.m_slotMeta.TypesId, tc) >= 0)
+                    if (Array.IndexOf(s.m_slotMeta.TypesId, typeId) >= 0)
                     {
-                        ts = s;
+                        target = s;
                     }
                 }
             }
@@ -1736,55 +1724,55 @@ public class HouseView : MonoBehaviour, IPanelUIBase
             // find the first slot that has a matching furniture
             foreach (var s in m_slot.Values.OrderBy(x => x.m_slot.m_index))
             {
-                var f = false;
+                var matched = false;
                 // Without a class id, slots are checked in index order. A slot is chosen when some
                 // furniture already active and matching its type also matches every condition id.
-                var type = FurnitureMeta.GetAll().Where(Current => isShowDate(Current)).ToList();
-                foreach (var m in type)
+                var shownFurniture = FurnitureMeta.GetAll().Where(Current => isShowDate(Current)).ToList();
+                foreach (var furniture in shownFurniture)
                 {
-                    if (Array.IndexOf(s.m_slotMeta.TypesId, m.FurnitureTypeId) >= 0)
+                    if (Array.IndexOf(s.m_slotMeta.TypesId, furniture.FurnitureTypeId) >= 0)
                     {
-                        f = true;
+                        matched = true;
 
-                        for (int i = 0; i < c.ConditionId.Length; i++)
+                        for (int i = 0; i < condition.ConditionId.Length; i++)
                         {
-                            var t = c.ConditionId[i];
-                            if (m.FurnitureBrandId != t &&
-                                Array.IndexOf(m.FurnitureColorId, t) < 0 &&
-                                Array.IndexOf(m.FurnitureMaterialId, t) < 0 &&
-                                Array.IndexOf(m.FurniturePatternId, t) < 0 &&
-                                Array.IndexOf(m.FurnitureStyleId, t) < 0)
+                            var conditionId = condition.ConditionId[i];
+                            if (furniture.FurnitureBrandId != conditionId &&
+                                Array.IndexOf(furniture.FurnitureColorId, conditionId) < 0 &&
+                                Array.IndexOf(furniture.FurnitureMaterialId, conditionId) < 0 &&
+                                Array.IndexOf(furniture.FurniturePatternId, conditionId) < 0 &&
+                                Array.IndexOf(furniture.FurnitureStyleId, conditionId) < 0)
                             {
-                                f = false;
+                                matched = false;
                                 break;
                             }
                         }
 
-                        if (f)
+                        if (matched)
                         {
                             break;
                         }
                     }
                 }
 
-                if (f)
+                if (matched)
                 {
-                    ts = s;
+                    target = s;
                     break;
                 }
             }
         }
 
-        if (ts != null)
+        if (target != null)
         {
-            SelectSlot(ts.m_slot.m_index);
+            SelectSlot(target.m_slot.m_index);
 
             m_TagList.ClearClassTag();
-            for (int i = 0; i < c.ConditionId.Length; i++)
+            for (int i = 0; i < condition.ConditionId.Length; i++)
             {
-                if (c.ConditionId[i] < 600)
+                if (condition.ConditionId[i] < 600)
                 {
-                    m_TagList.AddClassTag(c.ConditionId[i]);
+                    m_TagList.AddClassTag(condition.ConditionId[i]);
                 }
             }
         }
@@ -1792,14 +1780,14 @@ public class HouseView : MonoBehaviour, IPanelUIBase
 
     private bool isShowDate(FurnitureMeta meta)
     {
-        var systimie = NetworkClient.Instance.SystemTime;
+        var now = NetworkClient.Instance.SystemTime;
 
         string[] activateDate = meta.ActivateDate.Split('-');
         // ActivateDate must be "year-month-day". A missing part or a non-number throws.
         DateTime date = new DateTime(int.Parse(activateDate[0]), int.Parse(activateDate[1]), int.Parse(activateDate[2]), 0, 0, 0, DateTimeKind.Utc);
 
-        TimeSpan time = systimie.Subtract(date);
-        if (time.TotalDays >= 0)
+        TimeSpan elapsed = now.Subtract(date);
+        if (elapsed.TotalDays >= 0)
         {
             return true;
         }
@@ -1935,16 +1923,16 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         {
             try
             {
-                string result = File.ReadAllText(Application.persistentDataPath + "/DesignStateSave");
-                var serialization = JsonUtility.FromJson<Serialization<SaveState>>(result);
+                string json = File.ReadAllText(Application.persistentDataPath + "/DesignStateSave");
+                var serialization = JsonUtility.FromJson<Serialization<SaveState>>(json);
 
-                var temp = new Dictionary<string, SaveState>();
+                var states = new Dictionary<string, SaveState>();
                 // Add throws on duplicate keys. The catch then discards the whole file and returns
                 // an empty map.
                 foreach (var item in serialization.ToList())
-                    temp.Add(item.m_missionAndUserId, item);
+                    states.Add(item.m_missionAndUserId, item);
 
-                return temp;
+                return states;
             }
             catch (Exception e)
             {
@@ -1969,18 +1957,18 @@ public class HouseView : MonoBehaviour, IPanelUIBase
     {
         if (m_missionMeta != null && m_slot != null)
         {
-            SaveState d = new SaveState();
+            SaveState state = new SaveState();
             // The key is the mission id and user id joined with no separator. For example, mission
             // 12 with user 345 and mission 123 with user 45 both give "12345".
-            d.m_missionAndUserId = "" + m_missionMeta.MissionId + PlayerData.Instance.UserId;
-            d.m_slot = m_slot.Values.Where(s => s.m_furnitureMeta != null).Select(s => new SaveSlot(s)).ToArray();
+            state.m_missionAndUserId = "" + m_missionMeta.MissionId + PlayerData.Instance.UserId;
+            state.m_slot = m_slot.Values.Where(s => s.m_furnitureMeta != null).Select(s => new SaveSlot(s)).ToArray();
 
             // The whole file is read, this mission's entry replaced, and all entries rewritten on
             // each save.
             var allSaveData = LoadDesignStateData();
 
             allSaveData.Remove("" + m_missionMeta.MissionId + PlayerData.Instance.UserId);
-            allSaveData.Add("" + m_missionMeta.MissionId + PlayerData.Instance.UserId, d);
+            allSaveData.Add("" + m_missionMeta.MissionId + PlayerData.Instance.UserId, state);
 
             SaveDesignStateData(allSaveData);
         }
@@ -1990,21 +1978,21 @@ public class HouseView : MonoBehaviour, IPanelUIBase
 
     public void LoadDesignState()
     {
-        var serialization = LoadDesignStateData();
+        var saves = LoadDesignStateData();
 
-        if (serialization != null &&
-             serialization.Count > 0)
+        if (saves != null &&
+             saves.Count > 0)
         {
-            var d = serialization.TryGetValue("" + m_missionMeta.MissionId + PlayerData.Instance.UserId, out SaveState temp);
-            if (d)
+            var found = saves.TryGetValue("" + m_missionMeta.MissionId + PlayerData.Instance.UserId, out SaveState state);
+            if (found)
             {
                 // Each saved slot is replayed through SelectSlot and SelectFurniture, so counts,
                 // purchase flags and downloads follow the normal path. SelectSlot(-1) then clears
                 // the selection.
-                for (int i = 0; i < temp.m_slot.Length; i++)
+                for (int i = 0; i < state.m_slot.Length; i++)
                 {
-                    SelectSlot(temp.m_slot[i].m_index);
-                    SelectFurniture(temp.m_slot[i].m_furnitureId);
+                    SelectSlot(state.m_slot[i].m_index);
+                    SelectFurniture(state.m_slot[i].m_furnitureId);
                 }
             }
             SelectSlot(-1);
