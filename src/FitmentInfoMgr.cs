@@ -115,11 +115,11 @@ public class FitmentInfoMgr : MonoBehaviour
         var split = meta.ActivateDate.Split('-');
         // ActivateDate must be "yyyy-MM-dd"; fewer than three parts or a non-numeric part throws
         // here. The date is read as UTC midnight.
-        var date = new DateTime(int.Parse(split[0]), int.Parse(split[1]), int.Parse(split[2]), 0, 0, 0, DateTimeKind.Utc);
+        var activateDate = new DateTime(int.Parse(split[0]), int.Parse(split[1]), int.Parse(split[2]), 0, 0, 0, DateTimeKind.Utc);
         //获取服务器当前时间和表里时间差
-        var date2 = nowVersionTime.Subtract(date);
+        var sinceActivate = nowVersionTime.Subtract(activateDate);
         //如果时间差在带入的时间之内
-        if (date2.TotalDays <= m_DayValue)
+        if (sinceActivate.TotalDays <= m_DayValue)
         {
             // NEW shows when at most 7 days have passed since activation, and also for any future
             // activation date, since a negative difference passes the test.
@@ -129,12 +129,12 @@ public class FitmentInfoMgr : MonoBehaviour
         //获取HOT时间
         foreach (var item in meta.HotDate)
         {
-            var split2 = item.Split('-');
-            var date3 = new DateTime(int.Parse(split2[0]), int.Parse(split2[1]), int.Parse(split2[2]), 0, 0, 0, DateTimeKind.Utc);
-            var date4 = nowVersionTime.Subtract(date3);
+            var hotSplit = item.Split('-');
+            var hotDate = new DateTime(int.Parse(hotSplit[0]), int.Parse(hotSplit[1]), int.Parse(hotSplit[2]), 0, 0, 0, DateTimeKind.Utc);
+            var sinceHot = nowVersionTime.Subtract(hotDate);
             // Unlike NEW, HOT needs a strictly positive difference, so a hot date still in the
             // future or at this exact instant never shows the badge. The first match is enough.
-            if (date4.TotalDays <= m_DayValue && date4.TotalDays > 0)
+            if (sinceHot.TotalDays <= m_DayValue && sinceHot.TotalDays > 0)
             {
                 HotIcon.SetActive(true);
                 break;
@@ -180,8 +180,8 @@ public class FitmentInfoMgr : MonoBehaviour
         PurchaseMoneyText.text = MoneyText.text;
 
         //获取品牌链接
-        var classMeta = FurnitureBrandMeta.Get(meta.FurnitureBrandId);
-        if (classMeta != null) { m_brandLink = classMeta.BrandLink; }
+        var brandLinkMeta = FurnitureBrandMeta.Get(meta.FurnitureBrandId);
+        if (brandLinkMeta != null) { m_brandLink = brandLinkMeta.BrandLink; }
         else { m_brandLink = string.Empty; }
 
         //判断是否有品牌
@@ -251,23 +251,23 @@ public class FitmentInfoMgr : MonoBehaviour
         LongCount.SetActive(false);
 
         // Assumes GetInventory returns an entry for every id; its count picks the badge.
-        int i = PlayerData.Instance.GetInventory(meta.FurnitureId).itemCount;
+        int count = PlayerData.Instance.GetInventory(meta.FurnitureId).itemCount;
         //数量显示
-        if (i / 10 == 0 && i > 0)
+        if (count / 10 == 0 && count > 0)
         {
             Count.SetActive(true);
-            Count.GetComponentInChildren<Text>().text = i.ToString();
+            Count.GetComponentInChildren<Text>().text = count.ToString();
         }
-        else if (i > 0)
+        else if (count > 0)
         {
             LongCount.SetActive(true);
-            if (i > 999)
+            if (count > 999)
             {
                 LongCount.GetComponentInChildren<Text>().text = "999+";
             }
             else
             {
-                LongCount.GetComponentInChildren<Text>().text = i.ToString();
+                LongCount.GetComponentInChildren<Text>().text = count.ToString();
             }
         }
 
@@ -314,9 +314,9 @@ public class FitmentInfoMgr : MonoBehaviour
         // The popup is hidden before the brand panel opens; m_FurnitureId is still read afterward
         // because the field stays on the hidden component.
         gameObject.GetComponentInParent<MainUI>().HidePopupPanel(gameObject);
-        var fitmentInfoMgr = gameObject.GetComponentInParent<MainUI>().ShowPanel<FurnitureBrandMgr>();
+        var brandMgr = gameObject.GetComponentInParent<MainUI>().ShowPanel<FurnitureBrandMgr>();
         var fitmentBrandId = FurnitureMeta.Get(m_FurnitureId).FurnitureBrandId;
-        fitmentInfoMgr.SetBrandIntroduction(fitmentBrandId);
+        brandMgr.SetBrandIntroduction(fitmentBrandId);
 
     }
 
