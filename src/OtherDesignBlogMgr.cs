@@ -142,11 +142,11 @@ public class OtherDesignBlogMgr : DesignBlogBase, IPanelUIBase
     {
         // The callers use type 2 to add and type 3 to remove. userId is the viewed player, while
         // the request itself is keyed by our own UserId.
-        FriendInfoReceive m_SendData = new FriendInfoReceive { type = Type, userId = MyUserInfo.userId };
+        FriendInfoReceive sendData = new FriendInfoReceive { type = Type, userId = MyUserInfo.userId };
 
-        string JsonData = JsonUtility.ToJson(m_SendData);
+        string json = JsonUtility.ToJson(sendData);
 
-        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "friend_edit", JsonData, RefreshFriendData);
+        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "friend_edit", json, RefreshFriendData);
     }
 
     /// <summary>
@@ -160,11 +160,11 @@ public class OtherDesignBlogMgr : DesignBlogBase, IPanelUIBase
             return;
         }
 
-        FriendInfoBack m_FriendInfoBack = JsonUtility.FromJson<FriendInfoBack>(ReceiveData.backStr);
+        FriendInfoBack friendInfoBack = JsonUtility.FromJson<FriendInfoBack>(ReceiveData.backStr);
 
         // Only state 1 changes the local lists and the button. Any other state leaves the display
         // unchanged.
-        if (m_FriendInfoBack.state == 1)
+        if (friendInfoBack.state == 1)
         {
             if (IsAdd)
             {

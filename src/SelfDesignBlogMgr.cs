@@ -59,7 +59,7 @@ public class SelfDesignBlogMgr : DesignBlogBase, IPanelUIBase
     {
         // Rebuilt from local PlayerData on every show, so a new name or photo saved there appears
         // the next time Init runs. works is always 1 here.
-        PlayerBean m_SelfInfo = new PlayerBean
+        PlayerBean selfInfo = new PlayerBean
         {
             userId = PlayerData.Instance.UserId,
             name = PlayerData.Instance.UserName,
@@ -70,7 +70,7 @@ public class SelfDesignBlogMgr : DesignBlogBase, IPanelUIBase
             path = PlayerData.Instance.Path
         };
 
-        BaseInit(m_SelfInfo);
+        BaseInit(selfInfo);
         RefreshRedPoint();
         // Clear any typed text. The placeholder shows the current name instead.
         NameInput.text = null;
@@ -83,14 +83,14 @@ public class SelfDesignBlogMgr : DesignBlogBase, IPanelUIBase
     /// </summary>
     private void RefreshRedPoint()
     {
-        int m_num = NetworkClient.Instance.MailCount;
+        int mailCount = NetworkClient.Instance.MailCount;
 
         // Counts 1 to 9 use the NumOne badge and counts above 9 use NumMore. A count of 0 hides
         // both. For example, 12 shows only NumMore with "12".
-        NumOne.transform.parent.gameObject.SetActive(m_num > 0 && m_num <= 9);
-        NumMore.transform.parent.gameObject.SetActive(m_num > 9);
-        NumOne.text = m_num.ToString();
-        NumMore.text = m_num.ToString();
+        NumOne.transform.parent.gameObject.SetActive(mailCount > 0 && mailCount <= 9);
+        NumMore.transform.parent.gameObject.SetActive(mailCount > 9);
+        NumOne.text = mailCount.ToString();
+        NumMore.text = mailCount.ToString();
         SettingRed.SetActive(NetworkClient.Instance.IsBindRed);
     }
 
@@ -184,26 +184,26 @@ public class SelfDesignBlogMgr : DesignBlogBase, IPanelUIBase
 
         form.AddBinaryData("image", image, PhotoName + ".jpg", "image/jpeg");
 
-        WWW w = new WWW(ResourceURL.Instance.PhotoUploadUrl, form);
+        WWW www = new WWW(ResourceURL.Instance.PhotoUploadUrl, form);
 
-        yield return w;
+        yield return www;
 
         // show_edit is sent only when the upload finished without an error. Otherwise the user
         // sees a failure popup.
-        if (w.isDone && string.IsNullOrEmpty(w.error))
+        if (www.isDone && string.IsNullOrEmpty(www.error))
         {
-            ShowInfoReceive m_ShowInfoReceive = new ShowInfoReceive { type = 1, info = PhotoName };
+            ShowInfoReceive showInfo = new ShowInfoReceive { type = 1, info = PhotoName };
 
-            string m_SendData = JsonUtility.ToJson(m_ShowInfoReceive);
+            string sendData = JsonUtility.ToJson(showInfo);
 
-            NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "show_edit", m_SendData, (ReceiveData) =>
+            NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "show_edit", sendData, (ReceiveData) =>
             {
                 if (!NetworkClient.Instance.IsRequestSucceed(ReceiveData))
                 {
                     return;
                 }
 
-                ShowInfoBack m_ShowInfoBack = JsonUtility.FromJson<ShowInfoBack>(ReceiveData.backStr);
+                ShowInfoBack showInfoBack = JsonUtility.FromJson<ShowInfoBack>(ReceiveData.backStr);
 
                 // Apply the picked texture locally and seed the remote texture cache under the
                 // photo URL. This lets later loads of that URL use this texture.
@@ -212,22 +212,22 @@ public class SelfDesignBlogMgr : DesignBlogBase, IPanelUIBase
                 PlayerData.Instance.Path = PhotoName;
                 RemoteTextureManager.Instance.UpdateTextureDic(ResourceURL.Instance.UserPhotoUrl + PhotoName + ".jpg", UserTex);
 
-                string StorageDirectory = Application.persistentDataPath + "/" + ResourceURL.Instance.UserPhotoCache + PlayerData.Instance.UserId.ToString() + ".jpg";
+                string photoPath = Application.persistentDataPath + "/" + ResourceURL.Instance.UserPhotoCache + PlayerData.Instance.UserId.ToString() + ".jpg";
 
                 // Remove the old cached file first so the new bytes replace it. The directory is
                 // created in case it does not exist yet.
-                if (File.Exists(StorageDirectory))
+                if (File.Exists(photoPath))
                 {
-                    File.Delete(StorageDirectory);
+                    File.Delete(photoPath);
                 }
 
                 if (image != null)
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(StorageDirectory));
+                    Directory.CreateDirectory(Path.GetDirectoryName(photoPath));
 
-                    if (!File.Exists(StorageDirectory))
+                    if (!File.Exists(photoPath))
                     {
-                        File.WriteAllBytes(StorageDirectory, image);
+                        File.WriteAllBytes(photoPath, image);
                     }
                 }
             });
@@ -235,7 +235,7 @@ public class SelfDesignBlogMgr : DesignBlogBase, IPanelUIBase
         else
         {
             PopupMgr.Instance.ShowPopup(6001, 3026, 5005);
-            Debug.Log(w.error);
+            Debug.Log(www.error);
         }
     }
 
@@ -276,18 +276,18 @@ public class SelfDesignBlogMgr : DesignBlogBase, IPanelUIBase
         string NewName = NameInput.text;
         // The field is cleared before the reply arrives. NewName keeps the value for the callback.
         NameInput.text = null;
-        ShowInfoReceive m_ShowInfoReceive = new ShowInfoReceive { type = 2, info = NewName };
+        ShowInfoReceive showInfo = new ShowInfoReceive { type = 2, info = NewName };
 
-        string m_SendData = JsonUtility.ToJson(m_ShowInfoReceive);
+        string sendData = JsonUtility.ToJson(showInfo);
 
-        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "show_edit", m_SendData, (ReceiveData) =>
+        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "show_edit", sendData, (ReceiveData) =>
         {
             if (!NetworkClient.Instance.IsRequestSucceed(ReceiveData))
             {
                 return;
             }
 
-            ShowInfoBack m_ShowInfoBack = JsonUtility.FromJson<ShowInfoBack>(ReceiveData.backStr);
+            ShowInfoBack showInfoBack = JsonUtility.FromJson<ShowInfoBack>(ReceiveData.backStr);
 
             // Local name fields change only after a successful reply.
             UserName.text = NewName;
