@@ -17,11 +17,11 @@ public class FurnitureObject : MonoBehaviour
         FurnitureMeta meta = FurnitureMeta.Get(id);
         if (meta != null)
         {
-            MeshFilter mesh = gameObject.GetComponent<MeshFilter>();
-            if (mesh != null)
+            MeshFilter meshFilter = gameObject.GetComponent<MeshFilter>();
+            if (meshFilter != null)
             {
                 MeshCollider mc = gameObject.AddComponent<MeshCollider>();
-                mc.sharedMesh = mesh.mesh;
+                mc.sharedMesh = meshFilter.mesh;
             }
             else
             {

@@ -27,10 +27,10 @@ public class FurnitureScroll : MonoBehaviour {
 		// 700.
 		var t = m_scroll.verticalNormalizedPosition * (c - h) + h * (1- m_NofurnitureHeight/h);
 		// True once the top of the view is past the shop list, so the owned marker lights.
-		var s = t > m_ShopList.rect.height;
+		var pastShop = t > m_ShopList.rect.height;
 
-		m_MarkOwned.SetActive(s);
-		m_MarkShop.SetActive(!s);
+		m_MarkOwned.SetActive(pastShop);
+		m_MarkShop.SetActive(!pastShop);
 
 		m_Nofurniture.SetActive(isNoOwnedGrid());
 

@@ -39,10 +39,10 @@ public class HouseViewImage : MonoBehaviour, IPointerClickHandler
         rect    = (transform as RectTransform).rect;
         // Keeps the height at the starting aspect ratio as the width changes. The 0.0001 tolerance
         // avoids setting the layout again on every frame.
-        var ls  = rect.width * m_height / m_width;
-        if (Mathf.Abs(ls - m_layout.preferredHeight) > 0.0001f)
+        var height  = rect.width * m_height / m_width;
+        if (Mathf.Abs(height - m_layout.preferredHeight) > 0.0001f)
         {
-            m_layout.preferredHeight = ls;
+            m_layout.preferredHeight = height;
         }
         if (m_HouseUI != null)
         {
@@ -58,13 +58,13 @@ public class HouseViewImage : MonoBehaviour, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         var rt      = (transform as RectTransform);
-        Vector2 rtp;
+        Vector2 localPoint;
 
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out rtp);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out localPoint);
         var cam     = m_view.m_camera;
         // Converts the local click point into viewport coordinates, 0 to 1, by adding the pivot.
         // This assumes the image shows the whole camera view.
-        var ray     = cam.ViewportPointToRay(new Vector3(rtp.x / rt.rect.size.x + rt.pivot.x, rtp.y / rt.rect.size.y + rt.pivot.y, 0));
+        var ray     = cam.ViewportPointToRay(new Vector3(localPoint.x / rt.rect.size.x + rt.pivot.x, localPoint.y / rt.rect.size.y + rt.pivot.y, 0));
         RaycastHit hitinfo;
         FurnitureObject obj = null;
         if (Physics.Raycast(ray, out hitinfo, 100, -1, QueryTriggerInteraction.Collide))

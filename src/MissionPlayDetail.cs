@@ -55,7 +55,7 @@ public class MissionPlayDetail : MonoBehaviour {
       m_PrizeStamina.text = "+" + mp.PowerNum.ToString();
     }
     m_MissionDesc.text = MissionContentMeta.Get(m.MissionBriefId).TextContent;
-    int num = 0;
+    int hiddenCount = 0;
     // Hidden condition slots are counted. Lines show only while fewer than three slots are hidden,
     // so with four slots and one real condition (three hidden) there are no separators.
     for(int i = 0; i < m_Condition.Length; i ++) {
@@ -66,11 +66,11 @@ public class MissionPlayDetail : MonoBehaviour {
         m_Condition[i].UpdateCondition(m.Condition[i].ConditionId, conditionCount[i], m.Condition[i].ConditionNum);
       } else {
         m_Condition[i].gameObject.SetActive(false);
-        num ++;
+        hiddenCount ++;
       }
     }
     for(int i = 0; i < m_Line.Length; i ++) {
-      m_Line[i].SetActive(num < 3);
+      m_Line[i].SetActive(hiddenCount < 3);
     }
     // The two template cells are hidden and kept. Every other child is a clone from an earlier
     // Init and is destroyed, counting down so indices stay valid.
