@@ -28,8 +28,7 @@ public class ImageSizeAdaption : MonoBehaviour
         // width; e.g. width 300 with a 600 by 400 default gives 200.
         if (WaitFps < 10)
         {
-            var h = WorksRt.sizeDelta.x / DefaultWidth * DefaultHeight;
-            WorksLe.preferredHeight = h;
+            WorksLe.preferredHeight = WorksRt.sizeDelta.x / DefaultWidth * DefaultHeight;
             WaitFps++;
         }
     }
