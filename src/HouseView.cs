@@ -257,7 +257,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
 
     public void Init(int missionId, System.Action<bool> finishCallback)
     {
-        if (missionId == 10000)
+        if (missionId == DesignEnteredPanel.Init_Design_Missionid)
         {
             maskPanel.SetActive(true);
         }
@@ -279,7 +279,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         // the requested value.
         if (NoviceBootMgr.Instance.IsStepFinished(3) == false)
         {
-            m_missionMeta = MissionMeta.Get(10000);
+            m_missionMeta = MissionMeta.Get(DesignEnteredPanel.Init_Design_Missionid);
             for (int i = 0; i < m_ShadowArray.Length; i++)
             {
                 m_ShadowArray[i].SetActive(true);
@@ -932,7 +932,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
             PlayerPrefs.DeleteKey("TestScene");
             PlayerPrefs.Save();
         }
-        else if (m_missionMeta.MissionId == 10000)
+        else if (m_missionMeta.MissionId == DesignEnteredPanel.Init_Design_Missionid)
         {
             m_houseWWW = StreamingAssetsManager.GetAsset("r01-0001");
         }
@@ -1596,7 +1596,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
             m_MissionProgress.GetComponentInChildren<Text>().text = string.Format("{0}/{1}", count, total);
         }
         m_ButtonFinish.SetActive(m_conditionFinish && m_requireSlotFinish);
-        finger.SetActive(missionId ==10000 && m_conditionFinish && m_requireSlotFinish);
+        finger.SetActive(missionId ==DesignEnteredPanel.Init_Design_Missionid && m_conditionFinish && m_requireSlotFinish);
 
         m_DescProgress.SetActive(total > 0);
     }
@@ -1638,7 +1638,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         }
         GetComponentInParent<MainUI>().ShowPopupPanel<DesignEnteredPanel>().Init(this, m_missionMeta.MissionId, m_rt, furnitureToPurchase.ToArray(), optionalFurnitureToPurchase.ToArray());
 
-        if (missionId == 10000)
+        if (missionId == DesignEnteredPanel.Init_Design_Missionid)
         {
             SendInfo(count);
         }
@@ -1846,7 +1846,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         else
         {
             GetComponentInParent<MainUI>().ShowPopupPanel<MissionPlayDetail>().Init(this, m_missionMeta.MissionId, m_conditionCount, m_conditionFinish, m_requireSlotFinish, needPurchase, optionalNeedPurchase);
-            if (missionId == 10000)
+            if (missionId == DesignEnteredPanel.Init_Design_Missionid)
             {
                 var panel = GetComponentInParent<MainUI>().ShowPopupPanel<MissionPlayDetail>().gameObject;
                 StartCoroutine(CheckPanel(panel));
@@ -1868,7 +1868,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         var designEntered = GetComponentInParent<MainUI>().GetComponentInChildren<DesignEnteredPanel>(true).gameObject;
         if (!designEntered.activeInHierarchy)
         {
-            finger.SetActive(missionId == 10000 && m_conditionFinish && m_requireSlotFinish);
+            finger.SetActive(missionId == DesignEnteredPanel.Init_Design_Missionid && m_conditionFinish && m_requireSlotFinish);
         }
 
     }

@@ -85,7 +85,7 @@ public class MailsMgr : MonoBehaviour, IPanelUIBase
             }
             // Mission 10000 sorts with end time -1, whose negation puts it after every mail with a
             // positive end time.
-            if (missionMeta.MissionId == 10000)
+            if (missionMeta.MissionId == DesignEnteredPanel.Init_Design_Missionid)
             {
                 return -1;
             }
@@ -120,7 +120,7 @@ public class MailsMgr : MonoBehaviour, IPanelUIBase
         }
         if (designBean != null)
         {
-            if (designBean.missionId == 10000 || MissionTool.IsVoteEnd(MissionMeta.Get(designBean.missionId)))
+            if (designBean.missionId == DesignEnteredPanel.Init_Design_Missionid || MissionTool.IsVoteEnd(MissionMeta.Get(designBean.missionId)))
             {
                 return true;
             }

@@ -339,7 +339,7 @@ public class MainUI : MonoBehaviour
     {
         // Mission 10000 is the first-run mission: it opens tutorial step 1 and ends the loading
         // screen right away.
-        if (missionId == 10000)
+        if (missionId == DesignEnteredPanel.Init_Design_Missionid)
         {
             NoviceBootMgr.Instance.ShowPopup(1);
             addTexture.SetActive(false);
@@ -362,9 +362,9 @@ public class MainUI : MonoBehaviour
             m_eventSystem.enabled = true;
             if (success)
             {
-                ShowPanel(m_HouseView.gameObject, missionId == 10000);
+                ShowPanel(m_HouseView.gameObject, missionId == DesignEnteredPanel.Init_Design_Missionid);
                 m_HouseView.transform.localScale = Vector3.one * 1;
-                if (missionId == 10000)
+                if (missionId == DesignEnteredPanel.Init_Design_Missionid)
                 {
                     CoverMainPage.Instance.gameObject.SetActive(false);
                 }
@@ -437,7 +437,7 @@ public class MainUI : MonoBehaviour
         // skips the daily popups.
         if(PlayerPrefs.GetFloat("step2") < 1)
         {
-            EnterMission(10000);
+            EnterMission(DesignEnteredPanel.Init_Design_Missionid);
 
             return;
         }

@@ -30,7 +30,7 @@ public class MissionCountDownCtrl : MonoBehaviour
     public void Init(int MissionId)
     {
         // Mission 10000 gets no timer at all.
-        if (MissionId == 10000)
+        if (MissionId == DesignEnteredPanel.Init_Design_Missionid)
         {
             gameObject.SetActive(false);
         }

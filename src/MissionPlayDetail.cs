@@ -113,7 +113,7 @@ public class MissionPlayDetail : MonoBehaviour {
     }
     m_ButtonText.text = TextContentMeta.GetText(m_finish ? 5002 : 5001);
     // The pointer shows only on mission 10000, and only once it can be finished.
-    if (missionId == 10000) {
+    if (missionId == DesignEnteredPanel.Init_Design_Missionid) {
       finger.SetActive(m_finish);
     } else {
       finger.SetActive(false);

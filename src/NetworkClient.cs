@@ -794,6 +794,6 @@ public class EnterGuideHouse : MonoBehaviour
 {
     private void OnDisable()
     {
-        gameObject.GetComponentInParent<MainUI>().EnterMission(10000);
+        gameObject.GetComponentInParent<MainUI>().EnterMission(DesignEnteredPanel.Init_Design_Missionid);
     }
 }

@@ -81,7 +81,7 @@ public class ResultsMailMgr : MonoBehaviour ,IPanelUIBase
         m_PrizesMgr.Init(designBean.missionId, score);
 
         //玩家星级       
-        if (designBean.missionId == 10000) //序章任务显示固定星级
+        if (designBean.missionId == DesignEnteredPanel.Init_Design_Missionid) //序章任务显示固定星级
         {
             m_PlayerStars.text = "2.00";
         }

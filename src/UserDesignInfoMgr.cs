@@ -76,7 +76,7 @@ public class UserDesignInfoMgr : MonoBehaviour, IPanelUIBase {
         MissionName.text = MissionContentMeta.Get(MissionMeta.Get(WorksInfo.missionId).MissionNameId).TextContent;
         // Mission 10000, or a mission whose vote has ended, shows the star rating. Any other
         // mission shows the voting time left.
-        if (MissionTool.IsVoteEnd(MissionMeta.Get(WorksInfo.missionId)) || WorksInfo.missionId == 10000) {
+        if (MissionTool.IsVoteEnd(MissionMeta.Get(WorksInfo.missionId)) || WorksInfo.missionId == DesignEnteredPanel.Init_Design_Missionid) {
             IconType.sprite = StarSprite;
             // The stored star value is a hundredfold and capped at 5, so 437 shows "4.37" and 612
             // shows "5.00".

@@ -30,7 +30,7 @@ public class WorksGridCell : MonoBehaviour {
         });
         // Mission 10000, or a mission whose vote has ended, shows stars. Other missions show the
         // time left to vote.
-        if (MissionTool.IsVoteEnd(MissionMeta.Get(Works.missionId)) || Works.missionId == 10000) {
+        if (MissionTool.IsVoteEnd(MissionMeta.Get(Works.missionId)) || Works.missionId == DesignEnteredPanel.Init_Design_Missionid) {
             IconType.sprite = StarSprite;
             // The star value is a hundredfold and capped at 5, for example 350 shows "3.50".
             TextType.text = (Works.star / 100f >= 5f ? 5f : Works.star / 100f).ToString("F2");

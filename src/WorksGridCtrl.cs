@@ -145,7 +145,7 @@ public class WorksGridCtrl : UILoopPlus<DesignBean> {
         var BackData = JsonUtility.FromJson<GameInfoBack>(ReceiveData.backStr);
         // Within each batch, mission 10000 entries come last, and the others are ordered by most
         // voting time remaining first. Batches themselves are not re-sorted against each other.
-        var MyDesignOrderList = BackData.designs.OrderBy(Current => Current.missionId == 10000 ? 1 : 0).ThenBy(Current => -MissionTool.GetVoteTimeRemaining(MissionMeta.Get(Current.missionId))).ToList();
+        var MyDesignOrderList = BackData.designs.OrderBy(Current => Current.missionId == DesignEnteredPanel.Init_Design_Missionid ? 1 : 0).ThenBy(Current => -MissionTool.GetVoteTimeRemaining(MissionMeta.Get(Current.missionId))).ToList();
         MyDesignList.AddRange(MyDesignOrderList);
         if (IsInit) {
             InitUILoop(MyDesignList);
