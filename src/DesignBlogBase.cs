@@ -139,7 +139,7 @@ public class DesignBlogBase : MonoBehaviour
         if (NextMeta.Exp <= PrevMeta.Exp)
             LvImage.fillAmount = 1;
         else
-            LvImage.fillAmount = (float)(MyUserInfo.exp - PrevMeta.Exp) / (float)(NextMeta.Exp - PrevMeta.Exp);
+            LvImage.fillAmount = (float)(MyUserInfo.exp - PrevMeta.Exp) / (NextMeta.Exp - PrevMeta.Exp);
         
     }
 

@@ -108,7 +108,7 @@ public class ExpPop : MonoBehaviour
         }
         else
         {
-            Progress = (float)(Exp - LevelData.Exp) / (float)(NextLevelData.Exp - LevelData.Exp);
+            Progress = (float)(Exp - LevelData.Exp) / (NextLevelData.Exp - LevelData.Exp);
         }
     }
 

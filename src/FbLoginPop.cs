@@ -112,7 +112,7 @@ public class FbLoginPop : MonoBehaviour
         }
         else
         {
-            Progress = (float)(Exp - LevelData.Exp) / (float)(NextLevelData.Exp - LevelData.Exp);
+            Progress = (float)(Exp - LevelData.Exp) / (NextLevelData.Exp - LevelData.Exp);
         }
     }
 }

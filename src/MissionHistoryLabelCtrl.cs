@@ -44,7 +44,7 @@ public class MissionHistoryLabelCtrl : MonoBehaviour, IPointerDownHandler
 	{
 		// Offsets are authored for a 1920-pixel-tall screen and scaled to the real height, e.g. at
 		// 1080 TopLimit 1747 becomes about 982.7 and LabelHeight 86 becomes about 48.4.
-		Scale = (float)Screen.height / 1920f;
+		Scale = Screen.height / 1920f;
 
 		TopLimit = TopLimit * Scale;
 		LabelHeight = LabelHeight * Scale;
