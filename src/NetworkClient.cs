@@ -156,33 +156,33 @@ public class NetworkClient : MonoBehaviour
     {
         if (ReceiveData == null)
         {
-            PopupMgr.Instance.ShowPopup(6001, 3011, 5027, new UnityAction(() =>
+            PopupMgr.Instance.ShowPopup(6001, 3011, 5027, () =>
             {
                 StartCoroutine(SendRequest(MyRequestJson, MyCallback));
-            }));
+            });
             return false;
         }
         if (!ReceiveData.successful)
         {
-            PopupMgr.Instance.ShowPopup(6001, 3005, 5026, new UnityAction(() =>
+            PopupMgr.Instance.ShowPopup(6001, 3005, 5026, () =>
             {
                 Instance.Session = " ";
                 Instance.SessionTag = 0;
                 FBTools.Instance.LoginFbId = null;
                 SceneManager.LoadScene("Login");
-            }));
+            });
             return false;
         }
         if (ReceiveData.state == 2001)
         {
-            PopupMgr.Instance.ShowPopup(6001, 3004, 5026, new UnityAction(() =>
+            PopupMgr.Instance.ShowPopup(6001, 3004, 5026, () =>
             {
                 Instance.Session = " ";
                 Instance.SessionTag = 0;
                 FBTools.Instance.LoginFbId = null;
                 FBTools.Instance.FacebookLogout();
                 SceneManager.LoadScene("Login");
-            }));
+            });
             return false;
         }
         return true;
@@ -194,10 +194,10 @@ public class NetworkClient : MonoBehaviour
         if (ReceiveData != null && ReceiveData.needClose)
         {
             needClose = true;
-            PopupMgr.Instance.ShowPopup(6001, 6224, 5005, new UnityAction(() =>
+            PopupMgr.Instance.ShowPopup(6001, 6224, 5005, () =>
             {
                 Application.Quit();
-            }));
+            });
         }
         return needClose;
     }
