@@ -57,20 +57,19 @@ internal class AESZipUtils
         compressionStream.Write(mSourceBuffer, 0, mSourceBuffer.Length);
         compressionStream.Close();
 
-        var data = mOutputStream.ToArray();
-        return data;
+        return mOutputStream.ToArray();
 
     }
 
     public static string DecompressByteToString(byte[] buffer)
     {
         var mStreamBytes = new MemoryStream();
-        var mOutputStream = new Unity.IO.Compression.GZipStream(new MemoryStream(buffer), Unity.IO.Compression.CompressionMode.Decompress, true);
+        var decompressionStream = new Unity.IO.Compression.GZipStream(new MemoryStream(buffer), Unity.IO.Compression.CompressionMode.Decompress, true);
         int bytesRead = 0;
-        byte[] temp = new byte[1024];
-        while ((bytesRead = mOutputStream.Read(temp, 0, temp.Length)) != 0)
+        byte[] readBuffer = new byte[1024];
+        while ((bytesRead = decompressionStream.Read(readBuffer, 0, readBuffer.Length)) != 0)
         {
-            mStreamBytes.Write(temp, 0, bytesRead);
+            mStreamBytes.Write(readBuffer, 0, bytesRead);
         }
         return System.Text.Encoding.UTF8.GetString(mStreamBytes.ToArray());
 
