@@ -29,7 +29,6 @@ public class CoverImg : MonoBehaviour
         yield return new WaitForEndOfFrame();
         //读取封面图片
         string CoverName = string.Format("{0}{1:D2}", CoverHead, CoverNumber);
-        string NextCoverName = string.Format("{0}{1:D2}", CoverHead, CoverNumber % 10);
 
         // The current texture is recorded first, so CoverPic is set even when no cached file
         // loads.
@@ -41,10 +40,10 @@ public class CoverImg : MonoBehaviour
         else
         {
             // The file name pads the index to two digits, so index 3 reads "cover_03.jpg".
-            string Path = Application.persistentDataPath + "/" + ResourceURL.Instance.LoginUiPicCache + CoverName + ".jpg";
-            if (File.Exists(Path))
+            string CoverPath = Application.persistentDataPath + "/" + ResourceURL.Instance.LoginUiPicCache + CoverName + ".jpg";
+            if (File.Exists(CoverPath))
             {
-                WWW NewCoverWWW = new WWW("file://" + Path);
+                WWW NewCoverWWW = new WWW("file://" + CoverPath);
                 // Even a local file loads over frames: the texture is read once the load is done.
                 yield return NewCoverWWW;
                 if (NewCoverWWW.texture != null)
