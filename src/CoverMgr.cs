@@ -24,14 +24,14 @@ public class CoverMgr : MonoBehaviour
     /// <summary>
     /// The index runs 0 to 9; after 9 it wraps to 0, and from stored index 0 the next is 1.
     /// </summary>
-    IEnumerator ChangeCover(int CoverNumber)
+    IEnumerator ChangeCover(int NextCoverNumber)
     {
-        string CoverName = string.Format("{0}{1:D2}", CoverHead, CoverNumber);
+        string CoverName = string.Format("{0}{1:D2}", CoverHead, NextCoverNumber);
 
-        if (CoverNumber == 1)
+        if (NextCoverNumber == 1)
         {
             //使用protected的人物图片初始为1时不能切换
-            PlayerPrefs.SetInt("CoverNumber", CoverNumber);
+            PlayerPrefs.SetInt("CoverNumber", NextCoverNumber);
         }
         else
         {
@@ -55,7 +55,7 @@ public class CoverMgr : MonoBehaviour
             {
                 //保存图片到本地
                 WWWFileCache.SaveCache(ClientPath, NewCoverWWW);
-                PlayerPrefs.SetInt("CoverNumber", CoverNumber);
+                PlayerPrefs.SetInt("CoverNumber", NextCoverNumber);
             }
 
             // Disposed on both the success and failure paths.
