@@ -39,8 +39,7 @@ public class Update : MonoBehaviour
 
     void DoHotFixScript()
     {
-        List<string> luaList = StreamingAssetsManager.luaList;
-        foreach (string luaFile in luaList)
+        foreach (string luaFile in StreamingAssetsManager.luaList)
         {
             WWW w = StreamingAssetsManager.GetAsset(luaFile);
             while (!w.isDone)
