@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class VotePrizeMeta : MetaDataBase
 {
-	// 系列ID
+	// 奖励ID
 	public int VotePrizeId;
 
 	// 4星钻石数量
