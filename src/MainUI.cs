@@ -169,7 +169,7 @@ public class MainUI : MonoBehaviour
 	{
         if (!CanGotoOtherPage)
         {
-            LightHintMgr.Instance.ShowPopup(4013);
+            LightHintMgr.Instance.ShowPopup(PromptData.AchieveFoream);
             return;
         }
 
@@ -255,7 +255,7 @@ public class MainUI : MonoBehaviour
 	{
         if (!CanGotoOtherPage)
         {
-            LightHintMgr.Instance.ShowPopup(4013);
+            LightHintMgr.Instance.ShowPopup(PromptData.AchieveFoream);
             return;
         }
         MusicManager.Instance.PlayClose();
@@ -363,7 +363,7 @@ public class MainUI : MonoBehaviour
             if (success)
             {
                 ShowPanel(m_HouseView.gameObject, missionId == DesignEnteredPanel.Init_Design_Missionid);
-                m_HouseView.transform.localScale = Vector3.one * 1;
+                m_HouseView.transform.localScale = Vector3.one;
                 if (missionId == DesignEnteredPanel.Init_Design_Missionid)
                 {
                     CoverMainPage.Instance.gameObject.SetActive(false);
