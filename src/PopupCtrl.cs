@@ -60,9 +60,9 @@ public class PopupCtrl : MonoBehaviour
         // Listeners are cleared first because the popup is reused, and old callbacks would
         // otherwise fire too.
         EnterBtn.onClick.RemoveAllListeners();
-        // ShowMusic runs before the caller's callback, so the popup is already hidden when that
-        // callback runs.
-        EnterBtn.onClick.AddListener(ShowMusic);
+        // ConfirmClosePopup runs before the caller's callback, so the popup is already hidden when
+        // that callback runs.
+        EnterBtn.onClick.AddListener(ConfirmClosePopup);
         if (EnterBtnCollback != null)
         {
             EnterBtn.onClick.AddListener(EnterBtnCollback);
@@ -97,7 +97,7 @@ public class PopupCtrl : MonoBehaviour
         
         RightBtnText.text = TextContentMeta.GetText(RightBtnId).Replace("\\n", "\n");
         RightBtn.onClick.RemoveAllListeners();
-        RightBtn.onClick.AddListener(ShowMusic);
+        RightBtn.onClick.AddListener(ConfirmClosePopup);
         if (RightBtnCollback != null)
         {
             RightBtn.onClick.AddListener(RightBtnCollback);
@@ -159,7 +159,7 @@ public class PopupCtrl : MonoBehaviour
 
         RightBtnText.text = TextContentMeta.GetText(5005).Replace("\\n", "\n");
         RightBtn.onClick.RemoveAllListeners();
-        RightBtn.onClick.AddListener(ShowMusic);
+        RightBtn.onClick.AddListener(ConfirmClosePopup);
         if (RightBtnCollback != null)
         {
             RightBtn.onClick.AddListener(RightBtnCollback);
@@ -177,7 +177,7 @@ public class PopupCtrl : MonoBehaviour
         PopupTf.localScale = Vector3.zero;
     }
 
-    void ShowMusic()
+    void ConfirmClosePopup()
     {
         MusicManager.Instance.PlayPress();
         PopupTf.localScale = Vector3.zero;
