@@ -28,7 +28,7 @@ public class HelpFirstMenuCtr : MonoBehaviour
     private HelpMgr m_HelpMgr;
 
     private float m_MoveSpeed = 1500;
-    private bool m_isButtonDown = true;
+    private bool m_isCollapsed = true;
 
     /// <summary>
     /// m_Scale maps a 1920-high reference layout to the screen: at 960 pixels it is 0.5.
@@ -55,8 +55,6 @@ public class HelpFirstMenuCtr : MonoBehaviour
         // Table text stores line breaks as a backslash and n, which are turned into real newlines
         // here.
         m_FirstMenuText.text = TextContentMeta.GetText(typeMeta.TypeNameId).Replace("\\n", "\n");
-
-        List<FaqContentMeta> faqList = FaqContentMeta.GetAll().Where(p => p.FaqTypeId == m_faqTypeId).OrderBy(p => p.FaqId).ToList();
     }
 
     /// <summary>
@@ -74,18 +72,18 @@ public class HelpFirstMenuCtr : MonoBehaviour
     {
         // Forcing false makes the next UpdateSecondMenu always collapse, whatever the current
         // state.
-        m_isButtonDown = false;
+        m_isCollapsed = false;
         m_Shadow.SetActive(false);
         UpdateSecondMenu();
     }
 
     /// <summary>
-    /// m_isButtonDown means "expand on next call": true expands and flips it false, false collapses
-    /// and flips it true.
+    /// m_isCollapsed means the category is shut, so the next call expands: true expands and flips
+    /// it false, false collapses and flips it true.
     /// </summary>
     private void UpdateSecondMenu()
     {
-        if (m_isButtonDown)
+        if (m_isCollapsed)
         {
             // FaqTitleMgr.Init reactivates its own object, which the collapse path hides through
             // Hide.
@@ -94,7 +92,7 @@ public class HelpFirstMenuCtr : MonoBehaviour
             m_SecondMenuParent.GetComponent<FaqTitleMgr>().Init(m_faqTypeId);
             // -90 degrees turns the arrow to show the category is open; 0 restores it.
             m_Arrow.localEulerAngles = new Vector3(0, 0, -90);
-            m_isButtonDown = false;
+            m_isCollapsed = false;
             m_Shadow.SetActive(true);
         }
         else
@@ -102,7 +100,7 @@ public class HelpFirstMenuCtr : MonoBehaviour
             m_FaqTitleMgr.Hide();
             m_SecondMenuParent.gameObject.SetActive(false);
             m_Arrow.localEulerAngles = new Vector3(0, 0, 0);
-            m_isButtonDown = true;
+            m_isCollapsed = true;
             m_Shadow.SetActive(false);
         }
     }
