@@ -17,11 +17,11 @@ public class CompensateMgr : MonoBehaviour
     [SerializeField]
     private OtherRewardGridCtr m_OtherCompensateGridCtr;
 
-    private int number;
+    private int compensateCount;
 
     public void Init(MailBean mailBean)
     {
-        number = 0;
+        compensateCount = 0;
         // Looping backwards removes children by index without skipping any as they are destroyed.
         for (int i = m_CompensateParent.childCount - 1; i >= 0; i--)
         {
@@ -38,9 +38,9 @@ public class CompensateMgr : MonoBehaviour
         {
             CreateFurnitureCompensateCtr(rewardBean.stocks[i].itemId, rewardBean.stocks[i].itemCount);
         }
-        // number counts the entries created, so a reward with every amount zero hides the
-        // compensation area.
-        m_Compensate.SetActive((number > 0));
+        // compensateCount counts the entries created, so a reward with every amount zero hides
+        // the compensation area.
+        m_Compensate.SetActive((compensateCount > 0));
     }
 
     private void CreateFurnitureCompensateCtr(int FurnitureId, int Number)
@@ -61,7 +61,7 @@ public class CompensateMgr : MonoBehaviour
             RewardGridCtr.gameObject.SetActive(true);
             RewardGridCtr.Init(FurnitureId, Number);
             RewardGridCtr.transform.SetAsLastSibling();
-            number++;
+            compensateCount++;
         }
     }
 
@@ -74,7 +74,7 @@ public class CompensateMgr : MonoBehaviour
             RewardGridCtr.gameObject.SetActive(true);
             RewardGridCtr.Init(RewardType, RewardNumber);
             RewardGridCtr.transform.SetAsLastSibling();
-            number++;
+            compensateCount++;
         }
     }
 }
