@@ -19,7 +19,7 @@ public class MailPrizesMgr : MonoBehaviour
     [SerializeField] ScrollRect m_ScrollRect;
     private float m_PrizeWidth = 558f;                       //奖品宽度
     private float m_DValue;                                  //设备宽度系数
-    int number;
+    int prizeCount;
     #endregion
 
     #region RegisterEvents
@@ -46,7 +46,7 @@ public class MailPrizesMgr : MonoBehaviour
 
         // Counts only the prize items actually created, since zero amounts and non-positive
         // furniture ids are skipped.
-        number = 0;
+        prizeCount = 0;
         // A score of 5 earns both the 4-star and the 5-star rewards, 4-star ones first; below 4
         // nothing is created.
         if (vote >= 5)
@@ -70,21 +70,19 @@ public class MailPrizesMgr : MonoBehaviour
         }
 
         //只有一个奖品时，不需要滑动框
-        if (number == 1)
+        if (prizeCount == 1)
         {
             m_ScrollRect.enabled = false;
-            RectTransform rect = m_ScrollRect.viewport;
-            rect.GetComponent<HorizontalLayoutGroup>().enabled = true;
+            m_ScrollRect.viewport.GetComponent<HorizontalLayoutGroup>().enabled = true;
         }
         else
         {
-            RectTransform rect = m_ScrollRect.viewport;
-            rect.GetComponent<HorizontalLayoutGroup>().enabled = false;
+            m_ScrollRect.viewport.GetComponent<HorizontalLayoutGroup>().enabled = false;
             m_ScrollRect.enabled = true;
         }
 
         // The whole prize block hides when nothing was created, for example a score under 4.
-        this.gameObject.SetActive(number > 0);
+        this.gameObject.SetActive(prizeCount > 0);
     }
     
     private void CreateFurniturePrizeCtr(int FurnitureId, int PrizeLv)
@@ -99,7 +97,7 @@ public class MailPrizesMgr : MonoBehaviour
             FurniturePrizeCtr.gameObject.SetActive(true);
             FurniturePrizeCtr.Init(FurnitureId, PrizeLv);
             FurniturePrizeCtr.transform.SetAsLastSibling();
-            number++;
+            prizeCount++;
         }
     }
 
@@ -113,7 +111,7 @@ public class MailPrizesMgr : MonoBehaviour
             OtherPrizeCtr.gameObject.SetActive(true);            
             OtherPrizeCtr.Init(PrizeType, PrizeLv, PrizeNumber);
             OtherPrizeCtr.transform.SetAsLastSibling();
-            number++;
+            prizeCount++;
         }
     }
     #endregion
