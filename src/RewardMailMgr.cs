@@ -14,21 +14,21 @@ public class RewardMailMgr : MonoBehaviour, IPanelUIBase {
     [SerializeField] private FurnitureRewardGridCtr m_FurnitureRewardGridCtr;
     [SerializeField] private OtherRewardGridCtr m_OtherRewardGridCtr;
 
-    private int number = 0;
+    private int rewardCount = 0;
     private ScrollRect m_ScrollRect;
     private void Awake(){
         m_ScrollRect = GetComponent<ScrollRect>();
     }
 
     /// <summary>
-    /// Rebuilds the reward list each time: old cells are destroyed and number counts the cells
+    /// Rebuilds the reward list each time: old cells are destroyed and rewardCount counts the cells
     /// created again.
     /// </summary>
     public void Init(MailBean mailBean, string info)
     {
         if(m_ScrollRect != null)
             m_ScrollRect.content.DOLocalMoveY(0, 0.1f);
-        number = 0;
+        rewardCount = 0;
         // Children are walked from last to first while each is queued for destruction.
         for(int i = m_RewardParent.childCount - 1; i >= 0; i--){
             var destroyObj = m_RewardParent.GetChild(i).gameObject;
@@ -51,12 +51,12 @@ public class RewardMailMgr : MonoBehaviour, IPanelUIBase {
         }else if(mailBean.type == 2){
             m_TitleText.text = TextContentMeta.GetText(6194).Replace("\\n", "\n");
             m_InfoText.text = string.Format(TextContentMeta.GetText(6195),(int)mailBean.designId).Replace("\\n", "\n");
-            var missionMeta = MissionSeriesMeta.Get((int)mailBean.designId);
-            CreateOtherRewardCtr(0, missionMeta.SeriesDiamondNum);
-            CreateOtherRewardCtr(1, missionMeta.SeriesCashNum);
-            CreateOtherRewardCtr(2, missionMeta.SeriesPowerNum);
-            for (int i = 0; i < missionMeta.SeriesFurnitureId.Length; i++) {
-                CreateFurnitureRewardCtr(missionMeta.SeriesFurnitureId[i], UtilsConfigMeta.Get(1).GainNum);
+            var seriesMeta = MissionSeriesMeta.Get((int)mailBean.designId);
+            CreateOtherRewardCtr(0, seriesMeta.SeriesDiamondNum);
+            CreateOtherRewardCtr(1, seriesMeta.SeriesCashNum);
+            CreateOtherRewardCtr(2, seriesMeta.SeriesPowerNum);
+            for (int i = 0; i < seriesMeta.SeriesFurnitureId.Length; i++) {
+                CreateFurnitureRewardCtr(seriesMeta.SeriesFurnitureId[i], UtilsConfigMeta.Get(1).GainNum);
             }
         }else if(mailBean.type == 4){
             m_TitleText.text = TextContentMeta.GetText(6209).Replace("\\n", "\n");
@@ -83,7 +83,7 @@ public class RewardMailMgr : MonoBehaviour, IPanelUIBase {
         }
         // The reward area is hidden when no cell was created, including for mail types outside 2,
         // 4 and 5.
-        m_Reward.SetActive(number > 0);
+        m_Reward.SetActive(rewardCount > 0);
     }
     /// <summary>
     /// Skips non-positive furniture ids or counts so empty config slots add no cell.
@@ -97,7 +97,7 @@ public class RewardMailMgr : MonoBehaviour, IPanelUIBase {
             // Moving each new cell to the end keeps the cells in creation order: diamonds, cash,
             // power, then furniture.
             gridCtr.transform.SetAsLastSibling();
-            number++;
+            rewardCount++;
         }
     }
 
@@ -111,7 +111,7 @@ public class RewardMailMgr : MonoBehaviour, IPanelUIBase {
             gridCtr.gameObject.SetActive(true);
             gridCtr.Init(RewardType, RewardNumber);
             gridCtr.transform.SetAsLastSibling();
-            number++;
+            rewardCount++;
         }
     }
 
