@@ -144,10 +144,10 @@ public class MailsMgr : MonoBehaviour, IPanelUIBase
         {
             if (i >= m_grid.Count)
             {
-                MailCtr temp = Instantiate(m_grid0);
-                temp.transform.SetParent(m_grid0.transform.parent);
-                temp.transform.localScale = Vector3.one;
-                m_grid.Add(temp);
+                MailCtr newRow = Instantiate(m_grid0);
+                newRow.transform.SetParent(m_grid0.transform.parent);
+                newRow.transform.localScale = Vector3.one;
+                m_grid.Add(newRow);
             }
             MailCtr MailItem = m_grid[i];
             MailItem.gameObject.SetActive(true);
