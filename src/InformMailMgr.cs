@@ -40,11 +40,9 @@ public class InformMailMgr : MonoBehaviour, IPanelUIBase
         if (datas.Length >= 4)
         {
             // Literal backslash-n sequences become real line breaks.
-            string info = datas[1].Replace("\\n", "\n");
-            m_InfoText.text = info;
+            m_InfoText.text = datas[1].Replace("\\n", "\n");
 
-            string title = datas[3].Replace("\\n", "\n");
-            m_TitleText.text = title;
+            m_TitleText.text = datas[3].Replace("\\n", "\n");
         }
         // A path of "9527" marks a compensation mail; any other path is passed to the new-function
         // view.
