@@ -55,7 +55,7 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
 
         List<CellList> furnitureList = new List<CellList>();
         string CurrentData = StoreFurnitureMetaList[0].ActivateDate;
-        int number =0;
+        int lastRowCount =0;
 
 
         index = 0;
@@ -83,11 +83,11 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
                 furnitureList = furnitureList.Where(Current => CountWithinLimit()).ToList();
 
                 // Pad the last row with id-0 cells; e.g. 4 per row and 10 items add 2, giving 12.
-                number = furnitureList.Count % LineNumber;
-                if (number != 0)
+                lastRowCount = furnitureList.Count % LineNumber;
+                if (lastRowCount != 0)
                 {
                     CellList CurrentMeta = new CellList() { currentData = CurrentData, furnitureId = 0 };
-                    for (int j = 0; j < LineNumber - number; j++)
+                    for (int j = 0; j < LineNumber - lastRowCount; j++)
                     {
                         furnitureList.Add(CurrentMeta);
                     }
@@ -111,11 +111,11 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
             furnitureList.Add(CurrentMeta);
         }
         furnitureList = furnitureList.Where(Current => CountWithinLimit()).ToList();
-        number = furnitureList.Count % LineNumber;
-        if (number != 0)
+        lastRowCount = furnitureList.Count % LineNumber;
+        if (lastRowCount != 0)
         {
             CellList CurrentMeta = new CellList() { currentData = CurrentData, furnitureId = 0 };
-            for (int j = 0; j < LineNumber - number; j++)
+            for (int j = 0; j < LineNumber - lastRowCount; j++)
             {
                 furnitureList.Add(CurrentMeta);
             }
@@ -136,9 +136,9 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
         DateTime NowTime = NetworkClient.Instance.SystemTime;
         DateTime ActivateNowTime = new DateTime(2017, 9, 16,0,0,0,DateTimeKind.Utc);
 
-        string[] temp = meta.ActivateDate.Split('-');
+        string[] dateParts = meta.ActivateDate.Split('-');
 
-        DateTime CurrentTime = new DateTime(int.Parse(temp[0]), int.Parse(temp[1]), int.Parse(temp[2]), 0, 0, 0, DateTimeKind.Utc);
+        DateTime CurrentTime = new DateTime(int.Parse(dateParts[0]), int.Parse(dateParts[1]), int.Parse(dateParts[2]), 0, 0, 0, DateTimeKind.Utc);
 
         TimeSpan ActivateDiff = CurrentTime.Subtract(ActivateNowTime);
         TimeSpan diff = NowTime.Subtract(CurrentTime);
@@ -197,8 +197,8 @@ public class NewArrivalsMgr : UILoopPlus<CellList>
 
     private int Date(FurnitureMeta meta)
     {
-        string[] temp = meta.ActivateDate.Split('-');
-        return int.Parse(temp[0]) * 10000 + int.Parse(temp[1]) * 100 + int.Parse(temp[2]);
+        string[] dateParts = meta.ActivateDate.Split('-');
+        return int.Parse(dateParts[0]) * 10000 + int.Parse(dateParts[1]) * 100 + int.Parse(dateParts[2]);
     }
 
     /// <summary>
