@@ -57,23 +57,23 @@ public class CheckinsSystem : UILoop<int>
 
     protected override RectTransform CreateCellFunc(int cellData, RectTransform parentRt, RectTransform lowCellRt)
     {
-        RectTransform tempRt;
+        RectTransform cellRt;
         // With no recycled cell, a new one is made from the prefab. Otherwise the given cell is
         // refilled and re-parented.
         if (lowCellRt == null)
         {
-            tempRt = Instantiate(personPerfabe, desParent) .GetComponent<RectTransform>();
-            tempRt.GetComponent<CheckinsRect>().IdleData(cellData, openTime);
-            tempRt.localScale = new Vector3(1, 1, 1);
+            cellRt = Instantiate(personPerfabe, desParent) .GetComponent<RectTransform>();
+            cellRt.GetComponent<CheckinsRect>().IdleData(cellData, openTime);
+            cellRt.localScale = new Vector3(1, 1, 1);
         }
         else
         {
-            tempRt = lowCellRt;
-            tempRt.GetComponent<CheckinsRect>().IdleData(cellData, openTime);
-            tempRt.SetParent(desParent);
+            cellRt = lowCellRt;
+            cellRt.GetComponent<CheckinsRect>().IdleData(cellData, openTime);
+            cellRt.SetParent(desParent);
         }
 
-        return tempRt;
+        return cellRt;
     }
 
     public void CleanRt()
