@@ -30,7 +30,7 @@ public class PopTopCtrl : MonoBehaviour
     private float BottomLimit = 960f;
 
     private RectTransform PopRt;
-    private IEnumerator Coroutine;
+    private IEnumerator ShowCoroutine;
     private Tweener StartAnim;
     private Tweener EndAnim;
 
@@ -77,8 +77,8 @@ public class PopTopCtrl : MonoBehaviour
             CleanAnim();
 
             ChangeClass PopData = PopQueue.Dequeue();
-            Coroutine = ShowPopTop(PopData);
-            StartCoroutine(Coroutine);
+            ShowCoroutine = ShowPopTop(PopData);
+            StartCoroutine(ShowCoroutine);
         }
         else
         {
@@ -116,10 +116,10 @@ public class PopTopCtrl : MonoBehaviour
             PopRt.localPosition = new Vector3(PopRt.localPosition.x, TopLimit, PopRt.localPosition.z);
             PopRt = null;
         }
-        if (Coroutine != null)
+        if (ShowCoroutine != null)
         {
-            StopCoroutine(Coroutine);
-            Coroutine = null;
+            StopCoroutine(ShowCoroutine);
+            ShowCoroutine = null;
         }
     }
 
