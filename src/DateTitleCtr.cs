@@ -68,17 +68,17 @@ public class DateTitleCtr : MonoBehaviour {
     /// 传入要设置的父控件
     /// 在DateCtr里移动日期标题，判断父对象是否相同
     /// </summary>
-    /// <param name="obj"></param>
-    public bool SetNextDateCtr(DateCtr obj)
+    /// <param name="dateCtr"></param>
+    public bool SetNextDateCtr(DateCtr dateCtr)
     {
         for (int i = 0; i < DateList.Count; i++)
         {
-            if (DateList[i].Equals(obj))
+            if (DateList[i].Equals(dateCtr))
             {
                 if (i > 0)
                 {
-                    // Switches to the header registered before obj; for the first header nothing
-                    // changes and false is returned.
+                    // Switches to the header registered before dateCtr; for the first header
+                    // nothing changes and false is returned.
                     SetDateCtr(DateList[i - 1]);
                     return true;
                 }
@@ -90,10 +90,10 @@ public class DateTitleCtr : MonoBehaviour {
         return false;
     }
 
-    public bool isEqualsDate(DateCtr obj)
+    public bool isEqualsDate(DateCtr dateCtr)
     {
         // Throws when the list is empty; callers need at least one registered header.
-        if (DateList[0].Equals(obj))
+        if (DateList[0].Equals(dateCtr))
         {
             return true;
         }
