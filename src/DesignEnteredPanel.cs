@@ -189,20 +189,20 @@ public class DesignEnteredPanel : MonoBehaviour
 
         m_HouseImage.texture = houseTexture;
 
-        if (meta.MissionTypeId == 1)
+        if (meta.MissionTypeId == (int)MissionType.MISSION_DAILY)
         {
             m_TitleBk.color = new Color32(115, 210, 255, 255);
         }
-        else if (meta.MissionTypeId == 2)
+        else if (meta.MissionTypeId == (int)MissionType.MISSION_SERIES)
         {
             m_TitleBk.color = new Color32(255, 211, 63, 255);
         }
-        else if (meta.MissionTypeId == 3)
+        else if (meta.MissionTypeId == (int)MissionType.MISSION_NORMAL)
         {
             m_TitleBk.color = new Color32(132, 131, 183, 255);
         }
 
-        m_SeriesMission.SetActive(meta.MissionTypeId == 2);
+        m_SeriesMission.SetActive(meta.MissionTypeId == (int)MissionType.MISSION_SERIES);
 
         Transform seriestrans = m_Series0.transform.parent;
         // All series slots are hidden first so slots left from an earlier mission do not show.
@@ -211,9 +211,9 @@ public class DesignEnteredPanel : MonoBehaviour
             seriestrans.GetChild(i).gameObject.SetActive(false);
         }
 
-        if (meta.MissionTypeId == 2)//系列挑战
+        if (meta.MissionTypeId == (int)MissionType.MISSION_SERIES)//系列挑战
         {
-            var list = MissionMeta.GetAll().Where(x => x.MissionTypeId == 2 && x.MissionSeriesId == meta.MissionSeriesId)
+            var list = MissionMeta.GetAll().Where(x => x.MissionTypeId == (int)MissionType.MISSION_SERIES && x.MissionSeriesId == meta.MissionSeriesId)
                 .OrderBy(x => x.MissionStartDate).ToList();
             // List is ordered by start date, so every entry after the current mission is treated
             // as future.
