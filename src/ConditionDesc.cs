@@ -19,19 +19,20 @@ public class ConditionDesc : MonoBehaviour
     public GameObject m_TagFinishEnd;
 
     /// <summary>
-    /// Separate pools per style: m_tagList0 starts with one template and m_tagList1 with two.
+    /// Separate pools per style: m_unfinishTagList starts with one template and m_finishTagList
+    /// with two.
     /// </summary>
-    private List<GameObject> m_tagList0 = new List<GameObject>();
-    private List<GameObject> m_tagList1 = new List<GameObject>();
+    private List<GameObject> m_unfinishTagList = new List<GameObject>();
+    private List<GameObject> m_finishTagList = new List<GameObject>();
 
     void Awake()
     {
         m_TagUnfinish0.SetActive(false);
-        m_tagList0.Add(m_TagUnfinish0);
+        m_unfinishTagList.Add(m_TagUnfinish0);
         m_TagFinish0.SetActive(false);
         m_TagFinish1.SetActive(false);
-        m_tagList1.Add(m_TagFinish0);
-        m_tagList1.Add(m_TagFinish1);
+        m_finishTagList.Add(m_TagFinish0);
+        m_finishTagList.Add(m_TagFinish1);
     }
 
     public void UpdateCondition(int[] tagList, int count, int needCount)
@@ -50,7 +51,7 @@ public class ConditionDesc : MonoBehaviour
         }
 
         // New rows are cloned from the last template of the active style, so they match its look.
-        var itemList = count < needCount ? m_tagList0 : m_tagList1;
+        var itemList = count < needCount ? m_unfinishTagList : m_finishTagList;
         var tag = count < needCount ? m_TagUnfinish0 : m_TagFinish1;
 
         int i = 0;
