@@ -140,10 +140,10 @@ public abstract class UILoop<T> : MonoBehaviour
             {
                 // Input events are turned off while cells are moved and rebuilt, and turned back
                 // on afterwards.
-                EventSystem tempEventSystem = EventSystem.current;
-                if (tempEventSystem != null)
+                EventSystem eventSystem = EventSystem.current;
+                if (eventSystem != null)
                 {
-                    tempEventSystem.enabled = false;
+                    eventSystem.enabled = false;
                 }
                 // CellPointer is the data index of the cell in slot 0, and it always changes by a
                 // whole row.
@@ -155,9 +155,9 @@ public abstract class UILoop<T> : MonoBehaviour
                     ShowCellRt[i] = CreateCellFunc(MyCellList[CellPointer + i], ContentRt, ShowCellRt[i]);
                     ShowCellRt[i].SetAsFirstSibling();
                 }
-                if (tempEventSystem != null)
+                if (eventSystem != null)
                 {
-                    tempEventSystem.enabled = true;
+                    eventSystem.enabled = true;
                 }
             }
             else
@@ -169,10 +169,10 @@ public abstract class UILoop<T> : MonoBehaviour
         } 
         else if ((ContentRt.localPosition.y > TopLimit) && (CellPointer + MaxCount < MyCellList.Count))
         {
-            EventSystem tempEventSystem = EventSystem.current;
-            if (tempEventSystem != null)
+            EventSystem eventSystem = EventSystem.current;
+            if (eventSystem != null)
             {
-                tempEventSystem.enabled = false;
+                eventSystem.enabled = false;
             }
             CellPointer += LineNum;
             ShowCellLoop(true);
@@ -189,9 +189,9 @@ public abstract class UILoop<T> : MonoBehaviour
                     Destroy(ShowCellRt[i].gameObject);
                 }
             }
-            if (tempEventSystem != null)
+            if (eventSystem != null)
             {
-                tempEventSystem.enabled = true;
+                eventSystem.enabled = true;
             }
             //检查MyCellList剩余个数少于5个时添加
             if(CellPointer > MyCellList.Count - MaxCount - 5) AddCellFunc(MyCellList);

@@ -122,11 +122,11 @@ public abstract class UILoopHorizontal<T> : MonoBehaviour
             if (CellPointer > 0)
             {
                 // Input is turned off while cells are moved and refilled, then turned back on.
-                EventSystem tempES = EventSystem.current;
+                EventSystem eventSystem = EventSystem.current;
 
-                if (tempES != null)
+                if (eventSystem != null)
                 {
-                    tempES.enabled = false;
+                    eventSystem.enabled = false;
                 }
 
                 CellPointer--;
@@ -134,9 +134,9 @@ public abstract class UILoopHorizontal<T> : MonoBehaviour
                 ShowCellRt[0] = CreateCellFunc(MyCellList[CellPointer], ContentRt, ShowCellRt[0]);
                 ShowCellRt[0].SetAsFirstSibling();
 
-                if (tempES != null)
+                if (eventSystem != null)
                 {
-                    tempES.enabled = true;
+                    eventSystem.enabled = true;
                 }
             }
             else if (ContentRt.localPosition.x <= StartLimit)
@@ -151,11 +151,11 @@ public abstract class UILoopHorizontal<T> : MonoBehaviour
             // The window only advances while items remain beyond it.
             if (CellPointer + MaxNumber < MyCellList.Count)
             {
-                EventSystem tempES = EventSystem.current;
+                EventSystem eventSystem = EventSystem.current;
 
-                if (tempES != null)
+                if (eventSystem != null)
                 {
-                    tempES.enabled = false;
+                    eventSystem.enabled = false;
                 }
 
                 CellPointer++;
@@ -163,9 +163,9 @@ public abstract class UILoopHorizontal<T> : MonoBehaviour
                 ShowCellRt[MaxNumber - 1] = CreateCellFunc(MyCellList[CellPointer + MaxNumber - 1], ContentRt, ShowCellRt[MaxNumber - 1]);
                 ShowCellRt[MaxNumber - 1].SetAsLastSibling();
 
-                if (tempES != null)
+                if (eventSystem != null)
                 {
-                    tempES.enabled = true;
+                    eventSystem.enabled = true;
                 }
 
                 // AddCellFunc is asked for more items near the end. With 20 items and MaxNumber 6,
