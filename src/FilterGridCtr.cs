@@ -55,7 +55,7 @@ public class FilterGridCtr : MonoBehaviour
         m_originIconHeight = m_Icon.rectTransform.rect.height;
         // Clearing first keeps a repeated Awake from adding ShowFurnitureInfo twice.
         m_Button.onClick.RemoveAllListeners();
-        m_Button.onClick.AddListener(new UnityAction(ShowFurnitureInfo));
+        m_Button.onClick.AddListener(ShowFurnitureInfo);
     }
 
     /// <summary>
@@ -207,7 +207,7 @@ public class FilterGridCtr : MonoBehaviour
     {
         FitmentInfoMgr infoMgr = gameObject.GetComponentInParent<MainUI>().ShowPopupPanel<FitmentInfoMgr>();
         // Passes UpdateCount so this card's count refreshes once the popup is done.
-        infoMgr.SetFitmentInfo(m_FrnitureId, new Action(UpdateCount), true);
+        infoMgr.SetFitmentInfo(m_FrnitureId, UpdateCount, true);
         MusicManager.Instance.PlayPress();
     }
 
