@@ -1674,8 +1674,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
     public static byte[] SaveShareHouseImage(Texture2D tex)
     {
         Texture2D tex2d = TextureUtility.CreateShareText(tex);
-        var bytes = tex2d.EncodeToJPG();
-        return bytes;
+        return tex2d.EncodeToJPG();
     }
 
     public void SelectMissionCondition(int index)
