@@ -69,7 +69,7 @@ public class InventoryGridCell : MonoBehaviour
             {
                 PrizeIcon.SetActive(true);
             }
-            else if (IsTitle(meta.ActivateDate))
+            else if (IsNew(meta.ActivateDate))
             {
                 NewIcon.SetActive(true);
             }
@@ -144,7 +144,7 @@ public class InventoryGridCell : MonoBehaviour
     /// Dates are "yyyy-M-d" strings read as UTC midnight. True within 7 days after the date, and
     /// also for any future date, because the difference is negative.
     /// </summary>
-    private bool IsTitle(string DateStr)
+    private bool IsNew(string DateStr)
     {
         string[] DateStrArray = DateStr.Split('-');
         int Year = int.Parse(DateStrArray[0]);
@@ -171,7 +171,7 @@ public class InventoryGridCell : MonoBehaviour
             DateTime Date = new DateTime(Year, Month, Day, 0, 0, 0, DateTimeKind.Utc);
             TimeSpan TimeDifference = RequestTime.Subtract(Date);
 
-            // Unlike IsTitle, a future or same-moment date doesn't count.
+            // Unlike IsNew, a future or same-moment date doesn't count.
             if (TimeDifference.TotalDays <= TitleDay && TimeDifference.TotalDays > 0)
             {
                 return true;
