@@ -65,7 +65,7 @@ public class TagRightButton : MonoBehaviour
 
 
         // The mark is flipped before the tag list is updated, so the two must be kept in step by
-        // TagList.UpdateList after a clear.
+        // TagRightList.UpdateList after a clear.
         if (m_IsSelected)
         {
             m_IsSelected = false;
