@@ -60,10 +60,10 @@ public class FilterTagRightList : MonoBehaviour
         {
             if (index >= m_buttonList.Count)
             {
-                FilterTagRightButton g = Instantiate(m_Button0);
-                g.transform.SetParent(m_Button0.transform.parent);
-                g.transform.localScale = Vector3.one;
-                m_buttonList.Add(g);
+                FilterTagRightButton newButton = Instantiate(m_Button0);
+                newButton.transform.SetParent(m_Button0.transform.parent);
+                newButton.transform.localScale = Vector3.one;
+                m_buttonList.Add(newButton);
             }
             m_buttonList[index].gameObject.SetActive(true);
             m_buttonList[index].SetClassTag(metaList[index].FurnitureClassId);
@@ -80,10 +80,10 @@ public class FilterTagRightList : MonoBehaviour
             {
                 if (index >= m_buttonList.Count)
                 {
-                    FilterTagRightButton g = Instantiate(m_Button0);
-                    g.transform.SetParent(m_Button0.transform.parent);
-                    g.transform.localScale = Vector3.one;
-                    m_buttonList.Add(g);
+                    FilterTagRightButton newButton = Instantiate(m_Button0);
+                    newButton.transform.SetParent(m_Button0.transform.parent);
+                    newButton.transform.localScale = Vector3.one;
+                    m_buttonList.Add(newButton);
                 }
                 m_buttonList[index].gameObject.SetActive(true);
                 m_buttonList[index].SetTypeTag(typeList[t].FurnitureTypeId);

@@ -29,13 +29,13 @@ public class TypeMgr : MonoBehaviour
         {
             if (i >= m_grid.Count)
             {
-                var g = Instantiate(m_grid0);
-                g.transform.SetParent(m_gridParent);
+                var newGrid = Instantiate(m_grid0);
+                newGrid.transform.SetParent(m_gridParent);
                 // SetParent keeps world scale by default, so the local scale is reset to one after
                 // reparenting.
-                g.transform.localScale = Vector3.one;
+                newGrid.transform.localScale = Vector3.one;
 
-                m_grid.Add(g);
+                m_grid.Add(newGrid);
             }
 
             var grid = m_grid[i];
