@@ -526,19 +526,19 @@ public class TagList : MonoBehaviour, IPointerClickHandler
 
 
         // ActivateDate is expected as "year-month-day"; any other form throws in int.Parse.
-        string[] datas = meta.ActivateDate.Split('-');
-        System.DateTime dataTime = new System.DateTime(
-            int.Parse(datas[0]),
-            int.Parse(datas[1]),
-            int.Parse(datas[2]),
+        string[] dateParts = meta.ActivateDate.Split('-');
+        System.DateTime activateDate = new System.DateTime(
+            int.Parse(dateParts[0]),
+            int.Parse(dateParts[1]),
+            int.Parse(dateParts[2]),
             0, 0, 0,
             System.DateTimeKind.Utc);
 
 
-        System.TimeSpan sub = systemTime.Subtract(dataTime);
+        System.TimeSpan elapsed = systemTime.Subtract(activateDate);
 
         // Shown once the server time has reached the activation day at 00:00 UTC.
-        if (sub.TotalDays >= 0)
+        if (elapsed.TotalDays >= 0)
             return true;
         else
             return false;
@@ -546,10 +546,10 @@ public class TagList : MonoBehaviour, IPointerClickHandler
 
     private int Date(FurnitureMeta meta)
     {
-        string[] datas = meta.ActivateDate.Split('-');
-        int year = int.Parse(datas[0]);
-        int month = int.Parse(datas[1]);
-        int day = int.Parse(datas[2]);
+        string[] dateParts = meta.ActivateDate.Split('-');
+        int year = int.Parse(dateParts[0]);
+        int month = int.Parse(dateParts[1]);
+        int day = int.Parse(dateParts[2]);
         // yyyymmdd as a number, so "2020-3-5" gives 20200305 as "2020-03-05" does.
         return year * 10000 + month * 100 + day;
     }
