@@ -393,13 +393,13 @@ public class FilterTagList : MonoBehaviour, IPointerClickHandler
     /// </summary>
     private bool isShowDate(FurnitureMeta meta)
     {
-        DateTime dateTime = NetworkClient.Instance.SystemTime;
+        DateTime now = NetworkClient.Instance.SystemTime;
 
         var arr = meta.ActivateDate.Split('-');
 
-        DateTime create = new DateTime(int.Parse(arr[0]), int.Parse(arr[1]), int.Parse(arr[2]), 0, 0, 0, DateTimeKind.Utc);
-        TimeSpan timeSpan = dateTime.Subtract(create);
-        if (timeSpan.TotalDays >= 0)
+        DateTime activateDate = new DateTime(int.Parse(arr[0]), int.Parse(arr[1]), int.Parse(arr[2]), 0, 0, 0, DateTimeKind.Utc);
+        TimeSpan elapsed = now.Subtract(activateDate);
+        if (elapsed.TotalDays >= 0)
         {
             return true;
         }
