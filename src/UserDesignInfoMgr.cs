@@ -113,10 +113,10 @@ public class UserDesignInfoMgr : MonoBehaviour, IPanelUIBase {
     /// </summary>
     private void InitCell(List<StockBean> CellDataList) {
         int TotalNum = CellsPanel.childCount;
-        int Min = 0;
-        // Min ends equal to the list count. For an empty list it stays 0, so every old cell is
+        int UsedNum = 0;
+        // UsedNum ends equal to the list count. For an empty list it stays 0, so every old cell is
         // removed.
-        for (int i = 0; i < CellDataList.Count; i++, Min = i) {
+        for (int i = 0; i < CellDataList.Count; i++, UsedNum = i) {
             GameObject NewGo;
             if (i < TotalNum) {
                 NewGo = CellsPanel.GetChild(i).gameObject;
@@ -129,8 +129,8 @@ public class UserDesignInfoMgr : MonoBehaviour, IPanelUIBase {
         // Leftover cells are collected first and destroyed afterwards, so the child indexes read
         // above are not affected by removals.
         var GoList = new List<GameObject>();
-        for (; Min < TotalNum; ++Min) {
-            GoList.Add(CellsPanel.GetChild(Min).gameObject);
+        for (; UsedNum < TotalNum; ++UsedNum) {
+            GoList.Add(CellsPanel.GetChild(UsedNum).gameObject);
         }
         for (int i = 0; i < GoList.Count; ++i) {
             Destroy(GoList[i]);
