@@ -35,35 +35,35 @@ public class MissionPlayDetail : MonoBehaviour {
     // Computed before the meta lookup, so a missing mission still leaves the button's finish/close
     // behaviour set.
     m_finish = conditionFinish && requireSlotFinish;
-    MissionMeta m = MissionMeta.Get(missionId);
-    if(m == null) {
+    MissionMeta meta = MissionMeta.Get(missionId);
+    if(meta == null) {
       return;
     }
-		m_MissionName.text = MissionContentMeta.Get(m.MissionNameId).TextContent;
-    m_MissionType.text = TextContentMeta.GetText(MissionTypeMeta.Get(m.MissionTypeId).TargetNameId).ToUpper();
-    m_MissionTypeColor.color = MissionTool.GetColor((MissionType)m.MissionTypeId);
+		m_MissionName.text = MissionContentMeta.Get(meta.MissionNameId).TextContent;
+    m_MissionType.text = TextContentMeta.GetText(MissionTypeMeta.Get(meta.MissionTypeId).TargetNameId).ToUpper();
+    m_MissionTypeColor.color = MissionTool.GetColor((MissionType)meta.MissionTypeId);
     // Each reward row is hidden when its amount is zero, but the text is still written.
-    m_CostStamina.transform.parent.gameObject.SetActive(m.ConsumePower > 0);
-    m_CostStamina.text = "-" + m.ConsumePower.ToString();
-    MissionPrizeMeta mp = MissionPrizeMeta.Get(m.MissionPrizeId);
-    if(mp != null) {
-      m_Money.transform.parent.gameObject.SetActive(mp.CashNum > 0);
-      m_Money.text = "+" + mp.CashNum.ToString();
-      m_Diamond.transform.parent.gameObject.SetActive(mp.DiamondNum > 0);
-      m_Diamond.text = "+" + mp.DiamondNum.ToString();
-      m_PrizeStamina.transform.parent.gameObject.SetActive(mp.PowerNum > 0);
-      m_PrizeStamina.text = "+" + mp.PowerNum.ToString();
+    m_CostStamina.transform.parent.gameObject.SetActive(meta.ConsumePower > 0);
+    m_CostStamina.text = "-" + meta.ConsumePower.ToString();
+    MissionPrizeMeta prize = MissionPrizeMeta.Get(meta.MissionPrizeId);
+    if(prize != null) {
+      m_Money.transform.parent.gameObject.SetActive(prize.CashNum > 0);
+      m_Money.text = "+" + prize.CashNum.ToString();
+      m_Diamond.transform.parent.gameObject.SetActive(prize.DiamondNum > 0);
+      m_Diamond.text = "+" + prize.DiamondNum.ToString();
+      m_PrizeStamina.transform.parent.gameObject.SetActive(prize.PowerNum > 0);
+      m_PrizeStamina.text = "+" + prize.PowerNum.ToString();
     }
-    m_MissionDesc.text = MissionContentMeta.Get(m.MissionBriefId).TextContent;
+    m_MissionDesc.text = MissionContentMeta.Get(meta.MissionBriefId).TextContent;
     int hiddenCount = 0;
     // Hidden condition slots are counted. Lines show only while fewer than three slots are hidden,
     // so with four slots and one real condition (three hidden) there are no separators.
     for(int i = 0; i < m_Condition.Length; i ++) {
-      if(i < m.Condition.Length && m.Condition[i].ConditionId.Length > 0 && m.Condition[i].ConditionId[0] > 0) {
+      if(i < meta.Condition.Length && meta.Condition[i].ConditionId.Length > 0 && meta.Condition[i].ConditionId[0] > 0) {
         m_Condition[i].gameObject.SetActive(true);
         // conditionCount is indexed by the same slot, so it needs at least as many entries as the
         // shown conditions.
-        m_Condition[i].UpdateCondition(m.Condition[i].ConditionId, conditionCount[i], m.Condition[i].ConditionNum);
+        m_Condition[i].UpdateCondition(meta.Condition[i].ConditionId, conditionCount[i], meta.Condition[i].ConditionNum);
       } else {
         m_Condition[i].gameObject.SetActive(false);
         hiddenCount ++;
@@ -84,15 +84,15 @@ public class MissionPlayDetail : MonoBehaviour {
     }
     // Cells are added in display order, four-star prizes before five-star ones, because each new
     // cell moves to the end.
-    VotePrizeMeta vm = VotePrizeMeta.Get(m.VotePrizeId);
-    CreatePrizeCell("Diamond", 4, vm.Star4DiamondNum);
-    CreatePrizeCell("Cash", 4, vm.Star4CashNum);
-    CreatePrizeCell("Power", 4, vm.Star4PowerNum);
-    CreateFurniturePrizeCell(m.Vote4StarId, 4);
-    CreatePrizeCell("Diamond", 5, vm.Star5DiamondNum);
-    CreatePrizeCell("Cash", 5, vm.Star5CashNum);
-    CreatePrizeCell("Power", 5, vm.Star5PowerNum);
-    CreateFurniturePrizeCell(m.Vote5StarId, 5);
+    VotePrizeMeta votePrize = VotePrizeMeta.Get(meta.VotePrizeId);
+    CreatePrizeCell("Diamond", 4, votePrize.Star4DiamondNum);
+    CreatePrizeCell("Cash", 4, votePrize.Star4CashNum);
+    CreatePrizeCell("Power", 4, votePrize.Star4PowerNum);
+    CreateFurniturePrizeCell(meta.Vote4StarId, 4);
+    CreatePrizeCell("Diamond", 5, votePrize.Star5DiamondNum);
+    CreatePrizeCell("Cash", 5, votePrize.Star5CashNum);
+    CreatePrizeCell("Power", 5, votePrize.Star5PowerNum);
+    CreateFurniturePrizeCell(meta.Vote5StarId, 5);
     m_StateBk.gameObject.SetActive(true);
     // The first unmet state wins: slots, then conditions, then required purchase, then optional
     // purchase. If nothing applies, the label is hidden.
