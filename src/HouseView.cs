@@ -1178,8 +1178,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         slot.m_furniture = go;
         go.AddComponent<FurnitureObject>().init(slot.m_slot.m_index, meta.FurnitureId);
 
-        var rs = go.GetComponentsInChildren<Renderer>();
-        foreach (var r in rs)
+        foreach (var r in go.GetComponentsInChildren<Renderer>())
             r.gameObject.layer = 0;
 
         if (slot.NoShadow)
