@@ -1178,8 +1178,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
         slot.m_furniture = go;
         go.AddComponent<FurnitureObject>().init(slot.m_slot.m_index, meta.FurnitureId);
 
-        var rs = go.GetComponentsInChildren<Renderer>();
-        foreach (var r in rs)
+        foreach (var r in go.GetComponentsInChildren<Renderer>())
             r.gameObject.layer = 0;
 
         if (slot.NoShadow)
@@ -1674,8 +1673,7 @@ public class HouseView : MonoBehaviour, IPanelUIBase
     public static byte[] SaveShareHouseImage(Texture2D tex)
     {
         Texture2D tex2d = TextureUtility.CreateShareText(tex);
-        var bytes = tex2d.EncodeToJPG();
-        return bytes;
+        return tex2d.EncodeToJPG();
     }
 
     public void SelectMissionCondition(int index)
