@@ -206,16 +206,16 @@ public class MissionInfoSeriesMgr : MissionInfoBase, IPanelUIBase
         // icons after they are instantiated.
         if (WaitFps < 30)//等待布局排序
         {
-            float x1 = IconRtList[0].localPosition.x + IconRtList[0].sizeDelta.x / 2;
+            float PosStart = IconRtList[0].localPosition.x + IconRtList[0].sizeDelta.x / 2;
             // LineFinish runs from the centre of the first icon to the current one, and
             // LineUnfinish from there to the last icon. With centres at 40, 200 and 360, the
             // widths are 160 and 160.
-            float x2 = IconRtList[CurrentNumber - 1].localPosition.x + IconRtList[CurrentNumber - 1].sizeDelta.x / 2;
-            float x3 = IconRtList[AllNumber - 1].localPosition.x + IconRtList[AllNumber - 1].sizeDelta.x / 2;
-            LineFinish.localPosition = new Vector3(x1, LineFinish.localPosition.y, LineFinish.localPosition.z);
-            LineFinish.sizeDelta = new Vector2(x2 - x1, LineFinish.sizeDelta.y);
-            LineUnfinish.localPosition = new Vector3(x2, LineUnfinish.localPosition.y, LineUnfinish.localPosition.z);
-            LineUnfinish.sizeDelta = new Vector2(x3 - x2, LineUnfinish.sizeDelta.y);
+            float PosCurr = IconRtList[CurrentNumber - 1].localPosition.x + IconRtList[CurrentNumber - 1].sizeDelta.x / 2;
+            float PosEnd = IconRtList[AllNumber - 1].localPosition.x + IconRtList[AllNumber - 1].sizeDelta.x / 2;
+            LineFinish.localPosition = new Vector3(PosStart, LineFinish.localPosition.y, LineFinish.localPosition.z);
+            LineFinish.sizeDelta = new Vector2(PosCurr - PosStart, LineFinish.sizeDelta.y);
+            LineUnfinish.localPosition = new Vector3(PosCurr, LineUnfinish.localPosition.y, LineUnfinish.localPosition.z);
+            LineUnfinish.sizeDelta = new Vector2(PosEnd - PosCurr, LineUnfinish.sizeDelta.y);
             WaitFps++;
         }
     }
