@@ -84,8 +84,7 @@ public class MissionInfoSeriesMgr : MissionInfoBase, IPanelUIBase
         }
         SeriesProgress(SeriesList);
 
-        MissionSeriesMeta StaticMissionSeries = MissionSeriesMeta.Get(MyMission.MissionSeriesId);
-        SeriesPrizeList(StaticMissionSeries);
+        SeriesPrizeList(MissionSeriesMeta.Get(MyMission.MissionSeriesId));
 
         // Starts 30 frames of line positioning in Update, after the layout group has had time to
         // place the icons.
