@@ -29,8 +29,8 @@ public class RankingContentCtr : MonoBehaviour, IBeginDragHandler, IDragHandler,
         // Vector2.Angle returns 0–180 from straight up, so 45–135 means the drag is mostly
         // sideways. A sideways drag goes to the inner view; a mostly vertical one goes to the
         // outer view.
-        float offset = Vector2.Angle(eventData.delta, Vector2.up);
-        if (Mathf.Abs(offset) > 45 && Mathf.Abs(offset) < 135)
+        float angle = Vector2.Angle(eventData.delta, Vector2.up);
+        if (Mathf.Abs(angle) > 45 && Mathf.Abs(angle) < 135)
         {
             OutsideSr.enabled = false;
             InsideSr.enabled = true;
