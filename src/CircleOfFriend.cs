@@ -140,13 +140,13 @@ public class CircleOfFriend : MonoBehaviour, IPanelUIBase
     /// </summary>
     IEnumerator Totop()
     {
-        var tempSpeediness = rankingParent.GetComponent<RectTransform>().anchoredPosition.y;
+        var startY = rankingParent.GetComponent<RectTransform>().anchoredPosition.y;
 
         while (rankingParent.GetComponent<RectTransform>().anchoredPosition.y > 0)
         {
             rankingParent.GetComponent<RectTransform>().anchoredPosition =
                 new Vector2(rankingParent.GetComponent<RectTransform>().anchoredPosition.x,
-                    rankingParent.GetComponent<RectTransform>().anchoredPosition.y - 2 * tempSpeediness * Time.deltaTime);
+                    rankingParent.GetComponent<RectTransform>().anchoredPosition.y - 2 * startY * Time.deltaTime);
 
             yield return new WaitForEndOfFrame();
         }
