@@ -165,16 +165,16 @@ public class VoteLoopCtrl : UILoopPlus<VoteGroupData>
 
         // Each received pair holds two designs, so the shortfall counts two per pair. Example: 20
         // requested, 7 pairs kept gives 20 - 14 = 6 still wanted.
-        int noCount = CurrentRequestCount - ReceiveGroupList.Count * 2;
+        int missingCount = CurrentRequestCount - ReceiveGroupList.Count * 2;
 
         // At most two follow-up requests are chained, so a server that keeps returning filtered or
         // repeated pairs cannot cause endless requests; the counter resets once a request is
         // satisfied or the limit is hit.
-        if (noCount > 0 && RepetitionGetNum < 2)
+        if (missingCount > 0 && RepetitionGetNum < 2)
         {
             RepetitionGetNum++;
 
-            RequestVoteList(noCount);
+            RequestVoteList(missingCount);
         }
 
         else
