@@ -95,20 +95,20 @@ public class CircleReply : UILoopPlus<ReplyBean>, IPanelUIBase {
 
         ReplyInfoBack getInfo = JsonUtility.FromJson<ReplyInfoBack> (ReceivetData.backStr);
 
-        List<string> tempBean = new List<string> (getInfo.replys);
+        List<string> replyJsons = new List<string> (getInfo.replys);
 
         getReplyBean.Clear ();
-        if (tempBean.Count < 20)
+        if (replyJsons.Count < 20)
         {
             haveMoreText=false;
         }
-        foreach (var item in tempBean)
+        foreach (var item in replyJsons)
         {
-            ReplyBean temp=JsonUtility.FromJson<ReplyBean>(item);
+            ReplyBean reply=JsonUtility.FromJson<ReplyBean>(item);
             // Only type 2 replies are kept. Other types in the response are dropped.
-            if (temp.type == 2)
+            if (reply.type == 2)
             {
-                getReplyBean.Add(temp);
+                getReplyBean.Add(reply);
             }
         }
        
@@ -212,19 +212,19 @@ public class CircleReply : UILoopPlus<ReplyBean>, IPanelUIBase {
 
 		ReplyInfoBack getInfo = JsonUtility.FromJson<ReplyInfoBack>(ReceivetData.backStr);
 
-        List<string> tempBean = new List<string>(getInfo.replys);
+        List<string> replyJsons = new List<string>(getInfo.replys);
 
-        foreach (var item in tempBean)
+        foreach (var item in replyJsons)
         {
-            ReplyBean temp=JsonUtility.FromJson<ReplyBean>(item);
-            if (temp.type == 2)
+            ReplyBean reply=JsonUtility.FromJson<ReplyBean>(item);
+            if (reply.type == 2)
             {
-                getReplyBean.Add(temp);
+                getReplyBean.Add(reply);
             }
         }
 
         // An empty batch ends further loading. A partial batch does not.
-        if(tempBean.Count == 0)
+        if(replyJsons.Count == 0)
         {
             haveMoreText=false;
         }
