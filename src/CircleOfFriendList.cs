@@ -110,9 +110,9 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 		ContentInfoBack getContent = JsonUtility.FromJson<ContentInfoBack> (ReceivetData.backStr);
 		if (!insertList) {
 			foreach (var item in getContent.contents) {
-				ContentBean temp = JsonUtility.FromJson<ContentBean> (item);
-				userContents.Add (temp);
-				combineContents.Add (temp);
+				ContentBean post = JsonUtility.FromJson<ContentBean> (item);
+				userContents.Add (post);
+				combineContents.Add (post);
 			}
 			// Merged once, after the whole page: InsertComent tells the last page by the count of posts.
 			if (systemContents.Count > 0) {
@@ -122,13 +122,13 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 			// Posts are walked backwards and each is inserted at the front, so they end up in
 			// server order. If the top item is a system post (type 2) it stays pinned above them.
 			for (int i = getContent.contents != null ? getContent.contents.Length - 1 : 0; i >= 0; i--) {
-				ContentBean temp = JsonUtility.FromJson<ContentBean> (getContent.contents [i]);
+				ContentBean post = JsonUtility.FromJson<ContentBean> (getContent.contents [i]);
 				if (combineContents.Count > 1 && combineContents [0].type == 2) {
-					combineContents.Insert (1, temp);
-					userContents.Insert (1, temp);
+					combineContents.Insert (1, post);
+					userContents.Insert (1, post);
 				} else {
-					combineContents.Insert (0, temp);
-					userContents.Insert (0, temp);
+					combineContents.Insert (0, post);
+					userContents.Insert (0, post);
 				}
 			}
 			var haveLike = new List<long> ();
