@@ -24,10 +24,10 @@ public class CircleOfFriendContent : UILoopPlus<ContentBean>
         CleanRt();
         for (int i=0;i<getData.Count;i++)
         {
-            var getNameData = FindUserName(getData[i]);
-            if (getNameData!=null)
+            var postToDrop = FindPostToDrop(getData[i]);
+            if (postToDrop!=null)
             {
-                getData.Remove(getNameData);
+                getData.Remove(postToDrop);
                 // Steps back because Remove shifted the next item into index i. Without this, the
                 // item after each removed one would be skipped.
                 i--;  //原全局循环重置
@@ -90,12 +90,12 @@ public class CircleOfFriendContent : UILoopPlus<ContentBean>
     /// Returns the post to drop, or null to keep it. The friend lists are copied on every call,
     /// once per post.
     /// </summary>
-    private ContentBean FindUserName(ContentBean get)
+    private ContentBean FindPostToDrop(ContentBean post)
     {
         List<PlayerBean> fbFriendList = new List<PlayerBean>(PlayerData.Instance.GetFbFriendsAll());
         foreach (var friend in fbFriendList)
         {
-            if (friend.userId == get.userId)
+            if (friend.userId == post.userId)
             {
                 return null;
             }
@@ -104,21 +104,21 @@ public class CircleOfFriendContent : UILoopPlus<ContentBean>
         List<PlayerBean> friendList = new List<PlayerBean>(PlayerData.Instance.GetFriendsAll());
         foreach (var friend in friendList)
         {
-            if (friend.userId == get.userId)
+            if (friend.userId == post.userId)
             {
                 return null;
             }
         }
 
-        if (get.userId == PlayerData.Instance.UserId)
+        if (post.userId == PlayerData.Instance.UserId)
         {
             return null;
         }
 
-        if (get.type == 2)
+        if (post.type == 2)
         {
             return null;
         }
-        return get;
+        return post;
     }
 }

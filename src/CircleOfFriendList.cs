@@ -322,14 +322,14 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 	public void Init (List<ContentBean> getData)
 	{
 		CleanRt ();
-        // Removes posts for which FindUserName returns a value. The step-back keeps the loop index
+        // Removes posts for which FindPostToDrop returns a value. The step-back keeps the loop index
         // on the item that moved into the removed slot. This changes the caller's list in place.
         for (int i = 0; i < getData.Count; i++)
         {
-            ContentBean temp = FindUserName(getData[i]);
-            if (temp != null)
+            ContentBean postToDrop = FindPostToDrop(getData[i]);
+            if (postToDrop != null)
             {
-                getData.Remove(temp);
+                getData.Remove(postToDrop);
                 i--;
             }
         }
@@ -373,12 +373,12 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 	/// Returns null, which keeps the post, for posts by a friend, by the player, or of system type.
 	/// Any other post is returned so that Init can drop it.
 	/// </summary>
-	private ContentBean FindUserName(ContentBean get)
+	private ContentBean FindPostToDrop(ContentBean post)
     {
         List<PlayerBean> getFriendsInfo = new List<PlayerBean>(PlayerData.Instance.GetFbFriendsAll());
         foreach (var item in getFriendsInfo)
         {
-            if (item.userId == get.userId)
+            if (item.userId == post.userId)
             {
                 return null;
             }
@@ -386,14 +386,14 @@ public class CircleOfFriendList : UILoopPlus<ContentBean>
 		getFriendsInfo = new List<PlayerBean>(PlayerData.Instance.GetFriendsAll());
         foreach (var item in getFriendsInfo)
         {
-            if (item.userId == get.userId)
+            if (item.userId == post.userId)
             {
                 return null;
             }
         }
-        if (get.userId == PlayerData.Instance.UserId) { return null; }
-        if (get.type == 2) { return null; }
-		return get;
+        if (post.userId == PlayerData.Instance.UserId) { return null; }
+        if (post.type == 2) { return null; }
+		return post;
     }
 
 	protected override void AddCellFunc (List<ContentBean> CellList)
