@@ -59,10 +59,10 @@ public class RankingListControl : MonoBehaviour
             valueId = 0,
             ids = new long[] { }
         };
-        var st = JsonUtility.ToJson(info);
+        var sendStr = JsonUtility.ToJson(info);
         // The featured works are requested only after all four rankings are filled, and the reply
         // goes to GetWorksData.
-        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", st, GetWorksData);
+        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", sendStr, GetWorksData);
     }
 
     public void Clean()
@@ -97,16 +97,16 @@ public class RankingListControl : MonoBehaviour
         var output = new List<RankingListData>();
         for (int i = 0; i < packData.Count; i++)
         {
-            var temp = new RankingListData();
+            var row = new RankingListData();
             if (i == 0)
             {
-                temp.ranking = 0;
-                temp.playerBeanData = packData[i];
+                row.ranking = 0;
+                row.playerBeanData = packData[i];
                 if(monthstars != null && monthstars.Count > 0)
                 {  
                     // The first row takes the first monthly value whenever one exists, even in
                     // lists that are not monthly.
-                    temp.monthStarsValue = monthstars[0];
+                    row.monthStarsValue = monthstars[0];
                 }
             }
             else
@@ -114,9 +114,9 @@ public class RankingListControl : MonoBehaviour
                 switch (listRankingType)
                 {
                     case RankingType.exp:
-                        temp.playerBeanData = packData[i];
+                        row.playerBeanData = packData[i];
                         // -1 marks rows that have no monthly value.
-                        temp.monthStarsValue = -1;
+                        row.monthStarsValue = -1;
                         // This walks up while the previous entry has the same value, and stops at
                         // the start of the run or at index 0.
                         for (int top = i; ; top--)
@@ -127,15 +127,15 @@ public class RankingListControl : MonoBehaviour
                             }
                             else
                             {
-                                temp.ranking = top;
+                                row.ranking = top;
                                 break;
                             }
                         }
                         break;
                     case RankingType.star:
                     case RankingType.friend:
-                        temp.playerBeanData = packData[i];
-                        temp.monthStarsValue = -1;
+                        row.playerBeanData = packData[i];
+                        row.monthStarsValue = -1;
                         for (int top = i; ; top--)
                         {
                             if (top - 1 >= 0 && (packData[top].stars / 100f) == (packData[top - 1].stars / 100f))
@@ -144,16 +144,16 @@ public class RankingListControl : MonoBehaviour
                             }
                             else
                             {
-                                temp.ranking = top;
+                                row.ranking = top;
                                 break;
                             }
                         }
                         break;
                     case RankingType.mothstar:
-                        temp.playerBeanData = packData[i];
+                        row.playerBeanData = packData[i];
                         // monthstars must hold at least as many entries as packData, because it is
                         // indexed in step with the players.
-                        temp.monthStarsValue = monthstars[i];
+                        row.monthStarsValue = monthstars[i];
                         for (int top = i; ; top--)
                         {
                             if (top - 1 >= 0 && monthstars[top] == monthstars[top - 1])
@@ -162,14 +162,14 @@ public class RankingListControl : MonoBehaviour
                             }
                             else
                             {
-                                temp.ranking = top;
+                                row.ranking = top;
                                 break;
                             }
                         }
                         break;
                 }
             }
-            output.Add(temp);
+            output.Add(row);
         }
         return output;
     }
