@@ -91,7 +91,7 @@ public class CircleReplyRect : MonoBehaviour
     void DeletComment()
     {
         // Outer type 3 asks reply_related to delete the reply identified by replyId and contentId.
-        ReplyInfoReceive set = new ReplyInfoReceive()
+        ReplyInfoReceive sendData = new ReplyInfoReceive()
         {
             type = 3,
             reply = new ReplyBean()
@@ -106,7 +106,7 @@ public class CircleReplyRect : MonoBehaviour
                 fbid = string.Empty
             }
         };
-        string sendStr = JsonUtility.ToJson(set);
+        string sendStr = JsonUtility.ToJson(sendData);
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr, Required);
     }
     //解析收到到的回复数据
