@@ -64,11 +64,11 @@ public class CircleReplyInput : MonoBehaviour
             }
         };
         string sendStr = JsonUtility.ToJson(data);
-        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr, Required);
+        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr, SendCommentBack);
     }
 
     //发送回复成功之后刷新评论框(清空输入框)
-    void Required(BackBean ReceivetData)
+    void SendCommentBack(BackBean ReceivetData)
     {
         if (!NetworkClient.Instance.IsRequestSucceed(ReceivetData))
             return;

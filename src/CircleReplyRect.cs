@@ -107,10 +107,10 @@ public class CircleReplyRect : MonoBehaviour
             }
         };
         string sendStr = JsonUtility.ToJson(sendData);
-        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr, Required);
+        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "reply_related", sendStr, DeleteCommentBack);
     }
     //解析收到到的回复数据
-    void Required(BackBean ReceivetData)
+    void DeleteCommentBack(BackBean ReceivetData)
     {
         if (!NetworkClient.Instance.IsRequestSucceed(ReceivetData))
             return;
