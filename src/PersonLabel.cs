@@ -535,25 +535,25 @@ public class PersonLabel : MonoBehaviour
         MusicManager.Instance.PlayPress();
         if (systemContent == false)
         {
-            GameInfoReceive getData = new GameInfoReceive()
+            GameInfoReceive sendData = new GameInfoReceive()
             {
                 type = 1,
                 valueId = 0,
                 ids = new long[1] { contentData.userId }
             };
-            string sendStr = JsonUtility.ToJson(getData);
+            string sendStr = JsonUtility.ToJson(sendData);
 
             NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", sendStr, ShareGetDesign);
         }
         else
         {
-            GameInfoReceive getData = new GameInfoReceive()						//向服务器发送需要获取的数据
+            GameInfoReceive sendData = new GameInfoReceive()						//向服务器发送需要获取的数据
             {
                 type = 2,
                 valueId = 0,
                 ids = new long[1] { contentData.valueId }
             };
-            string sendStr = JsonUtility.ToJson(getData);
+            string sendStr = JsonUtility.ToJson(sendData);
 
             NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", sendStr, ShareButtonAction);
         }
@@ -570,13 +570,13 @@ public class PersonLabel : MonoBehaviour
 
         userBean = getData.players[0];
 
-        GameInfoReceive sendSaveMessage = new GameInfoReceive()
+        GameInfoReceive sendData = new GameInfoReceive()
         {
             type = 2,
             valueId = 0,
             ids = new long[1] { contentData.valueId }
         };
-        string sendStr = JsonUtility.ToJson(sendSaveMessage);
+        string sendStr = JsonUtility.ToJson(sendData);
 
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", sendStr, ShareButtonAction);
     }
@@ -656,13 +656,13 @@ public class PersonLabel : MonoBehaviour
             return;
         }
         MusicManager.Instance.PlayPress();
-        GameInfoReceive getData = new GameInfoReceive()
+        GameInfoReceive sendData = new GameInfoReceive()
         {
             type = 1,
             valueId = 0,
             ids = new long[1] { contentData.userId }
         };
-        string sendStr = JsonUtility.ToJson(getData);
+        string sendStr = JsonUtility.ToJson(sendData);
 
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", sendStr, PersonalButtonAction);
     }
@@ -693,26 +693,26 @@ public class PersonLabel : MonoBehaviour
         MusicManager.Instance.PlayPress();
         if (systemContent == false)
         {
-            GameInfoReceive getData = new GameInfoReceive()
+            GameInfoReceive sendData = new GameInfoReceive()
             {
                 type = 1,
                 valueId = 0,
                 ids = new long[1] { contentData.userId }
             };
-            string sendStr = JsonUtility.ToJson(getData);
+            string sendStr = JsonUtility.ToJson(sendData);
 
             NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", sendStr, GetDesignData);
             return;
         }
         else
         {
-            GameInfoReceive getData = new GameInfoReceive()
+            GameInfoReceive sendData = new GameInfoReceive()
             {
                 type = 2,
                 valueId = 0,
                 ids = new long[1] { contentData.valueId }
             };
-            string sendStr = JsonUtility.ToJson(getData);
+            string sendStr = JsonUtility.ToJson(sendData);
 
             NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", sendStr, DesignButtonAction);
         }
@@ -723,13 +723,13 @@ public class PersonLabel : MonoBehaviour
         if (!NetworkClient.Instance.IsRequestSucceed(ReceivetData)) return;
         GameInfoBack getData = JsonUtility.FromJson<GameInfoBack>(ReceivetData.backStr);
         userBean = getData.players[0];
-        GameInfoReceive sendSaveMessage = new GameInfoReceive()
+        GameInfoReceive sendData = new GameInfoReceive()
         {
             type = 2,
             valueId = 0,
             ids = new long[1] { contentData.valueId }
         };
-        string sendStr = JsonUtility.ToJson(sendSaveMessage);
+        string sendStr = JsonUtility.ToJson(sendData);
 
         NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), "game_info", sendStr, DesignButtonAction);
     }
