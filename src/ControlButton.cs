@@ -76,10 +76,10 @@ public class ControlButton : MonoBehaviour {
             type = Type,
             userId = UserId
         };
-        string SendMessage = JsonUtility.ToJson(sendData);
+        string sendStr = JsonUtility.ToJson(sendData);
         // Type 2 follows and 3 unfollows; the answer goes to GetFriendData, which relies on IsAdd
         // and MyUserInfo set just before.
-        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), FaceName, SendMessage, GetFriendData);
+        NetworkClient.Instance.NetworkRequest(PlayerData.Instance.UserId.ToString(), FaceName, sendStr, GetFriendData);
     }
 
     // 接收添加好友数据
@@ -159,8 +159,7 @@ public class ControlButton : MonoBehaviour {
         }
         else
         {
-            OtherDesignBlogMgr tDbMgr = gameObject.GetComponentInParent<MainUI>().ShowPanel<OtherDesignBlogMgr>();
-            tDbMgr.Init(tCurrentPlayBean);
+            gameObject.GetComponentInParent<MainUI>().ShowPanel<OtherDesignBlogMgr>().Init(tCurrentPlayBean);
         }
     }
 }
