@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using XLua;
 
 /// <summary>
-/// Cell for one past voting mission: state icon and colour come from the mission type and whether
+/// Cell for one mission whose vote is open: state icon and colour come from the mission type and whether
 /// it is finished; the site picture loads in the background.
 /// </summary>
 [Hotfix(HotfixFlag.Stateless)]
