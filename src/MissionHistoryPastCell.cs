@@ -49,11 +49,11 @@ public class MissionHistoryPastCell : MissionHistoryCellBase
 				// 為兩張不同圖片
 				if (MissionTool.IsMissionFinish(MyMission.MissionId))
 				{
-					VotingInit(IconDailyFinish, DailyBack, MissionTool.GetColor(MissionType.MISSION_DAILY), TextContentMeta.GetText(6053));
+					PastInit(IconDailyFinish, DailyBack, MissionTool.GetColor(MissionType.MISSION_DAILY), TextContentMeta.GetText(6053));
 				}
 				else
 				{
-					VotingInit(IconDaily, DailyBack, MissionTool.GetColor(MissionType.MISSION_DAILY), TextContentMeta.GetText(6054));
+					PastInit(IconDaily, DailyBack, MissionTool.GetColor(MissionType.MISSION_DAILY), TextContentMeta.GetText(6054));
 				}
 				break;
 
@@ -61,11 +61,11 @@ public class MissionHistoryPastCell : MissionHistoryCellBase
 			case (int)MissionType.MISSION_NORMAL:
 				if (MissionTool.IsMissionFinish(MyMission.MissionId))
 				{
-					VotingInit(IconNormalFinish, NormalBack, MissionTool.GetColor(MissionType.MISSION_NORMAL), TextContentMeta.GetText(6053));
+					PastInit(IconNormalFinish, NormalBack, MissionTool.GetColor(MissionType.MISSION_NORMAL), TextContentMeta.GetText(6053));
 				}
 				else
 				{
-					VotingInit(IconNormal, NormalBack, MissionTool.GetColor(MissionType.MISSION_NORMAL), TextContentMeta.GetText(6054));
+					PastInit(IconNormal, NormalBack, MissionTool.GetColor(MissionType.MISSION_NORMAL), TextContentMeta.GetText(6054));
 				}
 				break;
 
@@ -82,7 +82,7 @@ public class MissionHistoryPastCell : MissionHistoryCellBase
 		SkipBtn.onClick.AddListener(SkipToTopDesign);
 	}
 
-	void VotingInit(Sprite Icon, Sprite Back, Color TypeColor, string StateStr)
+	void PastInit(Sprite Icon, Sprite Back, Color TypeColor, string StateStr)
 	{
 		StateImage.sprite = Icon;
 		StateBack.sprite = Back;
