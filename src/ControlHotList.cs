@@ -32,33 +32,33 @@ public class ControlHotList:UILoopPlus<MarkBool> {
     protected override RectTransform CreateCellFunc(MarkBool CellData, RectTransform ParentRt, RectTransform LowCellRt) {
         // A recycled cell may come from either section, so it is reparented to match inGroup.
         if (LowCellRt == null) { //创建一个新的Cell
-            RectTransform mTransform;
+            RectTransform CellRt;
             if (CellData.inGroup == 1)
             {
-                mTransform = Instantiate(personPerfabe, desParent).GetComponent<RectTransform>();
+                CellRt = Instantiate(personPerfabe, desParent).GetComponent<RectTransform>();
             }
             else {
-                mTransform = Instantiate(personPerfabe, desParentSencond).GetComponent<RectTransform>();
+                CellRt = Instantiate(personPerfabe, desParentSencond).GetComponent<RectTransform>();
             }
-            mTransform.GetComponent<PersonProperty>().ChangePlayer(CellData,2);
-            mTransform.localScale = new Vector3(1f, 1f, 1f);
-            return mTransform;
+            CellRt.GetComponent<PersonProperty>().ChangePlayer(CellData,2);
+            CellRt.localScale = new Vector3(1f, 1f, 1f);
+            return CellRt;
         }
         else
         {
-            RectTransform mTransform = LowCellRt;
+            RectTransform CellRt = LowCellRt;
 
             //赋值;
-            mTransform.GetComponent<PersonProperty>().ChangePlayer(CellData,2);
+            CellRt.GetComponent<PersonProperty>().ChangePlayer(CellData,2);
             //刷新父节点;
             if (CellData.inGroup == 1)
             {
-                mTransform.SetParent(desParent);
+                CellRt.SetParent(desParent);
             }
             else {
-                mTransform.SetParent(desParentSencond);
+                CellRt.SetParent(desParentSencond);
             }
-            return mTransform;
+            return CellRt;
         }
     }
     public void CleanRt() {
