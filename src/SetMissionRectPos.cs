@@ -23,9 +23,9 @@ public class SetMissionRectPos : MonoBehaviour
         {
             list.Add(MissionMeta.Get(nowData[i]));
         }
-        List<MissionMeta> mNow = new List<MissionMeta>(
+        List<MissionMeta> nowMissions = new List<MissionMeta>(
                 list.Where(MissionTool.IsMissionNow));
-        foreach (var item in mNow)
+        foreach (var item in nowMissions)
         {
             if (item.MissionTypeId == (int)MissionType.MISSION_DAILY)
             {
