@@ -1,6 +1,4 @@
 using DG.Tweening;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
