@@ -36,8 +36,8 @@ public static partial class Scenes
         Transform c = canvas.transform;
         var m = new MainScene { Canvas = c };
         m.UI = canvas.AddComponent<MainUI>();
-        m.Pages = Ui.Node("Pages", c).transform;
         m.PanelRoot = Ui.Node("PanelRoot", c).transform;
+        m.Pages = Ui.Node("Pages", m.PanelRoot).transform;
         Ui.Add<RawImage>("Cover", c).gameObject.AddComponent<CoverMainPage>();
         m.UI.addTexture = Ui.Node("AddTexture", c);
 

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using GameServerStub;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MissionsTests
@@ -207,6 +208,9 @@ public class MissionsTests
         See(run, "FeaturedMission: \"Family Room II\""); // the title of the design between the boards (all are here; the last wins)
         Assert.True(run.ClickIn("Dora", "PlayerButton"));
         See(run, "PlayerName: \"Dora\"");
+        Assert.True(run.Tap("BackButton") && run.Tap<Button>("PlayerButton", b => b.GetComponentInParent<RankingData>().userName.text == "Alice")); // her own row: her own profile
+        See(run, "RenameButton");
+        Assert.DoesNotContain("ExpRanking", run.Screen());
         Assert.True(run.Tap("BackButton") && run.Tap("FeaturedDesignButton")); // the best design: Bruno's 4.10 stars in Sunny Studio
         See(run, "CreatorName: \"Bruno\"");
         Assert.Contains("MissionName: \"Sunny Studio\"", run.Screen());
